@@ -1,0 +1,59 @@
+using UnityEngine;
+
+public class AchievementDisplay : MonoBehaviour 
+{
+	private const string prefabPath = "Prefabs/AchievementDisplay";
+
+	private Achievement achievement;
+
+	public TextMesh nameDisplay;
+	public TextMesh descriptionDisplay;
+	public SpriteRenderer statusIcon;
+	public TextMesh rewardGoldDisplay, rewardVipDisplay, rewardExpDisplay;
+
+	public static AchievementDisplay Create(Achievement achievement)
+	{
+		AchievementDisplay display = CreationHelper.Spawn<AchievementDisplay>(prefabPath, Vector3.zero);
+		display.Init(achievement);
+		return display;
+	}
+
+	private void Init(Achievement achievement)
+	{
+		this.achievement = achievement;
+
+		Refresh();
+	}
+
+	public void Refresh()
+	{
+		nameDisplay.text = achievement.title;
+		descriptionDisplay.text = achievement.description;
+
+		Reward reward = achievement.reward;
+
+		rewardGoldDisplay.text = reward.Gold.ToString();
+		rewardExpDisplay.text = reward.Exp.ToString();
+		rewardVipDisplay.text = reward.Vip.ToString();
+
+		SetStatusIcon();
+	}
+
+	/// <summary>
+	/// Fixed row height, independent of the text content.
+	/// </summary>
+	public float GetHeight()
+	{
+		return 0.4f;
+	}
+
+	private void SetStatusIcon()
+	{
+		// Green when completed and claimed, orange when completed but unclaimed, red otherwise.
+		statusIcon.sprite = (achievement.completed && achievement.rewardClaimed) ? 
+			SpriteManager.Instance.menuLightGreen : 
+				(achievement.completed && !achievement.rewardClaimed) ? 
+					SpriteManager.Instance.menuLightOrange : 
+						SpriteManager.Instance.menuLightRed;
+	}
+}

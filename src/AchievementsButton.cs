@@ -1,0 +1,53 @@
+using UnityEngine;
+
+public class AchievementsButton : MenuButton
+{
+	public Material mat;
+	public Color from;
+	public Color to;
+	public float speed;
+
+	void Start()
+	{
+		Refresh();
+		AchievementManager.AchievementCompleted += AchievementCompleted;
+		AchievementManager.AchievementsClaimed += AchievementClaimed;
+	}
+
+	void AchievementCompleted(AchievementID achiev)
+	{
+		Refresh();
+	}
+
+	void AchievementClaimed()
+	{
+		Refresh();
+	}
+
+	/// <summary>
+	/// The "_Speed" shader value animates the button only while achievements are unclaimed.
+	/// </summary>
+	void Refresh()
+	{
+		bool hasUnclaimed = DataManager.Instance.achievementManager.HasAnyUnclaimed();
+
+		if (hasUnclaimed)
+		{
+			mat.SetFloat("_Speed", 2);
+		}
+		else
+		{
+			mat.SetFloat("_Speed", -1);
+		}
+	}
+
+	/// <summary>
+	/// The handlers are static events, so they must be removed to avoid calls on a destroyed
+	/// button.
+	/// </summary>
+	void OnDestroy()
+	{
+		AchievementManager.AchievementCompleted -= AchievementCompleted;
+		AchievementManager.AchievementsClaimed -= AchievementClaimed;
+	}
+}

@@ -1,0 +1,58 @@
+using UnityEngine;
+
+public class CarDetailsPrice : MonoBehaviour 
+{
+	public TextMesh priceDisplay;
+	public TextMesh priceLabelDisplay;
+	public SpriteRenderer iconDisplay;
+	public GameObject timeGroup;
+	public TextMesh timeDisplay;
+
+	public void SetPrice(string label, Price price)
+	{
+		priceLabelDisplay.text = label;
+
+		// Gold takes precedence; with neither price the previous text and icon remain.
+		if (price.HasGoldPrice())
+		{
+			iconDisplay.sprite = SpriteManager.Instance.menuGoldLight;
+			priceDisplay.text = price.Gold.ToString();
+		}
+		else if (price.HasVipPrice())
+		{
+			iconDisplay.sprite = SpriteManager.Instance.menuVipLight;
+			priceDisplay.text = price.Vip.ToString();
+		}
+
+		timeGroup.SetActive(false);
+
+		gameObject.SetActive(true);
+	}
+
+	public void SetPriceAndTime(string label, Price price, int seconds)
+	{
+		priceLabelDisplay.text = label;
+
+		if (price.HasGoldPrice())
+		{
+			iconDisplay.sprite = SpriteManager.Instance.menuGoldLight;
+			priceDisplay.text = price.Gold.ToString();
+		}
+		else if (price.HasVipPrice())
+		{
+			iconDisplay.sprite = SpriteManager.Instance.menuVipLight;
+			priceDisplay.text = price.Vip.ToString();
+		}
+
+		// The time is hidden at zero or below but its text is still written.
+		timeGroup.SetActive(seconds > 0);
+		timeDisplay.text = Helper.SecondsToTimeString(seconds);
+
+		gameObject.SetActive(true);
+	}
+
+	public void Hide()
+	{
+		gameObject.SetActive(false);
+	}
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class LoadingBar : MonoBehaviour
+{
+	public Transform tf;
+
+	Material barMaterial;
+	Vector2 currentTextureScale;
+	Vector3 initialScale;
+
+	/// <summary>
+	/// Must run before SetProgress, which relies on the cached material and scale.
+	/// </summary>
+	public void Init()
+	{
+		barMaterial = tf.renderer.material;
+		currentTextureScale = barMaterial.mainTextureScale;
+		initialScale = tf.localScale;
+	}
+
+	public void SetProgress(float progress)
+	{
+		// Scales width and texture together so the texture is cropped rather than stretched.
+		progress = Mathf.Clamp01(progress);
+		tf.localScale = new Vector3(initialScale.x * progress, initialScale.y, initialScale.z);
+		currentTextureScale.x = progress;
+		barMaterial.mainTextureScale = currentTextureScale;
+	}
+}

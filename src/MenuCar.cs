@@ -1,0 +1,48 @@
+using UnityEngine;
+
+public class MenuCar : MonoBehaviour
+{
+    public CarModel model;
+    public Material[] materialsWithColor;
+
+    public void Show()
+    {
+        gameObject.SetActive(true);
+    }
+
+    /// <summary>
+    /// Writes into the listed materials themselves, so every renderer that uses them changes colour
+    /// too.
+    /// </summary>
+    public void SetColor(Color color)
+    {
+        foreach (Material material in materialsWithColor)
+        {
+            material.color = color;
+        }
+    }
+
+    public void SetDecalColor(Color color)
+    {
+        foreach (Material material in materialsWithColor)
+        {
+            material.SetColor("_DecColor", color);
+        }
+    }
+
+    /// <summary>
+    /// The texture is bound to the shader's "_SecTex" slot.
+    /// </summary>
+    public void SetDecal(Texture color)
+    {
+        foreach (Material material in materialsWithColor)
+        {
+            material.SetTexture("_SecTex", color);
+        }
+    }
+
+    public void Hide()
+    {
+        gameObject.SetActive(false);
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public class MovingObjectData
+{
+    /// <summary>
+    /// Saved position and direction of a moving object.
+    /// </summary>
+    public int point;
+    public bool forward;
+}
