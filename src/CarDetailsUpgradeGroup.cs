@@ -112,7 +112,7 @@ public class CarDetailsUpgradeGroup : MonoBehaviour
 					currentDataProperty.FinishUpgrade();
 
 					// Only HP upgrades notify the parent.
-					if (GetCurrentStatType() == CarStatType.Hp) parent.HPUpgradeFinished();
+					if (GetCurrentStatType() == CarStatType.HitPoints) parent.HPUpgradeFinished();
 
 					Refresh();
 				}
@@ -251,7 +251,7 @@ public class CarDetailsUpgradeGroup : MonoBehaviour
 		{
 			// HP uses a car-specific fuel key; other stats share a part key. The currency suffix
 			// follows the price.
-			string statId = currentStatBar.statType == CarStatType.Hp ? "purchase.car" + parent.Car.id + ".upgrade.fuel.not_enough" : "purchase.upgrade.part.not_enough";
+			string statId = currentStatBar.statType == CarStatType.HitPoints ? "purchase.car" + parent.Car.id + ".upgrade.fuel.not_enough" : "purchase.upgrade.part.not_enough";
 			statId += currentPrice.HasGoldPrice() ? ".cash" : ".vip";
 			PopupManager.CreateInsufficientFundsPopup(currentPrice, statId);
 		}
@@ -308,7 +308,7 @@ public class CarDetailsUpgradeGroup : MonoBehaviour
 
 			currentDataProperty.FinishUpgrade();
 
-			if (GetCurrentStatType() == CarStatType.Hp) parent.HPUpgradeFinished();
+			if (GetCurrentStatType() == CarStatType.HitPoints) parent.HPUpgradeFinished();
 
 			parent.SaveCar();
 			parent.UpgradeChanged();

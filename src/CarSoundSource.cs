@@ -7,6 +7,7 @@ public class CarSoundSource : MonoBehaviour
 	bool isPaused;
 	
 	float baseVolume = 1.0f;
+	float volume = 1.0f;
 	
 	void Awake()
 	{
@@ -21,13 +22,13 @@ public class CarSoundSource : MonoBehaviour
 	{
 		get
 		{
-			// Returns the volume already scaled, so reading it and writing it back scales it
-			// again.
-			return source.volume;
+			// The volume as set, before scaling, so reading it and writing it back keeps it.
+			return volume;
 		}
 		set
 		{
 			// Volume is scaled by the base volume and Options.SoundVolume, then clamped to 0 to 1.
+			volume = value;
 			source.volume = Mathf.Clamp01( baseVolume * value * Options.SoundVolume );
 		}
 	}

@@ -46,7 +46,7 @@ public class ChapterData : MonoBehaviour
 			percentComplete += gameModes[i].percentComplete;
 		}
 
-		percentComplete = Mathf.RoundToInt((float)percentComplete / gameModesByType.Count * 100.0f);
+		percentComplete = Mathf.RoundToInt((float)percentComplete / gameModesByType.Count);
 	}
 
 	public GameModeData FindMode(Predicate<GameModeData> match)

@@ -41,12 +41,13 @@ public class DataLoader : MonoBehaviour
 			var firstRow = entry.Value[0];
 			var carId = entry.Key;
 			var carData = Array.Find(manager.datas,cd => cd.id == carId);
-			// A car missing from the scene gets a new child GameObject under the manager, but it
-			// is not added to manager.datas here.
+			// A car missing from the scene gets a new child GameObject under the manager, and is
+			// added to manager.datas.
 			if(!carData)
 			{
 				carData = new GameObject().AddComponent<CarData>();
 				carData.transform.parent = manager.transform;
+				manager.datas = manager.datas.Concat(new CarData[] { carData }).ToArray();
 			}
 			carData.id = carId; 
 			carData.order = firstRow["car_order"].ToInt();

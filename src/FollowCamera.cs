@@ -223,7 +223,7 @@ public class FollowCamera : MonoBehaviour {
 				nitroOn = false;
 			}
 			
-			camTransform.localPosition = basePosition;
+			camTransform.localPosition = results;
 
 			currentAngle = Mathf.LerpAngle(currentAngle, targetAngle, Time.deltaTime*2f);
 			innerAnchor.localEulerAngles = new Vector3(0f, currentAngle, 0f);

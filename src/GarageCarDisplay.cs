@@ -68,9 +68,8 @@ public class GarageCarDisplay : ScrollListItem
             {
                 canBeChosen = false;
                 lockOverlay.label.text = "Upgrading";
-                // The upgrade branch counts down with RepairDelay rather than an upgrade delay.
-                lockOverlay.Countdown(data.RepairDelay);
-                this.Invoke(CountdownFinished, data.RepairDelay);
+                lockOverlay.Countdown(data.LongestUpgradeDelay);
+                this.Invoke(CountdownFinished, data.LongestUpgradeDelay);
                 SetStatus(CarReadyStatus.NotReady);
             }
             else

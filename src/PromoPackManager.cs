@@ -99,10 +99,10 @@ public class PromoPackManager : MonoBehaviour
 						carData.hitPoints.FullUpgrade();
 						carData.SetPlayerHPToMax();
 					}
-				}
-				else
-				{
-					carData.SetInfiniteEnergy();
+					else
+					{
+						carData.SetInfiniteEnergy();
+					}
 				}
 			}
 			

@@ -125,8 +125,8 @@ public class ShopPane : Pane
       if (data != null)
       {
         purchasedWindow.Show(data.IsSoftCurrency()
-          ? ShopPurchasedWindow.CurrencyType.Soft
-          : ShopPurchasedWindow.CurrencyType.Hard,
+          ? ShopPurchasedWindow.CurrencyType.Gold
+          : ShopPurchasedWindow.CurrencyType.Vip,
           data.IsSoftCurrency() ? data.softReward : data.hardReward, data.displayName);
       }
     }

@@ -202,7 +202,7 @@ public class SwrveButtonEventListener : ISwrveCustomButtonListener
 		int soft = softParam != null ? softParam.IntVal : 0;
 		Param hardParam = actionParameters.Find(p => p.name == hardKey);
 		int hard = hardParam != null ? hardParam.IntVal : 0;
-		return new Reward(soft, hard);
+		return new Reward(soft, hard, 0);
 	}
 
 	private string GetTag() {

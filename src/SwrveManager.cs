@@ -4,8 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Swrve;
 using System.IO;
-using ICSharpCode.SharpZipLib;
-using ICSharpCode.SharpZipLib.Zip;
 using MIVEFEN.LitJson;
 
 public class SwrveManager : MonoBehaviour {

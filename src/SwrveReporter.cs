@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BelmeTix;
-using WelviNix;
 public static class SwrveReporter
 {	
 	#region internal vars
@@ -602,7 +600,7 @@ public static class SwrveReporter
 	
 	private static Dictionary<string, string> GetInsufficientFundsPayload(Price price)
 	{
-		ShopData shopData = DataManager.Instance.shopDataManager.GetBestDataWhenInsufficientResources(price.HasGoldPrice() ? CurrencyType.Soft : CurrencyType.Hard);
+		ShopData shopData = DataManager.Instance.shopDataManager.GetBestDataWhenInsufficientResources(price.HasGoldPrice() ? CurrencyType.Gold : CurrencyType.Vip);
 		Dictionary<string, string> payload = new Dictionary<string, string>()
 		{
               { "NotEnough", shopData.id },

@@ -59,17 +59,15 @@ public class TrackPaths : MonoBehaviour {
 				// Reversing the returned array flips the driving direction of this part only.
 				System.Array.Reverse(newPoints);
 			}
-			activePointList.AddRange(newPoints);
-			
 			// adjust orientation of endpoint
 			if(activePointList.Count > 0) {
 				if(newPoints.Length > 0) {
 					// Turns the previous part's last point toward this part's first point so the
-					// joint faces along the route; on the first part it is this part's own last
-					// point that turns.
+					// joint faces along the route.
 					activePointList[activePointList.Count - 1].LookAt(newPoints[0]);
 				}
 			}
+			activePointList.AddRange(newPoints);
 			
 			paths[index].Toggle(true);
 			// Removes by value, so listing the same part twice just leaves it active.

@@ -1,0 +1,7 @@
+public enum AchievementID
+{
+	FirstGoldTrophy,
+	ThreeGoldTrophies,
+	FirstCleanRace,
+	ThreeCleanRaces
+}

@@ -1,0 +1,6 @@
+public enum CarModel
+{
+	Hatchback,
+	Muscle,
+	Buggy
+}

@@ -1,0 +1,7 @@
+public enum CarReadyStatus
+{
+	Ready,
+	NotReady,
+	Locked,
+	Error
+}

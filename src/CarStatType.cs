@@ -1,0 +1,8 @@
+public enum CarStatType
+{
+	MaxSpeed,
+	Acceleration,
+	NitroSpeed,
+	NitroAmount,
+	HitPoints
+}

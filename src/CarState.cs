@@ -1,0 +1,8 @@
+public enum CarState
+{
+	Locked,
+	Unlocked,
+	Ready,
+	Repairable,
+	BeingRepaired
+}

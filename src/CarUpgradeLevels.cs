@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public class CarUpgradeLevels
+{
+	public int speed;
+	public int accel;
+	public int nitroPower;
+	public int nitroTanks;
+	public int hp;
+}

@@ -1,0 +1,6 @@
+public enum DrivetrainType
+{
+	RWD,
+	FWD,
+	AWD
+}

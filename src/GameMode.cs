@@ -1,0 +1,7 @@
+public enum GameMode
+{
+	Beginner,
+	Standard,
+	Expert,
+	Master
+}

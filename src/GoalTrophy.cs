@@ -1,0 +1,7 @@
+public enum GoalTrophy
+{
+	None,
+	Bronze,
+	Silver,
+	Gold
+}

@@ -1,0 +1,6 @@
+public enum GoalType
+{
+	Position,
+	Checkpoints,
+	DuelWin
+}

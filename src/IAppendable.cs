@@ -1,0 +1,7 @@
+namespace System.Text
+{
+	public interface IAppendable
+	{
+		StringBuilder AppendTo(StringBuilder builder);
+	}
+}

@@ -1,0 +1,4 @@
+public interface IEscapeBackable
+{
+	void EscapeButtonAction();
+}

@@ -1,0 +1,5 @@
+public enum MenuButtonColor
+{
+	Green,
+	Yellow
+}

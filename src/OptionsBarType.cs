@@ -1,0 +1,6 @@
+public enum OptionsBarType
+{
+	Music,
+	Sound,
+	Gyro
+}

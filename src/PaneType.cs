@@ -1,0 +1,13 @@
+public enum PaneType
+{
+	Main,
+	Garage,
+	CarDetails,
+	ChooseMode,
+	ChooseMap,
+	Rewards,
+	Results,
+	Shop,
+	Achievements,
+	Options
+}

@@ -1,0 +1,5 @@
+public enum PopupType
+{
+	Info,
+	Confirm
+}

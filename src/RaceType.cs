@@ -1,0 +1,8 @@
+public enum RaceType
+{
+	Classic,
+	Checkpoints,
+	Elimination,
+	Duel,
+	Destruction
+}

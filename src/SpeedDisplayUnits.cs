@@ -1,0 +1,5 @@
+public enum SpeedDisplayUnits
+{
+	KPH,
+	MPH
+}

@@ -1,0 +1,5 @@
+public enum SteeringMethod
+{
+	Buttons,
+	Tilt
+}

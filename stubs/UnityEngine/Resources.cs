@@ -1,0 +1,98 @@
+// Stands in for the Unity engine: Resources (host-registered prefabs, files under EngineHost.ResourcesFolder, blank placeholders).
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		public static Object Load(string path)
+		{
+			return Load(path, typeof(Object));
+		}
+
+		public static T Load<T>(string path) where T : Object
+		{
+			return (T)Load(path, typeof(T));
+		}
+
+		/// <summary>
+		/// A registered prefab (its inactive template, built once), else a shipped file, else a blank
+		/// placeholder of the asked type when that is art (sprite, texture, clip, material); null otherwise.
+		/// </summary>
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (EngineHost.prefabs.TryGetValue(path, out Func<GameObject> make))
+			{
+				if (!EngineHost.templates.TryGetValue(path, out GameObject template) || template == null)
+				{
+					EngineHost.buildingAsset++;
+					try
+					{
+						template = make();
+					}
+					finally
+					{
+						EngineHost.buildingAsset--;
+					}
+					EngineHost.templates[path] = template;
+				}
+				if (systemTypeInstance.IsInstanceOfType(template))
+				{
+					return template;
+				}
+				return template.components.Find(c => systemTypeInstance.IsInstanceOfType(c));
+			}
+			string file = FindFile(path);
+			if (file != null && (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(TextAsset)))
+			{
+				return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
+			}
+			Type blank = systemTypeInstance == typeof(Object) ? (file != null ? typeof(TextAsset) : typeof(Sprite)) : systemTypeInstance;
+			if (blank == typeof(Sprite) || blank == typeof(Texture) || blank == typeof(AudioClip) || blank == typeof(Material))
+			{
+				Object o = (Object)Activator.CreateInstance(blank, true);
+				o.name = Path.GetFileName(path);
+				return o;
+			}
+			return null;
+		}
+
+		static string FindFile(string path)
+		{
+			string folder = EngineHost.ResourcesFolder;
+			if (string.IsNullOrEmpty(folder))
+			{
+				return null;
+			}
+			string full = Path.Combine(folder, path);
+			string dir = Path.GetDirectoryName(full);
+			if (!Directory.Exists(dir))
+			{
+				return null;
+			}
+			foreach (string f in Directory.GetFiles(dir, Path.GetFileName(full) + ".*"))
+			{
+				return f;
+			}
+			return null;
+		}
+
+		public static void UnloadAsset(Object assetToUnload)
+		{
+		}
+	}
+
+	public class TextAsset : Object
+	{
+		readonly byte[] data;
+
+		internal TextAsset(byte[] data)
+		{
+			this.data = data;
+		}
+
+		public string text { get { return System.Text.Encoding.UTF8.GetString(data); } }
+		public byte[] bytes { get { return data; } }
+	}
+}

@@ -1,0 +1,311 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ProgressionTests
+{
+	/// <summary>
+	/// The game started on its main pane, offer popups closed.
+	/// </summary>
+	static MenuControl Start(string path = null)
+	{
+		EngineHost.Reset(path ?? Path.Combine(Path.GetTempPath(), "progresstests-" + Guid.NewGuid().ToString("N")));
+		MenuScene.Register();
+		BootScene.Boot();
+		foreach (Popup popup in UnityEngine.Object.FindObjectsOfType<Popup>())
+		{
+			popup.Close();
+		}
+		EngineHost.Step();
+		return MenuControl.instance;
+	}
+
+	static ChapterData Chapter
+	{
+		get { return DataManager.Instance.chapterDataManager.Default; }
+	}
+
+	static void Press(Component root, string method)
+	{
+		MenuScene.Press(MenuScene.Button(root, method));
+		EngineHost.StepSeconds(1f);
+	}
+
+	/// <summary>
+	/// Main pane → single player → the first mode's maps; the display of the map at index.
+	/// </summary>
+	static MapDisplay OpenMaps(MenuControl menu, int index)
+	{
+		Press(Array.Find(menu.panes, p => p.type == PaneType.Main), "ShowSingleAction");
+		Press(UnityEngine.Object.FindObjectOfType<GameModeDisplay>(), "ClickedAction");
+		Assert.Equal(PaneType.ChooseMap, menu.GetCurrentPaneType());
+		return menu.mapPane.scrollList.tf.GetChild(index).GetComponent<MapDisplay>();
+	}
+
+	static void SpendAll()
+	{
+		PlayerData.TrySpendingResources(new Price(PlayerData.Gold, PlayerData.Vip));
+	}
+
+	/// <summary>
+	/// A finished race with the player in the given place (1-based) among three racers.
+	/// </summary>
+	static RaceData Race(MapData map, int place, int checkpoints = 0)
+	{
+		CarParams car = new CarParams { displayName = "Car" };
+		RaceData race = new RaceData(map, new[] { new RacePlayerData("You", car), new RacePlayerData("AI1", car), new RacePlayerData("AI2", car) });
+		for (int k = 0, ai = 1; k < race.RacerCount; k++)
+		{
+			race.racerResults[k].racerID = k == place - 1 ? 0 : ai++;
+			race.racerResults[k].time = 60f + k;
+		}
+		race.racerResults[place - 1].otherGoalCount = checkpoints;
+		return race;
+	}
+
+	/// <summary>
+	/// Back from the race scene to the results, then Continue claims them.
+	/// </summary>
+	static ResultsPane FinishAndShowResults(MapData map, int place)
+	{
+		RaceData.current = Race(map, place);
+		Application.LoadLevelAsync("Menu");
+		EngineHost.StepSeconds(1f);
+		Assert.Equal(PaneType.Results, MenuControl.instance.GetCurrentPaneType());
+		return UnityEngine.Object.FindObjectOfType<ResultsPane>();
+	}
+
+	static string Saved(GameModeData mode)
+	{
+		return PlayerPrefs.GetString(mode.parent.id + "_" + mode.mode);
+	}
+
+	[Fact]
+	public void MapUnlocksForItsPriceAndIsRefusedWithout()
+	{
+		MenuControl menu = Start();
+		MapData map = Chapter.gameModes[0].maps[1];
+		map.isUnlocked = false;
+		map.prevTrophysToUnlock = 3;
+		map.costToUnlock = new Price(200, 0);
+		MapDisplay display = OpenMaps(menu, 1);
+		SpendAll();
+
+		Press(display, "ClickedAction");
+		InsufficientFundsPopup refused = UnityEngine.Object.FindObjectOfType<InsufficientFundsPopup>();
+		Assert.True(refused);
+		Assert.False(map.isUnlocked);
+		refused.Close();
+		EngineHost.Step();
+
+		PlayerData.AddReward(new Reward(250, 0, 0));
+		Press(display, "ClickedAction");
+		Press(UnityEngine.Object.FindObjectOfType<SpendPopup>(), "ConfirmAction");
+		Assert.True(map.isUnlocked);
+		Assert.Equal(50, PlayerData.Gold);
+		Assert.StartsWith("1.", Saved(map.parent).Split('|')[3]);
+		Assert.True(display.readyToRace.activeSelf);
+	}
+
+	[Fact]
+	public void CooldownIsSkippedForItsPrice()
+	{
+		MenuControl menu = Start();
+		MapData map = Chapter.gameModes[0].maps[0];
+		map.cooldownInMinutes = 30;
+		map.costToSkipDelay = Price.WithVip(5);
+		map.StartCooldown();
+		MapDisplay display = OpenMaps(menu, 0);
+		Assert.Equal("Skip Price", display.priceTypeDisplay.text);
+		PlayerData.AddReward(new Reward(0, 5, 0));
+		int vip = PlayerData.Vip;
+
+		Press(display, "ClickedAction");
+		Press(UnityEngine.Object.FindObjectOfType<SpendPopup>(), "ConfirmAction");
+		Assert.False(map.HasCooldown);
+		Assert.Equal(vip - 5, PlayerData.Vip);
+		Assert.Equal("0", Saved(map.parent).Split('|')[2].Split('.')[1]);
+	}
+
+	[Fact]
+	public void ResultsGiveTheGoalRewardOnceThenTheScaledRepeat()
+	{
+		Start();
+		MapData map = Array.Find(Chapter.gameModes[0].maps, m => m.raceType == RaceType.Classic);
+		Reward full = new Reward();
+		Reward repeat = new Reward();
+		foreach (Goal.GoalStep step in map.goal.steps)
+		{
+			full += step.reward;
+			repeat += step.reward * map.parent.completedRewardMultiplier;
+		}
+		int gold = PlayerData.Gold;
+
+		ResultsPane results = FinishAndShowResults(map, 1);
+		Assert.Equal(full.Gold.ToString(), results.rewardDisplay.goldDisplay.text);
+		Assert.True(results.congratsObject.activeSelf);
+		Press(results, "ContinueAction");
+		Assert.Equal(gold + full.Gold, PlayerData.Gold);
+		Assert.Equal(GoalTrophy.Gold, map.goal.GetTrophy());
+		Assert.Equal(PaneType.ChooseMap, MenuControl.instance.GetCurrentPaneType());
+		Assert.Null(RaceData.current);
+
+		results = FinishAndShowResults(map, 1);
+		Assert.Equal(repeat.Gold.ToString(), results.rewardDisplay.goldDisplay.text);
+		Press(results, "ContinueAction");
+		Assert.Equal(gold + full.Gold + repeat.Gold, PlayerData.Gold);
+		Assert.True(repeat.Gold < full.Gold);
+	}
+
+	[Fact]
+	public void AchievementsAreCompletedByRacesAndClaimedOnce()
+	{
+		string path = Path.Combine(Path.GetTempPath(), "progresstests-" + Guid.NewGuid().ToString("N"));
+		Start(path);
+		AchievementManager manager = DataManager.Instance.achievementManager;
+		int completedEvents = 0;
+		Action<AchievementID> count = id => completedEvents++;
+		AchievementManager.AchievementCompleted += count;
+		try
+		{
+			Press(FinishAndShowResults(Chapter.gameModes[0].maps[0], 1), "ContinueAction");
+		}
+		finally
+		{
+			AchievementManager.AchievementCompleted -= count;
+		}
+		Achievement[] done = Array.FindAll(manager.achievements, a => a.completed);
+		Assert.Equal(2, completedEvents);
+		Assert.Contains(done, a => a.id == AchievementID.FirstGoldTrophy);
+		Assert.Contains(done, a => a.id == AchievementID.FirstCleanRace);
+		Assert.True(manager.HasAnyUnclaimed());
+
+		MenuControl.instance.ShowPane(PaneType.Achievements, true);
+		EngineHost.StepSeconds(1f);
+		AchievementsPane pane = UnityEngine.Object.FindObjectOfType<AchievementsPane>();
+		Assert.True(pane.claimGroup.activeSelf);
+		Reward unclaimed = manager.GetTotalUnclaimedReward();
+		int gold = PlayerData.Gold;
+		Press(pane, "ClaimAllRewards");
+		Press(pane, "ClaimAllRewards");
+		Assert.Equal(gold + unclaimed.Gold, PlayerData.Gold);
+		Assert.False(pane.claimGroup.activeSelf);
+
+		Start(path);
+		manager = DataManager.Instance.achievementManager;
+		Assert.False(manager.HasAnyUnclaimed());
+		Assert.Equal(2, Array.FindAll(manager.achievements, a => a.completed && a.rewardClaimed).Length);
+	}
+
+	[Fact]
+	public void ModeUnlocksByLevelAndPreviousCompletion()
+	{
+		MenuControl menu = Start();
+		GameModeData mode = Chapter.gameModes[1];
+		mode.isUnlocked = false;
+		mode.levelToUnlock = PlayerData.Level + 1;
+		mode.previousCompletionToUnlock = 50;
+		Assert.False(mode.CanUnlock(PlayerData.Level));
+		Assert.False(mode.CanUnlock(PlayerData.Level + 1));
+
+		foreach (MapData map in Chapter.gameModes[0].maps)
+		{
+			map.goal.Load("111");
+		}
+		Chapter.Refresh();
+		Assert.Equal(100, Chapter.gameModes[0].percentComplete);
+		Assert.True(mode.CanUnlock(PlayerData.Level + 1));
+
+		mode.levelToUnlock = 0;
+		Press(Array.Find(menu.panes, p => p.type == PaneType.Main), "ShowSingleAction");
+		Assert.True(mode.isUnlocked);
+		Assert.False(mode.isNew);
+		Assert.False(mode.CanUnlock(PlayerData.Level));
+		Assert.Equal("1", Saved(mode).Split('|')[1]);
+		Assert.True(UnityEngine.Object.FindObjectOfType<Popup>());
+	}
+
+	[Fact]
+	public void ChapterUnlocksByLevelAndPreviousChapterCompletion()
+	{
+		Start();
+		ChapterDataManager chapters = DataManager.Instance.chapterDataManager;
+		ChapterData next = new GameObject("Chapter2").AddComponent<ChapterData>();
+		next.gameModes = new GameModeData[0];
+		next.unlockable = true;
+		next.levelToUnlock = PlayerData.Level;
+		next.percentPreviousToUnlock = 50;
+		chapters.chapters = new[] { Chapter, next };
+
+		Chapter.gameModes[0].maps[0].goal.Load("111");
+		chapters.Refresh();
+		Assert.InRange(Chapter.percentComplete, 1, 49);
+		Assert.False(next.isUnlocked);
+
+		foreach (GameModeData mode in new[] { Chapter.gameModes[0], Chapter.gameModes[1] })
+		{
+			foreach (MapData map in mode.maps)
+			{
+				map.goal.Load("111");
+			}
+		}
+		chapters.Refresh();
+		Assert.Equal(50, Chapter.percentComplete);
+		Assert.True(next.isUnlocked);
+
+		next.levelToUnlock = PlayerData.Level + 1;
+		chapters.Refresh();
+		Assert.False(next.isUnlocked);
+	}
+
+	[Fact]
+	public void GoalTrophiesFollowTheRaceType()
+	{
+		Start();
+		MapData[] maps = Chapter.gameModes.SelectMany(m => m.maps).ToArray();
+		Func<RaceType, MapData> find = type => Array.Find(maps, m => m.raceType == type);
+
+		Race(find(RaceType.Classic), 2).MarkRewardAsCollected();
+		Assert.Equal(GoalTrophy.Silver, find(RaceType.Classic).goal.GetTrophy());
+		Race(find(RaceType.Elimination), 3).MarkRewardAsCollected();
+		Assert.Equal(GoalTrophy.Bronze, find(RaceType.Elimination).goal.GetTrophy());
+		Race(find(RaceType.Destruction), 1).MarkRewardAsCollected();
+		Assert.Equal(GoalTrophy.Gold, find(RaceType.Destruction).goal.GetTrophy());
+
+		MapData duel = find(RaceType.Duel);
+		Assert.True(Race(duel, 2).GetTotalReward().IsEmpty());
+		Race(duel, 2).MarkRewardAsCollected();
+		Assert.Equal(GoalTrophy.None, duel.goal.GetTrophy());
+		Race(duel, 1).MarkRewardAsCollected();
+		Assert.Equal(GoalTrophy.Gold, duel.goal.GetTrophy());
+
+		MapData checkpoints = find(RaceType.Checkpoints);
+		Race(checkpoints, 1, checkpoints.goal.steps[1].value).MarkRewardAsCollected();
+		Assert.Equal(GoalTrophy.Silver, checkpoints.goal.GetTrophy());
+		Race(checkpoints, 1, checkpoints.goal.steps[0].value).MarkRewardAsCollected();
+		Assert.Equal(GoalTrophy.Gold, checkpoints.goal.GetTrophy());
+	}
+
+	[Fact]
+	public void MapStateSurvivesARestart()
+	{
+		string path = Path.Combine(Path.GetTempPath(), "progresstests-" + Guid.NewGuid().ToString("N"));
+		Start(path);
+		MapData map = Chapter.gameModes[0].maps[1];
+		map.cooldownInMinutes = 10;
+		map.Unlock();
+		map.CompleteGoal(map.goal.steps[1].value);
+		map.StartCooldown();
+		Assert.Matches(@"^1\.\d+\.011$", Saved(map.parent).Split('|')[3]);
+
+		Start(path);
+		map = Chapter.gameModes[0].maps[1];
+		Assert.True(map.isUnlocked);
+		Assert.True(map.HasCooldown);
+		Assert.InRange(map.CooldownSeconds, 590, 600);
+		Assert.Equal(GoalTrophy.Silver, map.goal.GetTrophy());
+		Assert.Equal(67, map.CompletionPercent);
+	}
+}

@@ -1,0 +1,304 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class RaceTests
+{
+	static MapData FindMap(RaceType type)
+	{
+		return DataManager.Instance.chapterDataManager.chapters.SelectMany(c => c.gameModes).SelectMany(m => m.maps).First(m => m.raceType == type);
+	}
+
+	/// <summary>
+	/// Loads the content, picks the first map of the type and loads the race scene.
+	/// </summary>
+	static void Boot(bool withMenu = false)
+	{
+		EngineHost.Reset(Path.Combine(Path.GetTempPath(), "race-" + Guid.NewGuid()));
+		if (withMenu)
+		{
+			MenuScene.Register();
+		}
+		RaceScene.Register();
+		BootScene.Boot();
+	}
+
+	static GameController SetUp(RaceType type, bool withMenu = false)
+	{
+		Boot(withMenu);
+		MenuControl.chosenMap = FindMap(type);
+		Application.LoadLevelAsync(RaceScene.SceneName);
+		EngineHost.Step(2);
+		return GameController.instance;
+	}
+
+	/// <summary>
+	/// Ends the pre-race cinematic as its animation event does, then waits out the countdown.
+	/// </summary>
+	static void Go(GameController game)
+	{
+		UnityEngine.Object.FindObjectOfType<CinematicCamera>().SendMessage("PreRaceCinematicFinished");
+		EngineHost.StepSeconds(game.countdownTime + 0.1f);
+	}
+
+	/// <summary>
+	/// Moves a car just past the route points, one per frame.
+	/// </summary>
+	static void Pass(Car car, int from, int count)
+	{
+		Transform[] points = GameController.instance.trackPaths.GetPoints();
+		for (int i = from; i < from + count; i++)
+		{
+			Transform point = points[i % points.Length];
+			car.transform.position = point.position + point.forward;
+			car.transform.rotation = point.rotation;
+			EngineHost.Step();
+		}
+	}
+
+	static Collision Hit(Car car, Collider other, Vector3 point, Vector3 normal, Vector3 relativeVelocity)
+	{
+		ContactPoint contact = new ContactPoint { point = point, normal = normal, thisCollider = car.GetComponent<Drivetrain>().myCollider, otherCollider = other };
+		return new Collision { contacts = new ContactPoint[] { contact }, relativeVelocity = relativeVelocity };
+	}
+
+	[Fact]
+	public void RaceFromPickedMapAndCarStartsAfterCountdownWithEveryControllerOn()
+	{
+		Boot(true);
+		CarData carData = DataManager.Instance.carDataManager.LastChosen;
+		MapData map = FindMap(RaceType.Classic);
+		int fuel = carData.currentHitPointsForPlayer;
+		MenuControl.instance.MapPicked(map);
+		EngineHost.Step(2);
+
+		GameController game = GameController.instance;
+		Assert.Equal(map.mapAIData.aiCars.Length + 1, game.cars.Length);
+		Assert.Equal(fuel - map.energyCost, carData.currentHitPointsForPlayer);
+		Assert.IsType<MobileCarController>(game.cars[0].GetComponent<CarController>());
+		Assert.IsType<AICarController>(game.cars[1].GetComponent<CarController>());
+		Assert.All(game.cars, c => Assert.False(c.GetComponent<CarController>().enabled));
+
+		UnityEngine.Object.FindObjectOfType<CinematicCamera>().SendMessage("PreRaceCinematicFinished");
+		EngineHost.StepSeconds(game.countdownTime - 0.2f);
+		Assert.False(game.cars[0].GetComponent<CarController>().enabled);
+		EngineHost.StepSeconds(0.3f);
+		Assert.All(game.cars, c => Assert.True(c.GetComponent<CarController>().enabled));
+		Assert.Equal(game.cars.Length, RaceData.current.RacerCount);
+	}
+
+	[Fact]
+	public void PlayerCarAcceleratesToItsLimitTurnsAndStopsUnderBrake()
+	{
+		GameController game = SetUp(RaceType.Classic);
+		Go(game);
+		Car player = game.cars[0];
+		Drivetrain dt = player.GetComponent<Drivetrain>();
+
+		EngineHost.StepSeconds(8f);
+		Assert.InRange(dt.velo, 0.9f * dt.speedLimit, 1.01f * dt.speedLimit);
+
+		float heading = player.transform.eulerAngles.y;
+		EngineHost.Acceleration = new Vector3(0.2f, 0f, 0f);
+		EngineHost.StepSeconds(1f);
+		Assert.InRange(Mathf.Repeat(player.transform.eulerAngles.y - heading, 360f), 10f, 180f);
+
+		EngineHost.Acceleration = Vector3.zero;
+		EngineHost.PointerDown(game.controlButtons.brakeButton.gameObject);
+		EngineHost.StepSeconds(3f);
+		Assert.True(dt.velo < 5f);
+	}
+
+	[Fact]
+	public void NitroRaisesTheSpeedAndEmptiesItsTanks()
+	{
+		GameController game = SetUp(RaceType.Classic);
+		Go(game);
+		Drivetrain dt = game.cars[0].GetComponent<Drivetrain>();
+		Nitro nitro = game.cars[0].GetComponent<Nitro>();
+		EngineHost.StepSeconds(8f);
+		float speed = dt.velo;
+
+		game.controlButtons.SendMessage("ToggleNitroAction");
+		EngineHost.StepSeconds(2f);
+		Assert.True(nitro.on);
+		Assert.True(dt.velo > speed + 1f);
+		Assert.True(EngineHost.StepUntil(() => !nitro.on, 30 * 30));
+		Assert.False(nitro.CanFire());
+		Assert.Equal(0f, nitro.FillPercent);
+	}
+
+	[Fact]
+	public void AICarMakesProgressAlongThePath()
+	{
+		GameController game = SetUp(RaceType.Classic);
+		Go(game);
+		EngineHost.StepSeconds(8f);
+		Assert.True(TrackController.instance.GetRacerProgress(1) > 0.2f);
+	}
+
+	[Fact]
+	public void WallHitCostsDamageAndSpeed()
+	{
+		GameController game = SetUp(RaceType.Classic);
+		Go(game);
+		Car player = game.cars[0];
+		Drivetrain dt = player.GetComponent<Drivetrain>();
+		// Straight at the wall beside the grid, at speed 20.
+		player.transform.position = new Vector3(4f, 0f, -5f);
+		player.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+		player.rigidbody.velocity = new Vector3(20f, 0f, 0f);
+		EngineHost.Collide(player.gameObject, Hit(player, RaceScene.wall, new Vector3(5.5f, 0.5f, -5f), Vector3.left, new Vector3(20f, 0f, 0f)));
+
+		Assert.Equal(player.maxHitPoints - 2, player.hitPoints);
+		Assert.InRange(player.rigidbody.velocity.magnitude, 9f, 11f);
+		Assert.True(RaceData.current.playerReceivedAnyDamage);
+	}
+
+	[Fact]
+	public void CarHitDamagesAnAICarOnlyAfterContact()
+	{
+		GameController game = SetUp(RaceType.Classic);
+		Go(game);
+		Car ai = game.cars[1];
+		ai.HitReceived(1, Car.DamageSource.Track);
+		Assert.Equal(ai.maxHitPoints, ai.hitPoints);
+
+		// A side hit on the right at speed 30 costs 2.
+		Vector3 side = ai.transform.TransformPoint(new Vector3(1f, 0.5f, 0f));
+		EngineHost.Collide(ai.gameObject, Hit(ai, game.cars[0].GetComponent<Drivetrain>().myCollider, side, -ai.transform.right, new Vector3(30f, 0f, 0f)));
+		Assert.Equal(ai.maxHitPoints - 2, ai.hitPoints);
+	}
+
+	[Fact]
+	public void DriftStartsAboveTheThreshold()
+	{
+		GameController game = SetUp(RaceType.Classic);
+		Go(game);
+		Drivetrain dt = game.cars[0].GetComponent<Drivetrain>();
+		CarController controller = game.cars[0].GetComponent<CarController>();
+		float threshold = DataManager.Instance.carDataManager.LastChosen.dtData.driftThreshold;
+
+		EngineHost.Acceleration = new Vector3(0.05f, 0f, 0f);
+		EngineHost.StepSeconds(0.2f);
+		Assert.True(controller.steer > 0f && controller.steer < threshold);
+		Assert.False(dt.isDrifting);
+
+		EngineHost.Acceleration = new Vector3(1f, 0f, 0f);
+		EngineHost.StepSeconds(0.2f);
+		Assert.True(controller.steer > threshold);
+		Assert.True(dt.isDrifting);
+	}
+
+	[Fact]
+	public void FlippedCarIsResetOnTheRoute()
+	{
+		GameController game = SetUp(RaceType.Classic);
+		Go(game);
+		Car player = game.cars[0];
+		Pass(player, 0, 2);
+		player.transform.position += Vector3.up * 2f;
+		player.transform.rotation = Quaternion.Euler(0f, 0f, 180f);
+
+		EngineHost.StepSeconds(1.5f);
+		Assert.Null(player.GetComponent<AfterRestartCheck>());
+		Assert.True(EngineHost.StepUntil(() => player.GetComponent<AfterRestartCheck>() != null, 30));
+
+		Transform point = TrackController.instance.GetLastPoint(0);
+		Assert.True(Vector3.Distance(point.position, player.transform.position) < 3f);
+		Assert.True(player.transform.up.y > 0.99f);
+		Assert.Equal(31, player.GetComponentInChildren<MeshCollider>().gameObject.layer);
+	}
+
+	[Fact]
+	public void ClassicRaceOfTwoLapsFinishesWithThePlayersPlaceAndTime()
+	{
+		GameController game = SetUp(RaceType.Classic);
+		MenuControl.chosenMap.laps = 2;
+		bool finished = false;
+		GameController.RaceFinishedEvent += () => finished = true;
+		Go(game);
+		Car player = game.cars[0];
+
+		Pass(player, 0, RaceScene.PointCount + 1);
+		Assert.False(finished);
+		Pass(player, 1, RaceScene.PointCount);
+
+		Assert.True(finished);
+		Assert.True(RaceData.IsCurrentFinished());
+		Assert.Equal(0, RaceData.current.GetPlayerResultIndex());
+		Assert.InRange(RaceData.current.racerResults[0].time, 0.5f, 2f);
+		Assert.True(player.GetComponent<Drivetrain>().forcedStop);
+	}
+
+	[Fact]
+	public void CheckpointRaceCountsPassedCheckpointsAndEndsOnAMissedTimeout()
+	{
+		GameController game = SetUp(RaceType.Checkpoints);
+		Go(game);
+		Car player = game.cars[0];
+		CheckpointSet set = UnityEngine.Object.FindObjectOfType<CheckpointSet>();
+
+		Pass(player, 0, 1);
+		Assert.Equal("1/" + set.Count, game.checkpointDisplay.display.text);
+		Pass(player, 1, 3);
+		Assert.Equal("2/" + set.Count, game.checkpointDisplay.display.text);
+		Assert.False(RaceData.IsCurrentFinished());
+
+		EngineHost.StepSeconds(MenuControl.chosenMap.checkpointTimeout + 0.5f);
+		Assert.True(RaceData.IsCurrentFinished());
+		Assert.Equal(2, RaceData.current.racerResults[0].otherGoalCount);
+		Assert.Equal("Miss!", UnityEngine.Object.FindObjectOfType<CheckpointNotification>().display.text);
+	}
+
+	[Fact]
+	public void EliminationStepRemovesTheLastRacer()
+	{
+		GameController game = SetUp(RaceType.Elimination);
+		game.eliminationControl.stepTime = 2;
+		Go(game);
+		Pass(game.cars[0], 0, 3);
+		int last = TrackController.instance.GetLastRacer();
+		Assert.NotEqual(0, last);
+
+		EngineHost.StepSeconds(2.1f);
+
+		Assert.Equal(last, TrackController.instance.GetStandings().Last());
+		Assert.True(game.cars[last].GetComponent<Drivetrain>().forcedStop);
+		Assert.False(game.eliminationControl.progressBar.racerIndicators[last].gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void DestructionHitDestroysACar()
+	{
+		GameController game = SetUp(RaceType.Destruction);
+		Go(game);
+		Car ai = game.cars[1];
+		ai.hitPoints = 2;
+		Vector3 side = ai.transform.TransformPoint(new Vector3(1f, 0.5f, 0f));
+		EngineHost.Collide(ai.gameObject, Hit(ai, game.cars[0].GetComponent<Drivetrain>().myCollider, side, -ai.transform.right, new Vector3(30f, 0f, 0f)));
+
+		Assert.Equal(0, ai.hitPoints);
+		Assert.True(ai.GetComponent<Drivetrain>().forcedStop);
+		Assert.Equal(1, TrackController.instance.GetStandings().Last());
+	}
+
+	[Fact]
+	public void FinishedRaceShowsItsRewardInTheResults()
+	{
+		GameController game = SetUp(RaceType.Classic, true);
+		Go(game);
+		MapData map = MenuControl.chosenMap;
+		Pass(game.cars[0], 0, RaceScene.PointCount * map.laps + 1);
+		Assert.True(RaceData.IsCurrentFinished());
+
+		EngineHost.StepSeconds(game.resultsDelay + 1f);
+
+		ResultsPane results = UnityEngine.Object.FindObjectOfType<ResultsPane>();
+		Assert.True(results.gameObject.activeInHierarchy);
+		Reward reward = map.GetGoalReward(1);
+		Assert.Equal(reward.Gold.ToString(), results.rewardDisplay.goldDisplay.text);
+	}
+}

@@ -1,0 +1,316 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using MIVEFEN.Rater.Controller;
+using UnityEngine;
+using Xunit;
+
+public class StoreTests
+{
+	static string dataPath;
+
+	static Swrve.SwrveSDK Sdk
+	{
+		get { return SwrveComponent.Instance.SDK; }
+	}
+
+	/// <summary>
+	/// The real boot, into the menu unless told otherwise; the offer popup a menu start may show is
+	/// closed unless kept.
+	/// </summary>
+	static MenuControl StartGame(string path = null, bool keepPopups = false, bool menu = true)
+	{
+		dataPath = path ?? Path.Combine(Path.GetTempPath(), "storetests-" + Guid.NewGuid().ToString("N"));
+		EngineHost.Reset(dataPath);
+		if (menu)
+		{
+			MenuScene.Register();
+		}
+		Assert.True(BootScene.Boot());
+		EngineHost.StepSeconds(1f);
+		foreach (Popup popup in keepPopups ? new Popup[0] : UnityEngine.Object.FindObjectsOfType<Popup>())
+		{
+			popup.Close();
+		}
+		EngineHost.Step();
+		return MenuControl.instance;
+	}
+
+	static Pane Pane(MenuControl menu, PaneType type)
+	{
+		return Array.Find(menu.panes, p => p.type == type);
+	}
+
+	/// <summary>
+	/// The app going to or coming back from the background, as the engine tells it.
+	/// </summary>
+	static void Pause(MonoBehaviour target, bool paused)
+	{
+		target.GetType().GetMethod("OnApplicationPause", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { paused });
+	}
+
+	static void PressOn(Component root, string method)
+	{
+		MenuScene.Press(MenuScene.Button(root, method));
+		EngineHost.Step();
+	}
+
+	[Fact]
+	public void ShopPurchaseRefusedGrantsNothingApprovedGrantsTheItemsCurrency()
+	{
+		MenuControl menu = StartGame();
+		PressOn(Pane(menu, PaneType.Main), "ShowShopAction");
+		EngineHost.StepSeconds(1f);
+		ShopPane shop = (ShopPane)Pane(menu, PaneType.Shop);
+		ShopDisplay pile = Array.Find(shop.displays, d => d.id == "gold_small");
+		Assert.Equal("Buy $0.99", pile.priceDisplay.text);
+		int gold = PlayerData.Gold;
+
+		PressOn(pile, "ClickedAction");
+		Assert.Equal(gold, PlayerData.Gold);
+		Assert.False(shop.purchasedWindow.IsActive());
+		Assert.Empty(Sdk.IapPurchases);
+
+		Unibiller.ApproveNextPurchase();
+		PressOn(pile, "ClickedAction");
+		Assert.Equal(gold + 5000, PlayerData.Gold);
+		Assert.True(shop.purchasedWindow.IsActive());
+		Assert.Equal("Pile of Gold", shop.purchasedWindow.nameDisplay.text);
+		var iap = Assert.Single(Sdk.IapPurchases);
+		Assert.Equal("Inap.Pile of Gold.soft5000.hard0.no_ads0", iap.productId);
+		Assert.Equal("5000", iap.rewards["soft"]["amount"]);
+		Assert.Equal(0.99, iap.price, 3);
+
+		// The video item goes to the ads, which have no fill.
+		int vip = PlayerData.Vip;
+		PressOn(Array.Find(shop.displays, d => d.IsVideo), "ClickedAction");
+		Assert.Equal(vip, PlayerData.Vip);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<Popup>());
+	}
+
+	[Fact]
+	public void InsufficientFundsBuysTheBestItemAndEachTryIsReportedWithItsBucket()
+	{
+		StartGame();
+		int vip = PlayerData.Vip;
+		for (int tries = 1; tries <= 3; tries++)
+		{
+			PopupManager.CreateInsufficientFundsPopup(new Price(0, vip + 500), "tier.expert.unlock_vip.not_enough");
+			PressOn(UnityEngine.Object.FindObjectOfType<InsufficientFundsPopup>(), "ConfirmAction");
+		}
+		var failed = Sdk.NamedEvents.Where(e => e.name == "tier.expert.unlock_vip.not_enough.purchase_failed").ToList();
+		Assert.Equal(new[] { "1-2", "1-2", "3-5" }, failed.Select(e => e.payload["PurchaseFailedAmount"]));
+		Assert.Equal(3, Sdk.NamedEvents.Count(e => e.name == "tier.expert.unlock_vip.not_enough.tap_buy"));
+		Assert.Equal(vip, PlayerData.Vip);
+
+		Unibiller.ApproveNextPurchase();
+		PopupManager.CreateInsufficientFundsPopup(new Price(0, vip + 500), "tier.expert.unlock_vip.not_enough");
+		PressOn(UnityEngine.Object.FindObjectOfType<InsufficientFundsPopup>(), "ConfirmAction");
+		Assert.Equal(vip + 20, PlayerData.Vip);
+		var success = Sdk.NamedEvents.Last(e => e.name.EndsWith(".purchase_success"));
+		Assert.Equal("tier.expert.unlock_vip.not_enough.purchase_success", success.name);
+		Assert.Equal("vip_small", success.payload["purchase_ID"]);
+		Assert.Null(StoreManager.CurrencyEventOverride);
+	}
+
+	[Fact]
+	public void PromoPackOfferedBoughtWithApprovalAndAnExpiredOneCleared()
+	{
+		MenuControl menu = StartGame(keepPopups: true);
+		PromoPackManager promo = DataManager.Instance.promoPackManager;
+		Assert.Equal("starter", promo.CurrentPack.id);
+		// Going to the background asks for a reminder three hours before the 48 hour offer ends.
+		Notifications.Scheduled.Clear();
+		Pause(promo, true);
+		var reminder = Assert.Single(Notifications.Scheduled);
+		Assert.InRange((reminder.time - DateTime.Now).TotalHours, 44.9, 45.0);
+		CarData car = DataManager.Instance.carDataManager.Find("c2");
+		Assert.False(car.IsOwned);
+		int gold = PlayerData.Gold;
+		int vip = PlayerData.Vip;
+
+		Unibiller.ApproveNextPurchase();
+		PressOn(UnityEngine.Object.FindObjectOfType<Popup>(), "ConfirmAction");
+		Assert.Equal(gold + 10000, PlayerData.Gold);
+		Assert.Equal(vip + 50, PlayerData.Vip);
+		Assert.True(car.IsOwned);
+		Assert.False(promo.IsPromoOngoing);
+		// The starter pack gives no infinite energy: the tank still empties.
+		car.AddHitpoints(-1);
+		Assert.Equal(car.hitPoints.CurrentValue - 1, car.RemainingPlayerHitpoints);
+		Assert.Equal("|||1", PlayerPrefs.GetString("PromoPacks"));
+
+		PlayerPrefs.SetString("PromoPacks", "buggy_pack|buggy_pack|" + DateTime.Now.AddMinutes(-1).Ticks + "|1");
+		promo.Load();
+		Assert.Equal("buggy_pack", promo.CurrentPack.id);
+		Assert.Equal(0, promo.SecondsToEnd);
+		MainPane main = (MainPane)Pane(menu, PaneType.Main);
+		main.promoDisplay.Refresh();
+		Assert.False(main.promoDisplay.gameObject.activeSelf);
+		Pause(promo, false);
+		Assert.False(promo.IsPromoOngoing);
+	}
+
+	[Fact]
+	public void RaterShownOnItsTriggerAndNotAgainAfterAnAnswer()
+	{
+		AppRaterController.Triggers.Clear();
+		AppRaterController.Triggers["show_apprater_1"] = new RaterTrigger { sessions = 1, games = SessionInfo.GameCounter + 1 };
+		StartGame();
+		StandardRater.TryShowing(0);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<RaterPopup>());
+
+		SessionInfo.AddGameCount();
+		StandardRater.TryShowing(0);
+		RaterPopup popup = UnityEngine.Object.FindObjectOfType<RaterPopup>();
+		PressOn(popup, "HighAction");
+		Assert.False(popup);
+		Assert.Equal(new[] { "high" }, StandardRater.Instance.Answers);
+
+		StartGame(dataPath);
+		StandardRater.TryShowing(0);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<RaterPopup>());
+	}
+
+	[Fact]
+	public void DeepLinkGivesCurrencyAndACarUpgrade()
+	{
+		StartGame();
+		Assert.IsType<SwrvePushNotifListener>(Sdk.PushNotificationListener);
+		int gold = PlayerData.Gold;
+		int vip = PlayerData.Vip;
+		Sdk.GlobalCustomButtonListener.OnAction("swrve://?gift_currency_soft=150&gift_currency_hard=3");
+		Assert.Equal(gold + 150, PlayerData.Gold);
+		Assert.Equal(vip + 3, PlayerData.Vip);
+		Assert.Contains(("soft", 150.0), Sdk.CurrenciesGiven);
+		Assert.Contains(("hard", 3.0), Sdk.CurrenciesGiven);
+
+		CarData car = DataManager.Instance.carDataManager.Find("c1");
+		Sdk.GlobalCustomButtonListener.OnAction("swrve://?gift_item=" + SwrveReporter.GetCarEventName(car) + "Speed2");
+		Assert.Equal(2, car.dtData.maxSpeed.currLevel);
+	}
+
+	[Fact]
+	public void DeepLinkActionsEachDoTheirPart()
+	{
+		StartGame();
+		Swrve.Messaging.ISwrveCustomButtonListener listener = Sdk.GlobalCustomButtonListener;
+		CarData buggy = DataManager.Instance.carDataManager.Find("c3");
+		string buggyName = SwrveReporter.GetCarEventName(buggy);
+		GameModeData expert = DataManager.Instance.chapterDataManager.Default.FindMode(m => m.mode == GameMode.Expert);
+		Assert.False(expert.isUnlocked);
+
+		listener.OnAction("swrve://?gift_item=UnlockExpert");
+		listener.OnAction("swrve://?gift_item=" + buggyName);
+		listener.OnAction("swrve://?gift_item=" + buggyName + "all_upgrades");
+		listener.OnAction("swrve://?event=campaign.opened");
+		listener.OnAction("swrve://?remove_special_offer=true");
+		Assert.True(expert.isUnlocked);
+		Assert.True(buggy.IsOwned);
+		Assert.True(buggy.IsFullyUpgraded());
+		Assert.Contains(Sdk.NamedEvents, e => e.name == "campaign.opened");
+		Assert.True(DataManager.Instance.promoPackManager.IsSuppressed);
+
+		buggy.AddHitpoints(-1);
+		listener.OnAction("swrve://?refill_fuel=" + buggyName);
+		Assert.True(buggy.HasRepairDelay());
+
+		// No video fill: the campaign's reward waits for a video that never comes.
+		int vip = PlayerData.Vip;
+		listener.OnAction("swrve://?show_ad&currency_hard=5&event_successful_ad_shown=campaign.video");
+		Assert.Equal(5, InstantVideo.RewardOverride.Vip);
+		Assert.Equal(vip, PlayerData.Vip);
+	}
+
+	[Fact]
+	public void RestoreFindsNothingAndFreesTheStore()
+	{
+		MenuControl menu = StartGame();
+		int gold = PlayerData.Gold;
+		PressOn(Pane(menu, PaneType.Main), "Restore");
+		Assert.False(StoreManager.IsLocked);
+		Assert.Equal(gold, PlayerData.Gold);
+	}
+
+	[Fact]
+	public void DeepLinkCarPurchaseGrantsTheCarItsBonusAndRemovesAdsAsTheIapSheetSays()
+	{
+		StartGame();
+		CarData buggy = DataManager.Instance.carDataManager.Find("c3");
+		int gold = PlayerData.Gold;
+		Unibiller.ApproveNextPurchase();
+		Sdk.GlobalCustomButtonListener.OnAction("swrve://?purchase_id=car_buggy&currency_soft=500&event_iap_successful=campaign.buggy");
+		Assert.True(buggy.IsOwned);
+		Assert.Equal(gold + 500, PlayerData.Gold);
+		Assert.Contains(Sdk.NamedEvents, e => e.name == "campaign.buggy");
+		Assert.Contains(Sdk.NamedEvents, e => e.name == "purchase.carc3.money.purchase_success");
+		Assert.False(AdManager.Instance.AdsEnabled);
+		Assert.True(StoreManager.AdditionalPurchaseReward.IsEmpty());
+	}
+
+	[Fact]
+	public void PromoEligibilityFollowsTheRequirementsAndOffersTheStarterPackFirst()
+	{
+		StartGame(menu: false);
+		PromoPackManager promo = DataManager.Instance.promoPackManager;
+		Assert.Equal(1, SessionInfo.Session);
+		PromoPackReq req = promo.GetCurrentReq();
+		Assert.Same(promo.reqs[0], req);
+		Assert.True(promo.CanShowAnyNewPromoPack());
+		Assert.Equal("starter", promo.GetFirstValidPackData().id);
+
+		req.minimumGames = SessionInfo.GameCounter + 1;
+		Assert.False(promo.CanShowAnyNewPromoPack());
+		req.minimumGames = SessionInfo.GameCounter;
+		promo.AddAskAttempt();
+		Assert.False(promo.IsReqSatisfied(req));
+
+		// Once the starter car is owned, the car pack comes once its race is reached.
+		DataManager.Instance.carDataManager.Find("c2").Buy();
+		PromoPackData carPack = promo.GetPackData("buggy_pack");
+		int highestRace = DataManager.Instance.chapterDataManager.chapters[0].GetHighestPromoOrder();
+		carPack.minimumRace = highestRace + 1;
+		Assert.Null(promo.GetFirstValidPackData());
+		carPack.minimumRace = highestRace;
+		Assert.Equal("buggy_pack", promo.GetFirstValidPackData().id);
+
+		promo.StartNewPack();
+		Assert.False(promo.CanShowAnyNewPromoPack());
+		Assert.Null(promo.GetFirstValidPackData());
+	}
+
+	[Fact]
+	public void IapKindsFollowTheSheets()
+	{
+		StartGame(menu: false);
+		Func<string, bool>[] kinds = { StoreManager.IsCurrencyIAP, StoreManager.IsCarPurchaseIAP, StoreManager.IsCarUpgradeIAP,
+			StoreManager.IsModeUnlockIAP, StoreManager.IsPackIAP };
+		string[] ids = { "vip_big", "car_muscle", "upgrade_buggy", "unlock_master", "pack_starter" };
+		for (int k = 0; k < kinds.Length; k++)
+		{
+			for (int i = 0; i < ids.Length; i++)
+			{
+				Assert.Equal(i == k, kinds[k](ids[i]));
+			}
+			Assert.False(kinds[k]("no_such_iap"));
+		}
+	}
+
+	[Fact]
+	public void BucketsPutValuesInTheirRanges()
+	{
+		Assert.Equal(string.Empty, SwrveBuckets.GetIAPTimesBucketValue(0));
+		Assert.Equal("1-2", SwrveBuckets.GetIAPTimesBucketValue(2));
+		Assert.Equal("6-10", SwrveBuckets.GetIAPTimesBucketValue(7));
+		Assert.Equal("10-Inf", SwrveBuckets.GetIAPTimesBucketValue(500));
+		Assert.Equal("6-10", SwrveBuckets.GetInstantVideoBucketValue(10));
+		Assert.Equal("11-Inf", SwrveBuckets.GetInstantVideoBucketValue(11));
+		Assert.Equal("MinusInf--15", SwrveBuckets.GetTimeDiffBucketValue(-40));
+		Assert.Equal("-4--3", SwrveBuckets.GetTimeDiffBucketValue(-3));
+		Assert.Equal("15-Inf", SwrveBuckets.GetTimeDiffBucketValue(40));
+		Assert.Equal("-200--101", SwrveBuckets.GetPowerBucketValue(-150));
+		Assert.Equal("101-200", SwrveBuckets.GetPowerBucketValue(150));
+		Assert.Equal(string.Empty, SwrveBuckets.GetPowerBucketValue(5000));
+	}
+}
