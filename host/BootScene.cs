@@ -128,7 +128,7 @@ public static class BootScene
 
 	/// <summary>
 	/// Registers the prefabs boot spawns and forgets what an earlier run in this process left in
-	/// the game's statics, as a new app start would.
+	/// the game's statics.
 	/// </summary>
 	static void Register()
 	{
@@ -139,6 +139,10 @@ public static class BootScene
 		EngineHost.RegisterPrefab("Prefabs/SpriteManager", BuildSpriteManager);
 	}
 
+	/// <summary>
+	/// What a new process would start without: subscribers of static events, the counted session,
+	/// the initialized data and the escape listener.
+	/// </summary>
 	static void ResetStatics()
 	{
 		foreach (Type type in typeof(Loader).Assembly.GetTypes())
@@ -159,6 +163,7 @@ public static class BootScene
 		typeof(SessionInfo).GetField("sessionIncremented", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 		EscapeButtonListener.created = false;
 		EscapeButtonHandler.Clear();
+		MenuControl.inputEnabled = true;
 		barProgress.Clear();
 	}
 
@@ -272,7 +277,6 @@ public static class BootScene
 			data.achievementManager.achievements[i] = achievement;
 		}
 
-		data.shopDataManager = Child("ShopDataManager", root).AddComponent<ShopDataManager>();
 		data.shopDataManager = Child("ShopDataManager", root).AddComponent<ShopDataManager>();
 		data.promoPackManager = Child("PromoPackManager", root).AddComponent<PromoPackManager>();
 		data.promoPackManager.reqs = new[] { new PromoPackReq(), new PromoPackReq() };

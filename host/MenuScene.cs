@@ -66,6 +66,7 @@ public static class MenuScene
 		AchievementsButton achievs = Make<AchievementsButton>("AchievementsButton", main.transform);
 		achievs.control = main;
 		achievs.methodToCall = "ShowAchievsAction";
+		Make<PlayIntro>("Trailer", main.transform);
 
 		ShopPane shop = Make<ShopPane>("ShopPane", root.transform);
 		Hidden(shop.purchasedWindow.gameObject);
@@ -140,16 +141,12 @@ public static class MenuScene
 
 		control.panes = new Pane[] { main, shop, options, garage, control.mapPane, control.rewardsPane, achievements, results,
 			modes, control.carDetailsPane };
-		SetType(main, PaneType.Main);
-		SetType(shop, PaneType.Shop);
-		SetType(options, PaneType.Options);
-		SetType(garage, PaneType.Garage);
-		SetType(control.mapPane, PaneType.ChooseMap);
-		SetType(control.rewardsPane, PaneType.Rewards);
-		SetType(achievements, PaneType.Achievements);
-		SetType(results, PaneType.Results);
-		SetType(modes, PaneType.ChooseMode);
-		SetType(control.carDetailsPane, PaneType.CarDetails);
+		PaneType[] types = { PaneType.Main, PaneType.Shop, PaneType.Options, PaneType.Garage, PaneType.ChooseMap, PaneType.Rewards,
+			PaneType.Achievements, PaneType.Results, PaneType.ChooseMode, PaneType.CarDetails };
+		for (int i = 0; i < types.Length; i++)
+		{
+			control.panes[i].type = types[i];
+		}
 
 		root.SetActive(true);
 		return control;
@@ -170,11 +167,6 @@ public static class MenuScene
 	public static MenuButton Button(Component root, string method)
 	{
 		return Array.Find(root.GetComponentsInChildren<MenuButton>(true), b => b.methodToCall == method);
-	}
-
-	static void SetType(Pane pane, PaneType type)
-	{
-		pane.type = type;
 	}
 
 	static void OptionsBar(OptionsPane pane, OptionsBarType type, float startValue, float endValue)

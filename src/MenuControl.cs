@@ -52,18 +52,38 @@ public class MenuControl : MonoBehaviour, IEscapeBackable
 		else
 		{
 			ShowPane(PaneType.Main, false);
-			ShowPromo(true);
 		}
 
-		// On the first start the loader registers the menu once it hides.
-		if (!Loader.IsVisible)
+		// On the first start the loader registers the menu once it hides, and an offer waits for
+		// that so it is not stacked below the menu for the escape button.
+		if (Loader.IsVisible)
+		{
+			Loader.LoaderHidden += LoaderHidden;
+		}
+		else
 		{
 			EscapeButtonHandler.Register(this);
+			OfferPromo();
+		}
+	}
+
+	void LoaderHidden()
+	{
+		Loader.LoaderHidden -= LoaderHidden;
+		OfferPromo();
+	}
+
+	void OfferPromo()
+	{
+		if (currentPane.type == PaneType.Main)
+		{
+			ShowPromo(true);
 		}
 	}
 
 	void OnDestroy()
 	{
+		Loader.LoaderHidden -= LoaderHidden;
 		EscapeButtonHandler.Deregister(this);
 		foreach (Pane pane in panes)
 		{

@@ -39,7 +39,7 @@ public class Roller : Touchable
 
 	public virtual void Init()
 	{
-		dragged = false;
+		MoveToStart();
 	}
 
 	public override void OnTouchDown()

@@ -10,10 +10,10 @@ public class Skidmarks : MonoBehaviour
 	public float width;
 	public int maxMarks = 128;
 
-	public Vector3[] positions;
-	public Vector3[] normals;
-	public float[] intensities;
-	public int[] previous;
+	private Vector3[] positions;
+	private Vector3[] normals;
+	private float[] intensities;
+	private int[] previous;
 
 	private int next;
 

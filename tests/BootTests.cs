@@ -154,7 +154,7 @@ public class BootTests : IDisposable
 	}
 
 	[Fact]
-	public void ANewerVersionReplacesTheStoredOneAndAnOlderIsRefused()
+	public void ANewerVersionOrOtherVariationReplacesTheStoredOneAndAnOlderIsRefused()
 	{
 		Assert.True(BootScene.Boot());
 
@@ -162,12 +162,19 @@ public class BootTests : IDisposable
 		Assert.Equal("Main version [1.1.0] is better than [1.0.9]", Error);
 		Assert.Equal("1.1.0", Data.MainVersion.ToString());
 
-		Restart(Serve("newer", (name, text) => name == "shop.tsv" ? text.Replace("5000\t0\t0\t0", "6000\t0\t0\t0") : text), "1.2.0");
+		Restart(Serve("newer", (name, text) => name == "shop.tsv" ? text.Replace("5000\t0\t0\t0", "6000\t0\t0\t0") : text), "1.2.3");
 		Assert.True(string.IsNullOrEmpty(Error));
-		Assert.Equal("1.2.0", Data.MainVersion.ToString());
+		Assert.Equal("1.2.3", Data.MainVersion.ToString());
 		Assert.Equal(6000, Data.shopDataManager.GetData("gold_small").softReward);
 		Assert.False(Directory.Exists(Path.Combine(device, "Content", "1.1.0")));
 		Assert.Equal("", PlayerPrefs.GetString("Key1.1.0"));
+
+		// Another variation of the same content counts as better even when lower: a rollback.
+		Restart(Serve("variation", (name, text) => text), "1.2.1");
+		Assert.True(string.IsNullOrEmpty(Error));
+		Assert.Equal("1.2.1", Data.MainVersion.ToString());
+		Assert.Equal(5000, Data.shopDataManager.GetData("gold_small").softReward);
+		Assert.False(Directory.Exists(Path.Combine(device, "Content", "1.2.3")));
 	}
 
 	[Fact]

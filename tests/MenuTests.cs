@@ -165,4 +165,28 @@ public class MenuTests
 		EngineHost.StepSeconds(1f);
 		Assert.Equal(PaneType.Options, menu.GetCurrentPaneType());
 	}
+
+	[Fact]
+	public void DraggingAListMovesItWithoutPressingTheCardUnderThePointer()
+	{
+		MenuControl menu = StartMenu();
+		MenuScene.Press(MenuScene.Button(Pane(menu, PaneType.Main), "ShowGarageAction"));
+		EngineHost.StepSeconds(1f);
+		GaragePane garage = (GaragePane)Pane(menu, PaneType.Garage);
+		MenuButton card = MenuScene.Button(garage.carDisplays[0], "PressedAction");
+		float x = garage.scrollList.tf.localPosition.x;
+
+		EngineHost.MousePosition = new Vector3(Screen.width * 0.8f, Screen.height * 0.5f, 0f);
+		EngineHost.PointerDown(card.gameObject);
+		EngineHost.PointerDrag(card.gameObject, new Vector3(Screen.width * 0.2f, Screen.height * 0.5f, 0f));
+		EngineHost.PointerUp(card.gameObject);
+		EngineHost.StepSeconds(1f);
+		Assert.Equal(garage.scrollList.end, garage.scrollList.tf.localPosition.x, 4);
+		Assert.True(garage.scrollList.end < x);
+		Assert.Equal(PaneType.Garage, menu.GetCurrentPaneType());
+
+		MenuScene.Press(card);
+		EngineHost.StepSeconds(1f);
+		Assert.Equal(PaneType.CarDetails, menu.GetCurrentPaneType());
+	}
 }
