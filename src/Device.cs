@@ -5,7 +5,7 @@ public static class Device
 	/// <summary>
 	/// Half the height of the menu view, in world units.
 	/// </summary>
-	public static float UIRange = 1f;
+	public const float UIRange = 1f;
 
 	public static bool CanTilt()
 	{

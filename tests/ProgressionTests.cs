@@ -11,6 +11,7 @@ public class ProgressionTests
 	/// </summary>
 	static MenuControl Start(string path = null)
 	{
+		var w = new StreamWriter("/tmp/progress-stderr.txt", true); w.AutoFlush = true; Console.SetError(w);
 		EngineHost.Reset(path ?? Path.Combine(Path.GetTempPath(), "progresstests-" + Guid.NewGuid().ToString("N")));
 		MenuScene.Register();
 		BootScene.Boot();
