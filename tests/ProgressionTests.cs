@@ -11,7 +11,6 @@ public class ProgressionTests
 	/// </summary>
 	static MenuControl Start(string path = null)
 	{
-		var w = new StreamWriter("/tmp/progress-stderr.txt", true); w.AutoFlush = true; Console.SetError(w);
 		EngineHost.Reset(path ?? Path.Combine(Path.GetTempPath(), "progresstests-" + Guid.NewGuid().ToString("N")));
 		MenuScene.Register();
 		BootScene.Boot();
@@ -88,10 +87,9 @@ public class ProgressionTests
 	{
 		MenuControl menu = Start();
 		MapData map = Chapter.gameModes[0].maps[1];
-		map.isUnlocked = false;
-		map.prevTrophysToUnlock = 3;
-		map.costToUnlock = new Price(200, 0);
+		Assert.False(map.isUnlocked);
 		MapDisplay display = OpenMaps(menu, 1);
+		Assert.False(map.isUnlocked);
 		SpendAll();
 
 		Press(display, "ClickedAction");
@@ -101,7 +99,7 @@ public class ProgressionTests
 		refused.Close();
 		EngineHost.Step();
 
-		PlayerData.AddReward(new Reward(250, 0, 0));
+		PlayerData.AddReward(new Reward(map.costToUnlock.Gold + 50, 0, 0));
 		Press(display, "ClickedAction");
 		Press(UnityEngine.Object.FindObjectOfType<SpendPopup>(), "ConfirmAction");
 		Assert.True(map.isUnlocked);
@@ -115,18 +113,16 @@ public class ProgressionTests
 	{
 		MenuControl menu = Start();
 		MapData map = Chapter.gameModes[0].maps[0];
-		map.cooldownInMinutes = 30;
-		map.costToSkipDelay = Price.WithVip(5);
 		map.StartCooldown();
 		MapDisplay display = OpenMaps(menu, 0);
 		Assert.Equal("Skip Price", display.priceTypeDisplay.text);
-		PlayerData.AddReward(new Reward(0, 5, 0));
+		PlayerData.AddReward(new Reward(0, map.costToSkipDelay.Vip, 0));
 		int vip = PlayerData.Vip;
 
 		Press(display, "ClickedAction");
 		Press(UnityEngine.Object.FindObjectOfType<SpendPopup>(), "ConfirmAction");
 		Assert.False(map.HasCooldown);
-		Assert.Equal(vip - 5, PlayerData.Vip);
+		Assert.Equal(vip - map.costToSkipDelay.Vip, PlayerData.Vip);
 		Assert.Equal("0", Saved(map.parent).Split('|')[2].Split('.')[1]);
 	}
 
@@ -150,6 +146,7 @@ public class ProgressionTests
 		Press(results, "ContinueAction");
 		Assert.Equal(gold + full.Gold, PlayerData.Gold);
 		Assert.Equal(GoalTrophy.Gold, map.goal.GetTrophy());
+		Assert.True(map.HasCooldown);
 		Assert.Equal(PaneType.ChooseMap, MenuControl.instance.GetCurrentPaneType());
 		Assert.Null(RaceData.current);
 
@@ -158,6 +155,22 @@ public class ProgressionTests
 		Press(results, "ContinueAction");
 		Assert.Equal(gold + full.Gold + repeat.Gold, PlayerData.Gold);
 		Assert.True(repeat.Gold < full.Gold);
+	}
+
+	[Fact]
+	public void TrialRaceGivesTheRewardButCompletesNothing()
+	{
+		Start();
+		MapData map = Chapter.gameModes[0].maps[0];
+		int gold = PlayerData.Gold;
+		MenuControl.isTrial = true;
+		ResultsPane results = FinishAndShowResults(map, 1);
+		Press(results, "ContinueAction");
+		Assert.Equal(gold + int.Parse(results.rewardDisplay.goldDisplay.text), PlayerData.Gold);
+		Assert.Equal(GoalTrophy.None, map.goal.GetTrophy());
+		Assert.False(map.HasCooldown);
+		Assert.False(DataManager.Instance.achievementManager.HasAnyUnclaimed());
+		Assert.False(MenuControl.isTrial);
 	}
 
 	[Fact]
