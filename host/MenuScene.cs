@@ -46,7 +46,9 @@ public static class MenuScene
 		root.SetActive(false);
 		GameObject cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
-		cam.AddComponent<Camera>();
+		Camera camera = cam.AddComponent<Camera>();
+		camera.orthographic = true;
+		camera.orthographicSize = Device.UIRange;
 		cam.transform.parent = root.transform;
 
 		MenuControl control = Make<MenuControl>("MenuControl", root.transform);

@@ -227,7 +227,8 @@ public class MenuControl : MonoBehaviour, IEscapeBackable
 	}
 
 	/// <summary>
-	/// With automatic set, a new pack may start first; the offer shows while a pack runs.
+	/// With automatic set, a new pack may start first; the offer shows while a pack runs and is not
+	/// suppressed.
 	/// </summary>
 	public void ShowPromo(bool automatic)
 	{
@@ -237,7 +238,7 @@ public class MenuControl : MonoBehaviour, IEscapeBackable
 			promo.AddAskAttempt();
 			promo.StartNewPack();
 		}
-		if (promo.IsPromoOngoing)
+		if (promo.IsPromoOngoing && !promo.IsSuppressed)
 		{
 			PromoPackData pack = promo.CurrentPack;
 			PopupManager.CreatePopup(PopupType.Confirm, () => StoreManager.PurchaseItem(pack.iapId), null, "Special Offer",

@@ -8,18 +8,18 @@ public class MenuTests
 	static string dataPath;
 
 	/// <summary>
-	/// The game started: content loaded, the menu scene open on its main pane, the loader gone and
-	/// any offer popup closed.
+	/// The game started: content loaded, the menu scene open on its main pane, the loader gone and,
+	/// unless asked to keep it, the offer popup of the first session closed.
 	/// </summary>
-	static MenuControl StartMenu(string path = null)
+	static MenuControl StartMenu(bool keepOffer = false)
 	{
-		dataPath = path ?? Path.Combine(Path.GetTempPath(), "menutests-" + Guid.NewGuid().ToString("N"));
+		dataPath = Path.Combine(Path.GetTempPath(), "menutests-" + Guid.NewGuid().ToString("N"));
 		EngineHost.Reset(dataPath);
 		MenuScene.Register();
 		BootScene.Boot();
 		foreach (Popup popup in UnityEngine.Object.FindObjectsOfType<Popup>())
 		{
-			popup.Close();
+			if (!keepOffer) popup.Close();
 		}
 		EngineHost.Step();
 		return MenuControl.instance;
@@ -40,7 +40,13 @@ public class MenuTests
 	[Fact]
 	public void MainToShopAndBackWithEscape()
 	{
-		MenuControl menu = StartMenu();
+		MenuControl menu = StartMenu(true);
+		Popup offer = UnityEngine.Object.FindObjectOfType<Popup>();
+		Assert.Equal(PaneType.Main, menu.GetCurrentPaneType());
+		Assert.Equal(new IEscapeBackable[] { menu, offer }, EscapeButtonHandler.backStack);
+		Escape();
+		EngineHost.Step();
+		Assert.False(offer);
 		Assert.Equal(PaneType.Main, menu.GetCurrentPaneType());
 		Assert.Equal(new IEscapeBackable[] { menu }, EscapeButtonHandler.backStack);
 
@@ -99,7 +105,7 @@ public class MenuTests
 		Assert.Equal(SpeedDisplayUnits.MPH, Options.SpeedUnits);
 
 		OptionsBar bar = Array.Find(options.GetComponentsInChildren<OptionsBar>(), b => b.barType == OptionsBarType.Music);
-		Vector3 pointer = new Vector3(Screen.width * 0.3f, Screen.height * 0.5f, 0f);
+		Vector3 pointer = new Vector3(Screen.width * 0.55f, Screen.height * 0.5f, 0f);
 		float expected = Mathf.Clamp01((Camera.main.ScreenToWorldPoint(pointer).x - bar.startX) / (bar.endX - bar.startX));
 		EngineHost.PointerDown(bar.slider.gameObject);
 		EngineHost.PointerDrag(bar.slider.gameObject, pointer);

@@ -145,6 +145,8 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
+		public bool orthographic;
+		public float orthographicSize = 5f;
 		public float farClipPlane = 1000f;
 		public int eventMask = -1;
 		public float[] layerCullDistances = new float[32];
@@ -178,11 +180,11 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Perspective projection onto the plane position.z in front of the camera.</summary>
+		/// <summary>Perspective (or orthographic) projection onto the plane position.z in front of the camera.</summary>
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
 			float aspect = (float)Screen.width / Screen.height;
-			float halfHeight = position.z * (float)System.Math.Tan(fieldOfView * System.Math.PI / 360.0);
+			float halfHeight = orthographic ? orthographicSize : position.z * (float)System.Math.Tan(fieldOfView * System.Math.PI / 360.0);
 			float x = (position.x / Screen.width * 2f - 1f) * halfHeight * aspect;
 			float y = (position.y / Screen.height * 2f - 1f) * halfHeight;
 			return transform.position + transform.rotation * new Vector3(x, y, position.z);
