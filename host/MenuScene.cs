@@ -11,7 +11,7 @@ public static class MenuScene
 {
 	public static void Register()
 	{
-		EngineHost.RegisterScene("Menu", () => Build());
+		EngineHost.RegisterScene("Menu", Build);
 		Prefab<Popup>("Prefabs/InfoPopup", "ConfirmAction");
 		Prefab<Popup>("Prefabs/ConfirmPopup", "ConfirmAction", "CloseAction");
 		Prefab<SpendPopup>("Prefabs/SpendPopup", "ConfirmAction", "CloseAction");
@@ -40,7 +40,7 @@ public static class MenuScene
 	/// Builds under an inactive root, so Awake and OnEnable run once every field is set. Content
 	/// must be loaded first (the shop has one display per shop item).
 	/// </summary>
-	public static MenuControl Build()
+	static void Build()
 	{
 		GameObject root = new GameObject("Menu");
 		root.SetActive(false);
@@ -68,7 +68,6 @@ public static class MenuScene
 		AchievementsButton achievs = Make<AchievementsButton>("AchievementsButton", main.transform);
 		achievs.control = main;
 		achievs.methodToCall = "ShowAchievsAction";
-		Make<PlayIntro>("Trailer", main.transform);
 
 		ShopPane shop = Make<ShopPane>("ShopPane", root.transform);
 		Hidden(shop.purchasedWindow.gameObject);
@@ -151,7 +150,6 @@ public static class MenuScene
 		}
 
 		root.SetActive(true);
-		return control;
 	}
 
 	/// <summary>

@@ -89,6 +89,8 @@ public static class RaceScene
 		mainCamera.AddComponent<Camera>();
 		followCamera.camTransform = mainCamera.transform;
 
+		// Before the HUD, so the race is set up before the HUD widgets start (the script order).
+		GameController game = Child("GameController", root, Vector3.zero).AddComponent<GameController>();
 		GameObject hud = Child("HUD", root, Vector3.zero);
 		hud.AddComponent<GyroControl>();
 		PlayerHUD playerHUD = hud.AddComponent<PlayerHUD>();
@@ -125,7 +127,6 @@ public static class RaceScene
 		EliminationControl elimination = track.gameObject.AddComponent<EliminationControl>();
 		elimination.progressBar = progressBar;
 
-		GameController game = Child("GameController", root, Vector3.zero).AddComponent<GameController>();
 		game.trackPaths = paths;
 		game.startingLocations = start;
 		game.trackController = track;

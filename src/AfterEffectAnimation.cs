@@ -7,7 +7,7 @@ public class AfterEffectAnimation : MonoBehaviour
 {
 	public SpriteRenderer display;
 	public Sprite[] frames;
-	public float frameRate = 30f;
+	const float frameRate = 30f;
 	bool playing;
 	float time;
 

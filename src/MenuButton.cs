@@ -10,7 +10,7 @@ public class MenuButton : Touchable
 
 	public override void OnTouchUp()
 	{
-		if (MenuControl.inputEnabled && control)
+		if (MenuControl.inputEnabled)
 		{
 			control.SendMessage(methodToCall);
 		}

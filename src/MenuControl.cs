@@ -28,7 +28,7 @@ public class MenuControl : MonoBehaviour, IEscapeBackable
 	List<Pane> history = new List<Pane>();
 	int panesMoving;
 
-	public GameModeData ChosenGameMode { get; private set; }
+	GameModeData chosenGameMode;
 
 	void Awake()
 	{
@@ -223,7 +223,7 @@ public class MenuControl : MonoBehaviour, IEscapeBackable
 	public void ShowRewardsForCurrentGameMode()
 	{
 		ShowPane(PaneType.Rewards, true);
-		rewardsPane.Load(ChosenGameMode);
+		rewardsPane.Load(chosenGameMode);
 	}
 
 	/// <summary>
@@ -254,7 +254,7 @@ public class MenuControl : MonoBehaviour, IEscapeBackable
 
 	public void GameModePicked(GameModeData mode)
 	{
-		ChosenGameMode = mode;
+		chosenGameMode = mode;
 		mapPane.Load(mode);
 		ShowPane(PaneType.ChooseMap, true);
 	}
@@ -279,10 +279,10 @@ public class MenuControl : MonoBehaviour, IEscapeBackable
 	/// </summary>
 	public void LeftResults()
 	{
-		ChosenGameMode = RaceData.current.map.parent;
+		chosenGameMode = RaceData.current.map.parent;
 		RaceData.current = null;
 		isTrial = false;
-		mapPane.Load(ChosenGameMode);
+		mapPane.Load(chosenGameMode);
 		history.Clear();
 		history.Add(GetPane(PaneType.Main));
 		history.Add(GetPane(PaneType.ChooseMode));

@@ -8,18 +8,14 @@ public class Roller : Touchable
 	public Transform tf;
 	public float start;
 	public float end;
-	public float dragThreshold = 0.05f;
+	const float dragThreshold = 0.05f;
 	float touchStart;
 	float positionAtTouch;
-	bool dragged;
 
 	/// <summary>
 	/// True once the current touch has moved the list, so a button under it does not click.
 	/// </summary>
-	public bool WasDragged
-	{
-		get { return dragged; }
-	}
+	public bool WasDragged { get; private set; }
 
 	protected virtual float Position
 	{
@@ -46,7 +42,7 @@ public class Roller : Touchable
 	{
 		touchStart = PointerPosition();
 		positionAtTouch = Position;
-		dragged = false;
+		WasDragged = false;
 	}
 
 	public override void OnTouchDrag()
@@ -54,7 +50,7 @@ public class Roller : Touchable
 		float delta = PointerPosition() - touchStart;
 		if (Mathf.Abs(delta) > dragThreshold)
 		{
-			dragged = true;
+			WasDragged = true;
 		}
 		Position = Mathf.Clamp(positionAtTouch + delta, Mathf.Min(start, end), Mathf.Max(start, end));
 	}

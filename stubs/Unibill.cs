@@ -18,12 +18,10 @@ public enum PurchaseType
 public class ProductDefinition
 {
 	public string Id { get; private set; }
-	public PurchaseType Type { get; private set; }
 
 	public ProductDefinition(string id, PurchaseType type)
 	{
 		Id = id;
-		Type = type;
 	}
 }
 

@@ -160,6 +160,8 @@ public class PlayerTests
 		Assert.Equal(2000, PlayerData.NextLevelXP());
 		Assert.True(menu.levelUpWindow.IsActive());
 		Assert.Equal("2", menu.levelUpWindow.levelDisplay.text);
+		EngineHost.StepSeconds(2f);
+		Assert.Equal("2", menu.playerInfoBar.levelDisplay.display.text);
 
 		StartMenu(dataPath);
 		Assert.Equal(1, PlayerData.Level);
@@ -278,5 +280,24 @@ public class PlayerTests
 		Assert.True(Car("c1").HasFullHitpoints());
 		Car("c2").AddHitpoints(-2);
 		Assert.False(Car("c2").HasFullHitpoints());
+	}
+
+	[Fact]
+	public void PreviousAndNextSkipCarsNotOwnedAndTheChoiceIsKept()
+	{
+		MenuControl menu = StartMenu();
+		Car("c3").Buy();
+		menu.ShowCarDetails(Car("c1"));
+		EngineHost.StepSeconds(1f);
+		CarDetailsPane pane = menu.carDetailsPane;
+		Press(pane, "NextAction");
+		Assert.Equal(Car("c3").displayName, pane.nameDisplay.text);
+		Press(pane, "NextAction");
+		Assert.Equal(Car("c1").displayName, pane.nameDisplay.text);
+		Press(pane, "PreviousAction");
+		Assert.Equal(Car("c3").displayName, pane.nameDisplay.text);
+
+		StartMenu(dataPath);
+		Assert.Same(Car("c3"), DataManager.Instance.carDataManager.LastChosen);
 	}
 }

@@ -105,6 +105,7 @@ public class ProgressionTests
 		Assert.True(map.isUnlocked);
 		Assert.Equal(50, PlayerData.Gold);
 		Assert.StartsWith("1.", Saved(map.parent).Split('|')[3]);
+		Assert.Equal("beginner2", SwrveComponent.Instance.SDK.UserUpdates[^1]["LastUnlockedMap"]);
 		Assert.True(display.readyToRace.activeSelf);
 	}
 
@@ -196,16 +197,23 @@ public class ProgressionTests
 		Assert.Contains(done, a => a.id == AchievementID.FirstCleanRace);
 		Assert.True(manager.HasAnyUnclaimed());
 
-		MenuControl.instance.ShowPane(PaneType.Achievements, true);
+		MenuControl.instance.ShowPane(PaneType.Main, false);
 		EngineHost.StepSeconds(1f);
+		Press(UnityEngine.Object.FindObjectOfType<MainPane>(), "ShowAchievsAction");
 		AchievementsPane pane = UnityEngine.Object.FindObjectOfType<AchievementsPane>();
+		Assert.Equal(PaneType.Achievements, MenuControl.instance.GetCurrentPaneType());
 		Assert.True(pane.claimGroup.activeSelf);
+		Achievement firstGold = Array.Find(manager.achievements, a => a.id == AchievementID.FirstGoldTrophy);
+		AchievementDisplay row = Array.Find(pane.GetComponentsInChildren<AchievementDisplay>(), d => d.descriptionDisplay.text == firstGold.description);
+		Assert.Equal(firstGold.reward.Gold.ToString(), row.rewardGoldDisplay.text);
+		Assert.Equal("menuLightOrange", row.statusIcon.sprite.name);
 		Reward unclaimed = manager.GetTotalUnclaimedReward();
 		int gold = PlayerData.Gold;
 		Press(pane, "ClaimAllRewards");
 		Press(pane, "ClaimAllRewards");
 		Assert.Equal(gold + unclaimed.Gold, PlayerData.Gold);
 		Assert.False(pane.claimGroup.activeSelf);
+		Assert.Equal("menuLightGreen", row.statusIcon.sprite.name);
 
 		Start(path);
 		manager = DataManager.Instance.achievementManager;
@@ -321,5 +329,51 @@ public class ProgressionTests
 		Assert.InRange(map.CooldownSeconds, 590, 600);
 		Assert.Equal(GoalTrophy.Silver, map.goal.GetTrophy());
 		Assert.Equal(67, map.CompletionPercent);
+	}
+
+	[Fact]
+	public void RewardPreviewShowsEachMapsGoalRewards()
+	{
+		MenuControl menu = Start();
+		GameModeData mode = Chapter.gameModes[0];
+		mode.maps[0].CompleteGoal(mode.maps[0].goal.steps[1].value);
+		OpenMaps(menu, 0);
+		Press(menu.mapPane, "RewardsAction");
+		Assert.Equal(PaneType.Rewards, menu.GetCurrentPaneType());
+
+		MapRewardGroupDisplay[] groups = menu.rewardsPane.GetComponentsInChildren<MapRewardGroupDisplay>();
+		Assert.Equal(mode.maps.Select(m => m.displayName), groups.Select(g => g.mapNameDisplay.text));
+		for (int i = 0; i < groups.Length; i++)
+		{
+			MapRewardDisplay[] rows = groups[i].GetComponentsInChildren<MapRewardDisplay>();
+			Assert.Equal(mode.maps[i].goal.steps.Select(s => s.reward.Gold.ToString()), rows.Select(r => r.goldRewardDisplay.text));
+			Assert.Equal(mode.maps[i].GetCollectableGold().ToString("n0", Helper.numberFormatter), groups[i].bonusGoldDisplay.text);
+		}
+		MapRewardDisplay[] first = groups[0].GetComponentsInChildren<MapRewardDisplay>();
+		Assert.Equal(new[] { "menuLightRed", "menuLightGreen", "menuLightGreen" }, first.Select(r => r.statusIcon.sprite.name));
+
+		Press(menu.rewardsPane, "CloseAction");
+		Assert.Equal(PaneType.ChooseMap, menu.GetCurrentPaneType());
+	}
+
+	[Fact]
+	public void ReadyMapGoesToTheRaceAndAnEmptyTankToTheCar()
+	{
+		MenuControl menu = Start();
+		RaceScene.Register();
+		MapData map = Chapter.gameModes[0].maps[0];
+		CarData car = DataManager.Instance.carDataManager.LastChosen;
+		car.AddHitpoints(-car.RemainingPlayerHitpoints);
+		Press(OpenMaps(menu, 0), "ClickedAction");
+		Assert.Equal(PaneType.CarDetails, menu.GetCurrentPaneType());
+		Assert.False(GameController.instance);
+
+		car.SetPlayerHPToMax();
+		menu.GoBack();
+		EngineHost.StepSeconds(1f);
+		Press(menu.mapPane.scrollList.tf.GetChild(0).GetComponent<MapDisplay>(), "ClickedAction");
+		Assert.Same(map, MenuControl.chosenMap);
+		Assert.Same(map, RaceData.current.map);
+		Assert.True(GameController.instance);
 	}
 }

@@ -235,6 +235,12 @@ public class RaceTests
 
 		Pass(player, 0, RaceScene.PointCount + 1);
 		Assert.False(finished);
+		TrackController track = game.trackController;
+		Assert.Equal("Lap: 2/2", track.lapDisplay.display.text);
+		Assert.StartsWith("best ", track.bestLapTimeDisplay.display.text);
+		Assert.Equal("1/" + game.cars.Length, track.positionDisplay.text);
+		Transform[] indicators = game.eliminationControl.progressBar.racerIndicators;
+		Assert.True(indicators[0].localPosition.x > indicators[1].localPosition.x);
 		Pass(player, 1, RaceScene.PointCount);
 
 		Assert.True(finished);
@@ -311,5 +317,53 @@ public class RaceTests
 		Assert.True(results.gameObject.activeInHierarchy);
 		Reward reward = map.GetGoalReward(1);
 		Assert.Equal(reward.Gold.ToString(), results.rewardDisplay.goldDisplay.text);
+	}
+
+	[Fact]
+	public void DuelEndsWhenTheOpponentFinishesFirst()
+	{
+		GameController game = SetUp(RaceType.Duel);
+		Go(game);
+		Pass(game.cars[1], 0, RaceScene.PointCount * MenuControl.chosenMap.laps + 1);
+
+		Assert.True(RaceData.IsCurrentFinished());
+		Assert.Equal(1, RaceData.current.GetPlayerResultIndex());
+		Assert.True(game.cars[0].GetComponent<Drivetrain>().forcedStop);
+		Assert.True(game.finishedOverlay.overlay.activeSelf);
+		Camera cam = game.followCamera.camTransform.camera;
+		float fov = cam.fieldOfView;
+		EngineHost.StepSeconds(1f);
+		Assert.True(cam.fieldOfView < fov);
+	}
+
+	[Fact]
+	public void CameraShadowSoundsAndSparksFollowThePlayerCar()
+	{
+		GameController game = SetUp(RaceType.Classic);
+		Go(game);
+		Car player = game.cars[0];
+		EngineHost.StepSeconds(3f);
+		Vector3 at = player.transform.position;
+		FollowCamera cam = game.followCamera;
+		Assert.True(Vector3.Distance(at, cam.transform.position) < 0.01f);
+		// Pulled back behind its base position at speed.
+		Assert.True(cam.camTransform.localPosition.z < cam.basePosition.z - 0.01f);
+		Assert.True(Vector3.Distance(at + Vector3.up * MinimapCam.instance.height, MinimapCam.instance.transform.position) < 0.01f);
+		Assert.True(Vector3.Distance(new Vector3(at.x, 0.03f, at.z), game.carShadow.transform.position) < 0.01f);
+		CarSounds sounds = player.GetComponentInChildren<CarSounds>();
+		Assert.True(sounds.engineSource.IsPlaying);
+		Assert.True(sounds.engineSource.source.volume > 0f);
+
+		// Scraping the wall along the car's right side.
+		SparkController sparks = player.GetComponent<SparkController>();
+		Collision scrape = Hit(player, RaceScene.wall, player.transform.TransformPoint(new Vector3(1f, 0.5f, 0f)), -player.transform.right,
+			player.transform.forward * 20f + player.transform.right * 5f);
+		EngineHost.Collide(player.gameObject, scrape);
+		Assert.True(sounds.crashLowSource.IsPlaying);
+		EngineHost.Collide(player.gameObject, scrape, "OnCollisionStay");
+		Assert.True(sparks.rightSparkles.isPlaying);
+		Assert.False(sparks.leftSparkles.isPlaying);
+		EngineHost.Collide(player.gameObject, scrape, "OnCollisionExit");
+		Assert.False(sparks.rightSparkles.isPlaying);
 	}
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		static string dataPath;
-		internal static bool quitRequested;
 
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
@@ -39,10 +38,9 @@ namespace UnityEngine
 			dataPath = path;
 		}
 
-		/// <summary>The player keeps running; the request is recorded.</summary>
+		/// <summary>The player keeps running.</summary>
 		public static void Quit()
 		{
-			quitRequested = true;
 		}
 
 		/// <summary>
@@ -103,12 +101,9 @@ namespace UnityEngine
 
 	public static class Handheld
 	{
-		/// <summary>Nothing is shown; the request is recorded.</summary>
-		internal static readonly System.Collections.Generic.List<string> playedMovies = new System.Collections.Generic.List<string>();
-
+		/// <summary>Nothing is shown.</summary>
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
 		{
-			playedMovies.Add(path);
 			return true;
 		}
 	}

@@ -60,8 +60,6 @@ namespace UnityEngine
 			Time.timeScale = 1f;
 			Time.fixedDeltaTime = 0.02f;
 			Physics.Reset();
-			Handheld.playedMovies.Clear();
-			Application.quitRequested = false;
 			Application.SetDataPath(persistentDataPath);
 			PlayerPrefs.Load();
 		}
@@ -156,11 +154,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void SetAxis(string name, float value)
-		{
-			Input.axes[name] = value;
-		}
-
 		public static void PointerDown(GameObject go)
 		{
 			Send(go, "OnMouseDown", null);
@@ -183,17 +176,6 @@ namespace UnityEngine
 		public static void Collide(GameObject a, Collision c, string message = "OnCollisionEnter")
 		{
 			Send(a, message, message.StartsWith("OnTrigger") ? (object)c.collider : c);
-		}
-
-		public static void SendApplicationFocus(bool focus)
-		{
-			foreach (GameObject go in objects.ToArray())
-			{
-				if (go.activeInHierarchy)
-				{
-					Send(go, "OnApplicationFocus", focus);
-				}
-			}
 		}
 
 		static void Send(GameObject go, string message, object arg)

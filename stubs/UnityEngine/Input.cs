@@ -1,4 +1,5 @@
-// Stands in for the Unity engine: Input (keys, axes and mouse set through EngineHost) and KeyCode.
+// Stands in for the Unity engine: Input (keys and mouse set through EngineHost; the Horizontal and Vertical axes
+// follow the arrow keys, as in Unity's default input settings) and KeyCode.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,7 +9,6 @@ namespace UnityEngine
 		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
 		internal static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
 		internal static readonly HashSet<KeyCode> downThisFrame = new HashSet<KeyCode>();
-		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 
@@ -17,7 +17,11 @@ namespace UnityEngine
 
 		public static float GetAxis(string axisName)
 		{
-			return axes.TryGetValue(axisName, out float v) ? v : 0f;
+			if (axisName == "Horizontal")
+			{
+				return (GetKey(KeyCode.RightArrow) ? 1f : 0f) - (GetKey(KeyCode.LeftArrow) ? 1f : 0f);
+			}
+			return (GetKey(KeyCode.UpArrow) ? 1f : 0f) - (GetKey(KeyCode.DownArrow) ? 1f : 0f);
 		}
 
 		public static Vector3 mousePosition { get { return EngineHost.MousePosition; } }
@@ -37,7 +41,6 @@ namespace UnityEngine
 			held.Clear();
 			pressed.Clear();
 			downThisFrame.Clear();
-			axes.Clear();
 		}
 	}
 
@@ -45,6 +48,10 @@ namespace UnityEngine
 	{
 		Escape = 27,
 		Space = 32,
+		UpArrow = 273,
+		DownArrow = 274,
+		RightArrow = 275,
+		LeftArrow = 276,
 		LeftShift = 304
 	}
 }

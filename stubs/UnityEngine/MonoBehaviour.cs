@@ -109,14 +109,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null && routine.owner == this)
-			{
-				routine.Stop();
-			}
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in EngineHost.coroutines.ToArray())
@@ -146,11 +138,6 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName)
 		{
 			EngineHost.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return EngineHost.invokes.Exists(i => i.owner == this && i.method == methodName);
 		}
 	}
 

@@ -46,7 +46,7 @@ namespace UnityEngine
 			string file = FindFile(path);
 			if (file != null && (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(TextAsset)))
 			{
-				return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
+				return new TextAsset { name = Path.GetFileNameWithoutExtension(file) };
 			}
 			Type blank = systemTypeInstance == typeof(Object) ? (file != null ? typeof(TextAsset) : typeof(Sprite)) : systemTypeInstance;
 			if (blank == typeof(Sprite) || blank == typeof(Texture) || blank == typeof(AudioClip) || blank == typeof(Material))
@@ -85,14 +85,5 @@ namespace UnityEngine
 
 	public class TextAsset : Object
 	{
-		readonly byte[] data;
-
-		internal TextAsset(byte[] data)
-		{
-			this.data = data;
-		}
-
-		public string text { get { return System.Text.Encoding.UTF8.GetString(data); } }
-		public byte[] bytes { get { return data; } }
 	}
 }
