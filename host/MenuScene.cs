@@ -68,6 +68,7 @@ public static class MenuScene
 		AchievementsButton achievs = Make<AchievementsButton>("AchievementsButton", main.transform);
 		achievs.control = main;
 		achievs.methodToCall = "ShowAchievsAction";
+		Make<PlayIntro>("Trailer", main.transform);
 
 		ShopPane shop = Make<ShopPane>("ShopPane", root.transform);
 		Hidden(shop.purchasedWindow.gameObject);

@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Builds in code the race scene ("Race") and the prefabs it spawns, the way the scene and prefab
 /// assets hold them: a flat track (ground on layer Track, a wall on TrackWalls) with a circular
-/// route of 12 points, the starting grid before point 0, cameras, HUD and the race controllers.
+/// route of 12 points in two parts, the starting grid before point 0, cameras, HUD and the race
+/// controllers.
 /// </summary>
 public static class RaceScene
 {
@@ -56,16 +57,21 @@ public static class RaceScene
 		wallCollider.sharedMaterial = ProjectMaterials.physicWalls;
 		wall = wallCollider;
 
+		// The route in two parts, half the circle each, joined by the variant.
 		TrackPaths paths = Child("TrackPaths", root, Vector3.zero).AddComponent<TrackPaths>();
-		TrackPath path = Child("Path1", paths.gameObject, Vector3.zero).AddComponent<TrackPath>();
-		for (int i = 0; i < PointCount; i++)
-		{
-			RoutePoint("Point" + i, path.gameObject, i * 360f / PointCount);
-		}
-		paths.paths = new TrackPath[] { path };
+		paths.paths = new TrackPath[2];
 		TrackPaths.TrackPathVariant variant = new TrackPaths.TrackPathVariant();
-		variant.pathParts = new TrackPaths.TrackPathVariantPart[] { new TrackPaths.TrackPathVariantPart() };
-		variant.pathParts[0].index = 1;
+		variant.pathParts = new TrackPaths.TrackPathVariantPart[2];
+		for (int p = 0; p < 2; p++)
+		{
+			paths.paths[p] = Child("Path" + (p + 1), paths.gameObject, Vector3.zero).AddComponent<TrackPath>();
+			for (int i = p * PointCount / 2; i < (p + 1) * PointCount / 2; i++)
+			{
+				RoutePoint("Point" + i, paths.paths[p].gameObject, i * 360f / PointCount);
+			}
+			variant.pathParts[p] = new TrackPaths.TrackPathVariantPart();
+			variant.pathParts[p].index = p + 1;
+		}
 		variant.collidersIndices = new int[0];
 		variant.reverseArrowIndices = new int[0];
 		paths.pathVariants = new TrackPaths.TrackPathVariant[] { variant };

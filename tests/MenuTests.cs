@@ -173,6 +173,24 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void TrailerPlaysAfterATapAndIgnoresTapsUntilItReturns()
+	{
+		MenuControl menu = StartMenu();
+		GameObject trailer = Pane(menu, PaneType.Main).GetComponentInChildren<PlayIntro>().gameObject;
+		Handheld.PlayedMovies.Clear();
+		EngineHost.PointerDown(trailer);
+		EngineHost.Step();
+		EngineHost.PointerDown(trailer);
+		Assert.Empty(Handheld.PlayedMovies);
+		EngineHost.StepSeconds(0.5f);
+		Assert.Equal(new[] { "Trailer.mp4" }, Handheld.PlayedMovies);
+
+		EngineHost.PointerDown(trailer);
+		EngineHost.StepSeconds(0.5f);
+		Assert.Equal(2, Handheld.PlayedMovies.Count);
+	}
+
+	[Fact]
 	public void DraggingAListMovesItWithoutPressingTheCardUnderThePointer()
 	{
 		MenuControl menu = StartMenu();

@@ -146,6 +146,20 @@ public class PlayerTests
 		Notifications.Scheduled.Clear();
 		DataManager.Instance.carDataManager.SendMessage("OnApplicationQuit");
 		Assert.Contains(Notifications.Scheduled, n => n.title == "Your fuel is full");
+
+		// The fuel window's refill is paid in VIP and fills the tank at once.
+		menu.ShowCarDetails(car);
+		EngineHost.StepSeconds(1f);
+		CarDetailsPane pane = menu.carDetailsPane;
+		Press(pane, "FuelAction");
+		Assert.True(pane.fuelWindow.IsActive());
+		PlayerData.AddReward(new Reward(0, car.GetRefillSkipPrice().Vip, 0));
+		Press(pane.fuelWindow, "SkipAction");
+		ConfirmSpend();
+		Assert.True(car.HasFullHitpoints());
+		Assert.False(car.energyTimer.IsRunning);
+		Assert.Equal(0, PlayerData.Vip);
+		Assert.False(pane.fuelWindow.IsActive());
 	}
 
 	[Fact]
@@ -255,6 +269,10 @@ public class PlayerTests
 		EngineHost.Step();
 		Assert.Equal("Upgrading", display.lockOverlay.label.text);
 		Assert.Equal(Helper.SecondsToTimeString(car.LongestUpgradeDelay), display.lockOverlay.timeDisplay.text);
+
+		Notifications.Scheduled.Clear();
+		DataManager.Instance.carDataManager.SendMessage("OnApplicationQuit");
+		Assert.Contains(Notifications.Scheduled, n => n.title == "All your car upgrades have been finished!");
 	}
 
 	[Fact]

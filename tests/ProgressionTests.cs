@@ -337,7 +337,10 @@ public class ProgressionTests
 		MenuControl menu = Start();
 		GameModeData mode = Chapter.gameModes[0];
 		mode.maps[0].CompleteGoal(mode.maps[0].goal.steps[1].value);
+		Assert.False(mode.maps[1].isUnlocked);
 		OpenMaps(menu, 0);
+		// The first map's trophy unlocks the second as the maps are shown.
+		Assert.True(mode.maps[1].isUnlocked);
 		Press(menu.mapPane, "RewardsAction");
 		Assert.Equal(PaneType.Rewards, menu.GetCurrentPaneType());
 

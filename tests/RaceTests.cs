@@ -90,6 +90,23 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void TutorialMapStartsTheCountdownAfterItsLastPage()
+	{
+		GameController game = SetUp(RaceType.Classic);
+		MenuControl.chosenMap.showTutorial = true;
+		Go(game);
+		Assert.True(game.tutorial.activeSelf);
+		Assert.False(game.cars[0].GetComponent<CarController>().enabled);
+
+		EngineHost.PointerDown(game.tutorial.GetComponentInChildren<NextTutorialPage>().gameObject);
+		EndTutorial end = game.tutorial.GetComponentInChildren<EndTutorial>();
+		EngineHost.PointerDown(end.gameObject);
+		Assert.False(end.gameObject.activeSelf);
+		EngineHost.StepSeconds(game.countdownTime + 0.1f);
+		Assert.All(game.cars, c => Assert.True(c.GetComponent<CarController>().enabled));
+	}
+
+	[Fact]
 	public void PlayerCarAcceleratesToItsLimitTurnsAndStopsUnderBrake()
 	{
 		GameController game = SetUp(RaceType.Classic);
@@ -116,19 +133,27 @@ public class RaceTests
 	public void NitroRaisesTheSpeedAndEmptiesItsTanks()
 	{
 		GameController game = SetUp(RaceType.Classic);
+		Options.SoundVolume = 0.5f;
 		Go(game);
 		Drivetrain dt = game.cars[0].GetComponent<Drivetrain>();
 		Nitro nitro = game.cars[0].GetComponent<Nitro>();
+		CarSoundFadingSource idle = game.cars[0].GetComponentInChildren<CarSounds>().nitroSource.idle;
 		EngineHost.StepSeconds(8f);
 		float speed = dt.velo;
 
+		// No line calls this private toggle: a message stands in for the nitro button's press.
 		game.controlButtons.SendMessage("ToggleNitroAction");
 		EngineHost.StepSeconds(2f);
 		Assert.True(nitro.on);
 		Assert.True(dt.velo > speed + 1f);
+		Assert.Equal(0.5f, idle.source.volume, 2);
 		Assert.True(EngineHost.StepUntil(() => !nitro.on, 30 * 30));
 		Assert.False(nitro.CanFire());
 		Assert.Equal(0f, nitro.FillPercent);
+
+		// The idle sound fades out over a second, starting a second after the nitro ends.
+		EngineHost.StepSeconds(1.5f);
+		Assert.InRange(idle.source.volume, 0.2f, 0.3f);
 	}
 
 	[Fact]
@@ -199,7 +224,8 @@ public class RaceTests
 		GameController game = SetUp(RaceType.Classic);
 		Go(game);
 		Car player = game.cars[0];
-		Pass(player, 0, 2);
+		// The last point passed is the joint of the route's two parts.
+		Pass(player, 0, RaceScene.PointCount / 2);
 		Vector3 onRoof = player.transform.position + Vector3.up * 1.2f;
 		player.transform.rotation = Quaternion.Euler(0f, 0f, 180f);
 		float flippedAt = Time.time;
@@ -220,6 +246,8 @@ public class RaceTests
 		Transform point = TrackController.instance.GetLastPoint(0);
 		Assert.True(Vector3.Distance(point.position, player.transform.position) < 3f);
 		Assert.True(player.transform.up.y > 0.99f);
+		Transform next = TrackController.instance.GetNextPoint(0);
+		Assert.True(Vector3.Angle(player.transform.forward, next.position - point.position) < 5f);
 		Assert.Equal(31, player.GetComponentInChildren<MeshCollider>().gameObject.layer);
 	}
 
@@ -227,9 +255,9 @@ public class RaceTests
 	public void ClassicRaceOfTwoLapsFinishesWithThePlayersPlaceAndTime()
 	{
 		GameController game = SetUp(RaceType.Classic);
-		MenuControl.chosenMap.laps = 2;
 		bool finished = false;
 		GameController.RaceFinishedEvent += () => finished = true;
+		int games = SessionInfo.GameCounter, wins = SessionInfo.GameBalance;
 		Go(game);
 		Car player = game.cars[0];
 
@@ -248,6 +276,9 @@ public class RaceTests
 		Assert.Equal(0, RaceData.current.GetPlayerResultIndex());
 		Assert.InRange(RaceData.current.racerResults[0].time, 0.5f, 2f);
 		Assert.True(player.GetComponent<Drivetrain>().forcedStop);
+		Assert.Equal(games + 1, SessionInfo.GameCounter);
+		Assert.Equal(wins + 1, SessionInfo.GameBalance);
+		Assert.EndsWith(".finish1", SwrveComponent.Instance.SDK.NamedEvents.Last().name);
 	}
 
 	[Fact]

@@ -228,7 +228,12 @@ public class StoreTests
 	{
 		MenuControl menu = StartGame();
 		int gold = PlayerData.Gold;
+		int answers = 0;
+		Action<bool> seen = ok => answers++;
+		Unibiller.onTransactionsRestored += seen;
 		PressOn(Pane(menu, PaneType.Main), "Restore");
+		Unibiller.onTransactionsRestored -= seen;
+		Assert.Equal(1, answers);
 		Assert.False(StoreManager.IsLocked);
 		Assert.Equal(gold, PlayerData.Gold);
 	}

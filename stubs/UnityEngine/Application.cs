@@ -101,9 +101,12 @@ namespace UnityEngine
 
 	public static class Handheld
 	{
-		/// <summary>Nothing is shown.</summary>
+		/// <summary>The movies asked for, in order; nothing is shown.</summary>
+		public static readonly System.Collections.Generic.List<string> PlayedMovies = new System.Collections.Generic.List<string>();
+
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
 		{
+			PlayedMovies.Add(path);
 			return true;
 		}
 	}
