@@ -35,74 +35,52 @@ public static class BootScene
 	public static readonly List<float> barProgress = new List<float>();
 
 	/// <summary>
-	/// The shipped sample sheets: copied beside the binaries, else src/Content above the working
-	/// directory.
+	/// The shipped sample sheets, copied beside the binaries.
 	/// </summary>
-	public static string ContentFolder
-	{
-		get
-		{
-			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
-			{
-				if (File.Exists(Path.Combine(start, "Content", "cars_upgrades.tsv")))
-				{
-					return Path.Combine(start, "Content");
-				}
-				for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
-				{
-					string candidate = Path.Combine(dir.FullName, "src", "Content");
-					if (File.Exists(Path.Combine(candidate, "cars_upgrades.tsv")))
-					{
-						return candidate;
-					}
-				}
-			}
-			throw new DirectoryNotFoundException("sample content (src/Content) not found");
-		}
-	}
+	public static readonly string ContentFolder = Path.Combine(AppContext.BaseDirectory, "Content");
 
 	public static string ContentUrl
 	{
-		get { return new Uri(Path.GetFullPath(ContentFolder) + Path.DirectorySeparatorChar).AbsoluteUri; }
+		get { return new Uri(ContentFolder + Path.DirectorySeparatorChar).AbsoluteUri; }
 	}
 
 	/// <summary>
 	/// Runs the real boot, Loader.Start to the loader's end: Start, then StepUntilHidden.
 	/// </summary>
-	public static bool Boot(int maxFrames = 600)
+	public static bool Boot()
 	{
 		Start();
-		return StepUntilHidden(maxFrames);
+		return StepUntilHidden();
 	}
 
 	/// <summary>
 	/// Serves the sample content (unless WriteSwrveResources was called first), registers the
 	/// prefabs and builds the loading scene; the Loader starts on the next step.
 	/// </summary>
-	public static Loader Start()
+	public static void Start()
 	{
 		if (!File.Exists(ResourcesFile))
 		{
 			WriteSwrveResources(ContentUrl, ContentVersion, ContentKey);
 		}
 		Register();
-		return Build();
+		Build();
 	}
 
 	/// <summary>
 	/// Steps frames, closing the privacy policy with its button when it shows, until the loader
-	/// hid and destroyed itself (true) or maxFrames ran out.
+	/// hid and destroyed itself (true) or 600 frames ran out.
 	/// </summary>
-	public static bool StepUntilHidden(int maxFrames = 600)
+	public static bool StepUntilHidden()
 	{
 		return EngineHost.StepUntil(() =>
 		{
 			if (privacyPolicy && privacyPolicy.gameObject.activeSelf)
 			{
-				Press(privacyPolicy.transform.GetChild(0).gameObject);
+				MenuScene.Press(privacyPolicy.transform.GetChild(0).GetComponent<MenuButton>());
 			}
 			return Loader.loaderDone && !loader;
-		}, maxFrames);
+		}, 600);
 	}
 
 	public static string ResourcesFile
@@ -123,7 +101,6 @@ public static class BootScene
 		Dictionary<string, object> resources = new Dictionary<string, object>();
 		if (all2.Count > 0) resources["ALL2"] = all2;
 		File.WriteAllText(ResourcesFile, System.Text.Json.JsonSerializer.Serialize(resources));
-		Swrve.SwrveSDK.ResourcesFile = ResourcesFile;
 	}
 
 	/// <summary>
@@ -171,7 +148,7 @@ public static class BootScene
 	/// The loading scene: the Loader with its bar, and the privacy policy (hidden, with a close
 	/// button as its first child) under it.
 	/// </summary>
-	static Loader Build()
+	static void Build()
 	{
 		GameObject root = new GameObject("Loader");
 		root.SetActive(false);
@@ -193,13 +170,6 @@ public static class BootScene
 		loader.permissionCheckManager = Child("PermissionCheckManager", root).AddComponent<PermissionCheckManager>();
 
 		root.SetActive(true);
-		return loader;
-	}
-
-	static void Press(GameObject button)
-	{
-		EngineHost.PointerDown(button);
-		EngineHost.PointerUp(button);
 	}
 
 	static GameObject BuildDataManager()
@@ -229,7 +199,6 @@ public static class BootScene
 		data.chapterDataManager = Child("ChapterDataManager", root).AddComponent<ChapterDataManager>();
 		ChapterData chapter = Child("Chapter1", data.chapterDataManager.gameObject).AddComponent<ChapterData>();
 		chapter.id = "chapter1";
-		chapter.displayName = "World Tour";
 		chapter.isUnlocked = true;
 		chapter.costToUnlock = new Price();
 		data.chapterDataManager.chapters = new[] { chapter };
@@ -241,8 +210,7 @@ public static class BootScene
 			GameModeData mode = Child(gameMode.ToString(), chapter.gameObject).AddComponent<GameModeData>();
 			mode.mode = gameMode;
 			mode.modeName = gameMode.ToString();
-			mode.picId = "mode_" + gameMode.ToString().ToLowerInvariant();
-			mode.completedRewardMultiplier = 0.2f;
+				mode.completedRewardMultiplier = 0.2f;
 			mode.isUnlocked = i == 0;
 			mode.maps = new MapData[MapCounts[i]];
 			for (int j = 0; j < MapCounts[i]; j++)

@@ -264,10 +264,6 @@ public static class MenuScene
 			{
 				GameObject go = Child(field.Name, component.transform);
 				Component child = go.AddComponent(type);
-				if (type == typeof(TextMesh))
-				{
-					go.AddComponent<MeshRenderer>();
-				}
 				field.SetValue(component, child);
 				Fill(child, depth + 1);
 			}

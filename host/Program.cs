@@ -17,14 +17,12 @@ public static class Program
 		MenuScene.Register();
 		bool done = BootScene.Boot();
 
-		Console.WriteLine("persistent data: " + Application.persistentDataPath);
-		Console.WriteLine("content: " + BootScene.ContentUrl);
-		Console.WriteLine("loader done: " + done + " (frames " + Time.frameCount + "), menu: " + (MenuControl.instance ? MenuControl.instance.GetCurrentPaneType().ToString() : "none"));
+		Console.WriteLine("loader done: " + done);
 		Console.WriteLine("bar: " + string.Join(" ", BootScene.barProgress.Select(p => p.ToString("0.###"))));
 		Console.WriteLine("SwrveManager.error: " + (string.IsNullOrEmpty(SwrveManager.Instance.error) ? "(none)" : SwrveManager.Instance.error));
 
 		DataManager data = DataManager.Instance;
-		Console.WriteLine("content version: " + data.MainVersion + " (base " + data.baseVersion + ", remote " + data.remoteVersion + ")");
+		Console.WriteLine("content version: " + data.MainVersion);
 		foreach (FileVersion file in data.fileVersions)
 		{
 			Console.WriteLine("  " + file.fileName + " " + file.version);
@@ -33,16 +31,16 @@ public static class Program
 		Console.WriteLine("cars:");
 		foreach (CarData car in data.carDataManager.datas)
 		{
-			Console.WriteLine("  " + car.id + " " + car.displayName + " (" + car.model + ") price " + car.buyCost.Gold + " gold/" + car.buyCost.Vip + " vip, power " + car.basePower);
+			Console.WriteLine("  " + car.id + " " + car.displayName + " price " + car.buyCost.Gold + " gold/" + car.buyCost.Vip + " vip");
 			Console.WriteLine("    speed " + Levels(car.dtData.maxSpeed) + "; acc " + Levels(car.dtData.accelTime) + "; nitro " + Levels(car.nitroData.maxSpeed) + "; tanks " + Levels(car.nitroData.tanks) + "; fuel " + Levels(car.hitPoints) + (car.lastUpgradeIsInfiniteEnergy ? " (last: infinite)" : ""));
 		}
 
 		foreach (GameModeData mode in data.chapterDataManager.Default.gameModes)
 		{
-			Console.WriteLine("mode " + mode.modeName + ": level " + mode.levelToUnlock + ", previous " + mode.previousCompletionToUnlock + "%, unlocked " + mode.isUnlocked);
+			Console.WriteLine("mode " + mode.modeName);
 			foreach (MapData map in mode.maps)
 			{
-				Console.WriteLine("  " + map.name + " \"" + map.displayName + "\" " + map.raceType + ", laps " + map.laps + ", energy " + map.energyCost);
+				Console.WriteLine("  " + map.name + " \"" + map.displayName + "\" " + map.raceType + ", laps " + map.laps);
 				Console.WriteLine("    goal " + map.goal.type + ": " + string.Join(", ", map.goal.steps.Select(s => s.trophy + " at " + s.value + " = " + s.reward.Gold + "g/" + s.reward.Vip + "v/" + s.reward.Exp + "xp")));
 				Console.WriteLine("    AI: " + (map.mapAIData.aiCars.Length == 0 ? "none" : string.Join(", ", map.mapAIData.aiCars.Select(a => a.carId + " (hp " + a.upgradeLevels.hp + ", speed " + a.upgradeLevels.speed + ", acc " + a.upgradeLevels.accel + ", nitro " + a.upgradeLevels.nitroPower + ", tanks " + a.upgradeLevels.nitroTanks + ")"))));
 			}

@@ -165,7 +165,6 @@ public static class RaceScene
 		lights.SetActive(false);
 		GameObject countdown = Child("Countdown", hud, Vector3.zero);
 		countdown.AddComponent<TextMesh>();
-		countdown.AddComponent<MeshRenderer>();
 		game.countdown = countdown.AddComponent<Countdown>();
 		countdown.SetActive(false);
 

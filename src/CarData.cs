@@ -176,7 +176,6 @@ public class CarData : MonoBehaviour
 		CarParams carParams = new CarParams();
 		carParams.prefabName = prefabPath;
 		carParams.displayName = displayName;
-		carParams.model = model;
 		carParams.upgradeCount = levels.speed + levels.accel + levels.nitroPower + levels.nitroTanks;
 		carParams.power = basePower + dtData.maxSpeed.GetPowerForLevel(levels.speed) + dtData.accelTime.GetPowerForLevel(levels.accel)
 			+ nitroData.maxSpeed.GetPowerForLevel(levels.nitroPower) + nitroData.tanks.GetPowerForLevel(levels.nitroTanks)

@@ -5,7 +5,6 @@ public class CarParams
 {
 	public string prefabName;
 	public string displayName;
-	public CarModel model;
 	public int upgradeCount;
 	public int power;
 	public int hitPoints;

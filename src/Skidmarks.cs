@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Skid marks of one wheel, kept in a ring of maxMarks; each mark links to the one before it so
+/// Skid marks of one wheel, numbered in a ring of maxMarks; Wheel passes the last number back so
 /// consecutive marks join into a strip.
 /// </summary>
 public class Skidmarks : MonoBehaviour
@@ -9,11 +9,6 @@ public class Skidmarks : MonoBehaviour
 	public Material material;
 	public float width;
 	public int maxMarks = 128;
-
-	private Vector3[] positions;
-	private Vector3[] normals;
-	private float[] intensities;
-	private int[] previous;
 
 	private int next;
 
@@ -23,14 +18,6 @@ public class Skidmarks : MonoBehaviour
 		skidmarks.material = material;
 		skidmarks.width = width;
 		return skidmarks;
-	}
-
-	void Awake()
-	{
-		positions = new Vector3[maxMarks];
-		normals = new Vector3[maxMarks];
-		intensities = new float[maxMarks];
-		previous = new int[maxMarks];
 	}
 
 	/// <summary>
@@ -44,10 +31,6 @@ public class Skidmarks : MonoBehaviour
 		}
 		int index = next;
 		next = (next + 1) % maxMarks;
-		positions[index] = position;
-		normals[index] = normal;
-		intensities[index] = intensity;
-		previous[index] = lastIndex;
 		return index;
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 public static class SwrveUserProperties
@@ -22,7 +21,7 @@ public static class SwrveUserProperties
 	{
 		SwrveManager.Instance.ReportUserEvent(new Dictionary<string, string>()
 		{
-			{ "LastUnlockedMap", SwrveReporter.GetModeName(map.parent) + (Array.IndexOf(map.parent.maps, map) + 1) },
+			{ "LastUnlockedMap", SwrveReporter.GetModeName(map.parent) + (map.GetIndex() + 1) },
 		});
 	}
 }

@@ -23,8 +23,7 @@ public class TimeLockOverlay : LockOverlay
 	{
 		gameObject.SetActive(true);
 		endTime = Time.time + seconds;
-		CancelInvoke("Tick");
-		InvokeRepeating("Tick", 0f, 1f);
+		this.ReinvokeRepeating(Tick, 0f, 1f);
 	}
 
 	void Tick()

@@ -199,6 +199,10 @@ public class TrackController : MonoBehaviour
 	/// </summary>
 	public void EndRace()
 	{
+		if (!running)
+		{
+			return;
+		}
 		running = false;
 		float raceTime = Time.time - startTime;
 		List<int> standings = GetStandings();

@@ -309,7 +309,7 @@ public static class iTween
 				GameObject receiver = args["oncompletetarget"] as GameObject ?? gameObject;
 				if (args.Contains("oncomplete") && receiver)
 				{
-					receiver.SendMessage((string)args["oncomplete"], args["oncompleteparams"], SendMessageOptions.DontRequireReceiver);
+					receiver.SendMessage((string)args["oncomplete"], null, SendMessageOptions.DontRequireReceiver);
 				}
 			}
 		}

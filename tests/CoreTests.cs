@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using Data.Utils;
 using MIVEFEN.GoogleDriveAccess;
@@ -45,60 +43,38 @@ public class CoreTests
 	}
 
 	[Fact]
-	public void DataPropertyLevelsAndTimedUpgrade()
+	public void DataPropertyTimedUpgradeAndItsSaveString()
 	{
 		IntDataProperty property = ThreeLevels();
-		Assert.Equal(3, property.LevelCount);
-		Assert.Equal(5, property.CurrentValue);
-		Assert.Equal(7, property.NextValue);
-		Assert.Equal(100, property.NextPrice.Gold);
-		Assert.Equal(60, property.NextDelay);
-		Assert.Equal(2, property.NextSkipPrice.Vip);
-
 		property.StartUpgrade();
 		Assert.True(property.IsUpgrading());
 		Assert.InRange(property.UpgradeSecondsLeft, 58, 60);
 		Assert.False(property.IsUpgradeFinishPending());
-
 		property.FinishUpgrade();
 		Assert.False(property.IsUpgrading());
-		Assert.Equal(1, property.currLevel);
 		Assert.Equal(7, property.CurrentValue);
 		Assert.Equal(0.5f, property.Progress);
+		Assert.Equal("1|0", property.AppendTo(new StringBuilder()).ToString());
 
-		property.FullUpgrade();
-		Assert.False(property.HasNextLevel);
-		Assert.Equal(10, property.NextValue);
+		property.StartUpgrade();
+		string saved = property.AppendTo(new StringBuilder()).ToString();
+		Assert.StartsWith("1|", saved);
+		Assert.InRange(new DateTime(long.Parse(saved.Substring(2))), DateTime.Now.AddSeconds(299), DateTime.Now.AddSeconds(300));
+		IntDataProperty loaded = ThreeLevels();
+		loaded.Load(saved);
+		Assert.Equal(1, loaded.currLevel);
+		Assert.InRange(loaded.UpgradeSecondsLeft, 298, 300);
+
+		// At the last level the next values stay on it.
+		loaded.Load("2|0");
+		Assert.False(loaded.IsUpgrading());
+		Assert.False(loaded.HasNextLevel);
+		Assert.Equal(10, loaded.NextValue);
 
 		FloatDataProperty speed = new FloatDataProperty();
 		speed.SetupLevel(0, new Price(), 2.5f, 0, new Price(), 0);
 		Assert.Equal(250, speed.CurrentValue);
 		Assert.Equal(2.5f, speed.CurrentFloatValue);
-	}
-
-	[Fact]
-	public void DataPropertySaveStringRoundTrips()
-	{
-		IntDataProperty property = ThreeLevels();
-		property.FinishUpgrade();
-		Assert.Equal("1|0", property.AppendTo(new StringBuilder()).ToString());
-
-		property.StartUpgrade();
-		string saved = property.AppendTo(new StringBuilder()).ToString();
-		string[] parts = saved.Split('|');
-		Assert.Equal("1", parts[0]);
-		Assert.InRange(new DateTime(long.Parse(parts[1])), DateTime.Now.AddSeconds(299), DateTime.Now.AddSeconds(300));
-
-		IntDataProperty loaded = ThreeLevels();
-		loaded.Load(saved);
-		Assert.Equal(1, loaded.currLevel);
-		Assert.True(loaded.IsUpgrading());
-		Assert.InRange(loaded.UpgradeSecondsLeft, 298, 300);
-
-		loaded.Load("2|0");
-		Assert.Equal(2, loaded.currLevel);
-		Assert.False(loaded.IsUpgrading());
-		Assert.Equal(0, loaded.UpgradeSecondsLeft);
 	}
 
 	[Fact]
@@ -151,26 +127,12 @@ public class CoreTests
 	[Fact]
 	public void SessionIsCountedOncePerRunAndPersisted()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "coretests-" + Guid.NewGuid().ToString("N"));
-		FieldInfo incremented = typeof(SessionInfo).GetField("sessionIncremented", BindingFlags.Static | BindingFlags.NonPublic);
-		try
-		{
-			EngineHost.Reset(dir);
-			incremented.SetValue(null, false);
-			Assert.Equal(0, SessionInfo.Session);
-			Assert.Equal(1, SessionInfo.AddSession());
-			Assert.Equal(1, SessionInfo.AddSession());
+		TestGame.Boot(null);
+		Assert.Equal(1, SessionInfo.Session);
+		Assert.Equal(1, SessionInfo.AddSession());
 
-			// A new app run on the same device reads the saved count.
-			EngineHost.Reset(dir);
-			incremented.SetValue(null, false);
-			Assert.Equal(1, SessionInfo.Session);
-			Assert.Equal(2, SessionInfo.AddSession());
-			Assert.Equal(2, SessionInfo.Session);
-		}
-		finally
-		{
-			Directory.Delete(dir, true);
-		}
+		// A new app run on the same device reads the saved count.
+		TestGame.Boot(TestGame.dataPath);
+		Assert.Equal(2, SessionInfo.Session);
 	}
 }

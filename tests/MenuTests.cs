@@ -1,46 +1,14 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class MenuTests
 {
-	static string dataPath;
-
-	/// <summary>
-	/// The game started: content loaded, the menu scene open on its main pane, the loader gone and,
-	/// unless asked to keep it, the offer popup of the first session closed.
-	/// </summary>
-	static MenuControl StartMenu(bool keepOffer = false)
-	{
-		dataPath = Path.Combine(Path.GetTempPath(), "menutests-" + Guid.NewGuid().ToString("N"));
-		EngineHost.Reset(dataPath);
-		MenuScene.Register();
-		BootScene.Boot();
-		foreach (Popup popup in UnityEngine.Object.FindObjectsOfType<Popup>())
-		{
-			if (!keepOffer) popup.Close();
-		}
-		EngineHost.Step();
-		return MenuControl.instance;
-	}
-
-	static void Escape()
-	{
-		EngineHost.SetKey(KeyCode.Escape, true);
-		EngineHost.Step();
-		EngineHost.SetKey(KeyCode.Escape, false);
-	}
-
-	static Pane Pane(MenuControl menu, PaneType type)
-	{
-		return Array.Find(menu.panes, p => p.type == type);
-	}
-
 	[Fact]
 	public void MainToShopAndBackWithEscape()
 	{
-		MenuControl menu = StartMenu(true);
+		MenuControl menu = StartMenu(keepOffer: true);
 		Popup offer = UnityEngine.Object.FindObjectOfType<Popup>();
 		Assert.Equal(PaneType.Main, menu.GetCurrentPaneType());
 		Assert.Equal(new IEscapeBackable[] { menu, offer }, EscapeButtonHandler.backStack);
@@ -50,16 +18,15 @@ public class MenuTests
 		Assert.Equal(PaneType.Main, menu.GetCurrentPaneType());
 		Assert.Equal(new IEscapeBackable[] { menu }, EscapeButtonHandler.backStack);
 
-		MenuScene.Press(MenuScene.Button(Pane(menu, PaneType.Main), "ShowShopAction"));
-		EngineHost.StepSeconds(1f);
+		Open(Pane(PaneType.Main), "ShowShopAction");
 		Assert.Equal(PaneType.Shop, menu.GetCurrentPaneType());
-		Assert.True(Pane(menu, PaneType.Shop).gameObject.activeSelf);
-		Assert.False(Pane(menu, PaneType.Main).gameObject.activeSelf);
+		Assert.True(Pane(PaneType.Shop).gameObject.activeSelf);
+		Assert.False(Pane(PaneType.Main).gameObject.activeSelf);
 
 		Escape();
 		EngineHost.StepSeconds(1f);
 		Assert.Equal(PaneType.Main, menu.GetCurrentPaneType());
-		Assert.False(Pane(menu, PaneType.Shop).gameObject.activeSelf);
+		Assert.False(Pane(PaneType.Shop).gameObject.activeSelf);
 		Assert.Equal(new IEscapeBackable[] { menu }, EscapeButtonHandler.backStack);
 	}
 
@@ -95,12 +62,11 @@ public class MenuTests
 	[Fact]
 	public void OptionsSavedAndReadBackWithMusicFollowing()
 	{
-		MenuControl menu = StartMenu();
+		StartMenu();
 		MusicController music = UnityEngine.Object.FindObjectOfType<MusicController>();
 		float baseVolume = music.source.volume / Options.MusicVolume;
-		menu.ShowOptions();
-		EngineHost.StepSeconds(1f);
-		Pane options = Pane(menu, PaneType.Options);
+		Open(Pane(PaneType.Main), "SettingsAction");
+		Pane options = Pane(PaneType.Options);
 		MenuScene.Press(MenuScene.Button(options, "ChangeUnitAction"));
 		Assert.Equal(SpeedDisplayUnits.MPH, Options.SpeedUnits);
 
@@ -113,12 +79,12 @@ public class MenuTests
 		Assert.Equal(expected, Options.MusicVolume, 4);
 		Assert.Equal(baseVolume * expected, music.source.volume, 4);
 
+		// Saved on leaving the pane; the next start, in a fresh process, reads them back.
 		Escape();
 		EngineHost.StepSeconds(1f);
-		EngineHost.Reset(dataPath);
 		Options.MusicVolume = 1f;
 		Options.SpeedUnits = SpeedDisplayUnits.KPH;
-		Options.Load();
+		StartMenu(dataPath);
 		Assert.Equal(SpeedDisplayUnits.MPH, Options.SpeedUnits);
 		Assert.Equal(expected, Options.MusicVolume, 4);
 	}
@@ -127,9 +93,8 @@ public class MenuTests
 	public void EscapeActsOnTheTopItemOnly()
 	{
 		MenuControl menu = StartMenu();
-		menu.ShowOptions();
-		EngineHost.StepSeconds(1f);
-		MenuScene.Press(MenuScene.Button(Pane(menu, PaneType.Options), "GalleryAction"));
+		Open(Pane(PaneType.Main), "SettingsAction");
+		MenuScene.Press(MenuScene.Button(Pane(PaneType.Options), "GalleryAction"));
 		Assert.True(menu.galleryWindow.IsActive());
 
 		Escape();
@@ -146,10 +111,10 @@ public class MenuTests
 	public void NoBackAndNoButtonsWhileAPaneMoves()
 	{
 		MenuControl menu = StartMenu();
-		menu.ShowShop();
+		MenuScene.Press(MenuScene.Button(Pane(PaneType.Main), "ShowShopAction"));
 		Assert.False(MenuControl.inputEnabled);
 		Escape();
-		MenuScene.Press(MenuScene.Button(Pane(menu, PaneType.Main), "SettingsAction"));
+		MenuScene.Press(MenuScene.Button(Pane(PaneType.Main), "SettingsAction"));
 		EngineHost.StepSeconds(1f);
 		Assert.True(MenuControl.inputEnabled);
 		Assert.Equal(PaneType.Shop, menu.GetCurrentPaneType());
@@ -163,7 +128,7 @@ public class MenuTests
 	public void MenuButtonCallsItsMethodOnRelease()
 	{
 		MenuControl menu = StartMenu();
-		MenuButton button = MenuScene.Button(Pane(menu, PaneType.Main), "SettingsAction");
+		MenuButton button = MenuScene.Button(Pane(PaneType.Main), "SettingsAction");
 		EngineHost.PointerDown(button.gameObject);
 		EngineHost.StepSeconds(1f);
 		Assert.Equal(PaneType.Main, menu.GetCurrentPaneType());
@@ -175,8 +140,8 @@ public class MenuTests
 	[Fact]
 	public void TrailerPlaysAfterATapAndIgnoresTapsUntilItReturns()
 	{
-		MenuControl menu = StartMenu();
-		GameObject trailer = Pane(menu, PaneType.Main).GetComponentInChildren<PlayIntro>().gameObject;
+		StartMenu();
+		GameObject trailer = Pane(PaneType.Main).GetComponentInChildren<PlayIntro>().gameObject;
 		Handheld.PlayedMovies.Clear();
 		EngineHost.PointerDown(trailer);
 		EngineHost.Step();
@@ -194,9 +159,8 @@ public class MenuTests
 	public void DraggingAListMovesItWithoutPressingTheCardUnderThePointer()
 	{
 		MenuControl menu = StartMenu();
-		MenuScene.Press(MenuScene.Button(Pane(menu, PaneType.Main), "ShowGarageAction"));
-		EngineHost.StepSeconds(1f);
-		GaragePane garage = (GaragePane)Pane(menu, PaneType.Garage);
+		Open(Pane(PaneType.Main), "ShowGarageAction");
+		GaragePane garage = (GaragePane)Pane(PaneType.Garage);
 		MenuButton card = MenuScene.Button(garage.carDisplays[0], "PressedAction");
 		float x = garage.scrollList.tf.localPosition.x;
 

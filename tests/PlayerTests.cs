@@ -1,45 +1,32 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class PlayerTests
 {
-	static string dataPath;
-
-	/// <summary>
-	/// The game started on its menu, content loaded and any offer popup closed. Passing the last
-	/// path starts it again on the same saves.
-	/// </summary>
-	static MenuControl StartMenu(string path = null)
-	{
-		dataPath = path ?? Path.Combine(Path.GetTempPath(), "playertests-" + Guid.NewGuid().ToString("N"));
-		EngineHost.Reset(dataPath);
-		MenuScene.Register();
-		BootScene.Boot();
-		ClosePopups();
-		EngineHost.Step();
-		return MenuControl.instance;
-	}
-
-	static void ClosePopups()
-	{
-		foreach (Popup popup in UnityEngine.Object.FindObjectsOfType<Popup>())
-		{
-			popup.Close();
-		}
-		EngineHost.Step();
-	}
-
 	static CarData Car(string id)
 	{
 		return DataManager.Instance.carDataManager.Find(id);
 	}
 
-	static void Press(Component root, string method)
+	/// <summary>
+	/// Main pane → garage; the car's card there.
+	/// </summary>
+	static GarageCarDisplay OpenGarage(CarData car)
 	{
-		MenuScene.Press(MenuScene.Button(root, method));
-		EngineHost.Step();
+		Open(Pane(PaneType.Main), "ShowGarageAction");
+		return Array.Find(((GaragePane)Pane(PaneType.Garage)).carDisplays, d => d.carNameDisplay.text == car.displayName);
+	}
+
+	/// <summary>
+	/// The car's details, reached by a tap on its card in the garage.
+	/// </summary>
+	static CarDetailsPane OpenCar(CarData car)
+	{
+		Open(OpenGarage(car), "PressedAction");
+		Assert.Equal(PaneType.CarDetails, MenuControl.instance.GetCurrentPaneType());
+		return MenuControl.instance.carDetailsPane;
 	}
 
 	static void ConfirmSpend()
@@ -55,13 +42,11 @@ public class PlayerTests
 	[Fact]
 	public void CarIsBoughtWithEnoughGoldAndRefusedWithout()
 	{
-		MenuControl menu = StartMenu();
+		StartMenu();
 		CarData car = Car("c2");
 		car.Unlock();
 		Assert.False(car.IsOwned);
-		menu.ShowCarDetails(car);
-		EngineHost.StepSeconds(1f);
-		CarDetailsPane pane = menu.carDetailsPane;
+		CarDetailsPane pane = OpenCar(car);
 		Assert.True(pane.buttons.buyButton.gameObject.activeSelf);
 
 		Press(pane, "BuyAction");
@@ -82,11 +67,9 @@ public class PlayerTests
 	[Fact]
 	public void UpgradeIsStartedSkippedForVipAndFinishedByTheTimer()
 	{
-		MenuControl menu = StartMenu();
+		StartMenu();
 		CarData car = Car("c1");
-		menu.ShowCarDetails(car);
-		EngineHost.StepSeconds(1f);
-		CarDetailsPane pane = menu.carDetailsPane;
+		CarDetailsPane pane = OpenCar(car);
 		Press(pane, "UpgradesAction");
 		Assert.True(pane.upgradeWindow.IsActive());
 
@@ -125,7 +108,7 @@ public class PlayerTests
 	[Fact]
 	public void FuelIsSpentAndRefilledByTheTimer()
 	{
-		MenuControl menu = StartMenu();
+		StartMenu();
 		CarData car = Car("c1");
 		int max = car.hitPoints.CurrentValue;
 		car.AddHitpoints(-2);
@@ -134,11 +117,8 @@ public class PlayerTests
 
 		// One refill period (and a second) has passed since the timer started.
 		car.energyTimer.LoadFromString(DateTime.Now.AddSeconds(-car.GetFuelRefillTime() - 1).Ticks.ToString());
-		menu.ShowPane(PaneType.Garage, true);
-		EngineHost.Step(2);
+		GarageCarDisplay display = OpenGarage(car);
 		Assert.Equal(max - 1, car.RemainingPlayerHitpoints);
-		GaragePane garage = Array.Find(menu.panes, p => p.type == PaneType.Garage) as GaragePane;
-		GarageCarDisplay display = Array.Find(garage.carDisplays, d => d.carNameDisplay.text == car.displayName);
 		Assert.Equal((max - 1) + "/" + max, display.hitPointDisplay.text);
 		Assert.True(car.energyTimer.IsRunning);
 		Assert.InRange(car.energyTimer.GetFullRefillTime(), 1, car.GetFuelRefillTime());
@@ -148,9 +128,8 @@ public class PlayerTests
 		Assert.Contains(Notifications.Scheduled, n => n.title == "Your fuel is full");
 
 		// The fuel window's refill is paid in VIP and fills the tank at once.
-		menu.ShowCarDetails(car);
-		EngineHost.StepSeconds(1f);
-		CarDetailsPane pane = menu.carDetailsPane;
+		Open(display, "PressedAction");
+		CarDetailsPane pane = MenuControl.instance.carDetailsPane;
 		Press(pane, "FuelAction");
 		Assert.True(pane.fuelWindow.IsActive());
 		PlayerData.AddReward(new Reward(0, car.GetRefillSkipPrice().Vip, 0));
@@ -239,14 +218,11 @@ public class PlayerTests
 	[Fact]
 	public void RepairAndUpgradeDelaysHoldTheCarInTheGarage()
 	{
-		MenuControl menu = StartMenu();
+		StartMenu();
 		CarData car = Car("c1");
 		car.AddHitpoints(-1);
 		Assert.True(car.CanRepair());
-		menu.ShowPane(PaneType.Garage, true);
-		EngineHost.StepSeconds(1f);
-		GaragePane garage = Array.Find(menu.panes, p => p.type == PaneType.Garage) as GaragePane;
-		GarageCarDisplay display = Array.Find(garage.carDisplays, d => d.carNameDisplay.text == car.displayName);
+		GarageCarDisplay display = OpenGarage(car);
 
 		Press(display, "RepairAction");
 		Assert.True(car.HasRepairDelay());
@@ -303,11 +279,9 @@ public class PlayerTests
 	[Fact]
 	public void PreviousAndNextSkipCarsNotOwnedAndTheChoiceIsKept()
 	{
-		MenuControl menu = StartMenu();
+		StartMenu();
 		Car("c3").Buy();
-		menu.ShowCarDetails(Car("c1"));
-		EngineHost.StepSeconds(1f);
-		CarDetailsPane pane = menu.carDetailsPane;
+		CarDetailsPane pane = OpenCar(Car("c1"));
 		Press(pane, "NextAction");
 		Assert.Equal(Car("c3").displayName, pane.nameDisplay.text);
 		Press(pane, "NextAction");

@@ -1,36 +1,14 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class ProgressionTests
 {
-	/// <summary>
-	/// The game started on its main pane, offer popups closed.
-	/// </summary>
-	static MenuControl Start(string path = null)
-	{
-		EngineHost.Reset(path ?? Path.Combine(Path.GetTempPath(), "progresstests-" + Guid.NewGuid().ToString("N")));
-		MenuScene.Register();
-		BootScene.Boot();
-		foreach (Popup popup in UnityEngine.Object.FindObjectsOfType<Popup>())
-		{
-			popup.Close();
-		}
-		EngineHost.Step();
-		return MenuControl.instance;
-	}
-
 	static ChapterData Chapter
 	{
 		get { return DataManager.Instance.chapterDataManager.Default; }
-	}
-
-	static void Press(Component root, string method)
-	{
-		MenuScene.Press(MenuScene.Button(root, method));
-		EngineHost.StepSeconds(1f);
 	}
 
 	/// <summary>
@@ -38,8 +16,8 @@ public class ProgressionTests
 	/// </summary>
 	static MapDisplay OpenMaps(MenuControl menu, int index)
 	{
-		Press(Array.Find(menu.panes, p => p.type == PaneType.Main), "ShowSingleAction");
-		Press(UnityEngine.Object.FindObjectOfType<GameModeDisplay>(), "ClickedAction");
+		Open(Pane(PaneType.Main), "ShowSingleAction");
+		Open(UnityEngine.Object.FindObjectOfType<GameModeDisplay>(), "ClickedAction");
 		Assert.Equal(PaneType.ChooseMap, menu.GetCurrentPaneType());
 		return menu.mapPane.scrollList.tf.GetChild(index).GetComponent<MapDisplay>();
 	}
@@ -85,14 +63,14 @@ public class ProgressionTests
 	[Fact]
 	public void MapUnlocksForItsPriceAndIsRefusedWithout()
 	{
-		MenuControl menu = Start();
+		MenuControl menu = StartMenu();
 		MapData map = Chapter.gameModes[0].maps[1];
 		Assert.False(map.isUnlocked);
 		MapDisplay display = OpenMaps(menu, 1);
 		Assert.False(map.isUnlocked);
 		SpendAll();
 
-		Press(display, "ClickedAction");
+		Open(display, "ClickedAction");
 		InsufficientFundsPopup refused = UnityEngine.Object.FindObjectOfType<InsufficientFundsPopup>();
 		Assert.True(refused);
 		Assert.False(map.isUnlocked);
@@ -100,8 +78,8 @@ public class ProgressionTests
 		EngineHost.Step();
 
 		PlayerData.AddReward(new Reward(map.costToUnlock.Gold + 50, 0, 0));
-		Press(display, "ClickedAction");
-		Press(UnityEngine.Object.FindObjectOfType<SpendPopup>(), "ConfirmAction");
+		Open(display, "ClickedAction");
+		Open(UnityEngine.Object.FindObjectOfType<SpendPopup>(), "ConfirmAction");
 		Assert.True(map.isUnlocked);
 		Assert.Equal(50, PlayerData.Gold);
 		Assert.StartsWith("1.", Saved(map.parent).Split('|')[3]);
@@ -112,7 +90,7 @@ public class ProgressionTests
 	[Fact]
 	public void CooldownIsSkippedForItsPrice()
 	{
-		MenuControl menu = Start();
+		MenuControl menu = StartMenu();
 		MapData map = Chapter.gameModes[0].maps[0];
 		map.StartCooldown();
 		MapDisplay display = OpenMaps(menu, 0);
@@ -120,8 +98,8 @@ public class ProgressionTests
 		PlayerData.AddReward(new Reward(0, map.costToSkipDelay.Vip, 0));
 		int vip = PlayerData.Vip;
 
-		Press(display, "ClickedAction");
-		Press(UnityEngine.Object.FindObjectOfType<SpendPopup>(), "ConfirmAction");
+		Open(display, "ClickedAction");
+		Open(UnityEngine.Object.FindObjectOfType<SpendPopup>(), "ConfirmAction");
 		Assert.False(map.HasCooldown);
 		Assert.Equal(vip - map.costToSkipDelay.Vip, PlayerData.Vip);
 		Assert.Equal("0", Saved(map.parent).Split('|')[2].Split('.')[1]);
@@ -130,7 +108,7 @@ public class ProgressionTests
 	[Fact]
 	public void ResultsGiveTheGoalRewardOnceThenTheScaledRepeat()
 	{
-		Start();
+		StartMenu();
 		MapData map = Array.Find(Chapter.gameModes[0].maps, m => m.raceType == RaceType.Classic);
 		Reward full = new Reward();
 		Reward repeat = new Reward();
@@ -144,7 +122,7 @@ public class ProgressionTests
 		ResultsPane results = FinishAndShowResults(map, 1);
 		Assert.Equal(full.Gold.ToString(), results.rewardDisplay.goldDisplay.text);
 		Assert.True(results.congratsObject.activeSelf);
-		Press(results, "ContinueAction");
+		Open(results, "ContinueAction");
 		Assert.Equal(gold + full.Gold, PlayerData.Gold);
 		Assert.Equal(GoalTrophy.Gold, map.goal.GetTrophy());
 		Assert.True(map.HasCooldown);
@@ -153,7 +131,7 @@ public class ProgressionTests
 
 		results = FinishAndShowResults(map, 1);
 		Assert.Equal(repeat.Gold.ToString(), results.rewardDisplay.goldDisplay.text);
-		Press(results, "ContinueAction");
+		Open(results, "ContinueAction");
 		Assert.Equal(gold + full.Gold + repeat.Gold, PlayerData.Gold);
 		Assert.True(repeat.Gold < full.Gold);
 	}
@@ -161,12 +139,12 @@ public class ProgressionTests
 	[Fact]
 	public void TrialRaceGivesTheRewardButCompletesNothing()
 	{
-		Start();
+		StartMenu();
 		MapData map = Chapter.gameModes[0].maps[0];
 		int gold = PlayerData.Gold;
 		MenuControl.isTrial = true;
 		ResultsPane results = FinishAndShowResults(map, 1);
-		Press(results, "ContinueAction");
+		Open(results, "ContinueAction");
 		Assert.Equal(gold + int.Parse(results.rewardDisplay.goldDisplay.text), PlayerData.Gold);
 		Assert.Equal(GoalTrophy.None, map.goal.GetTrophy());
 		Assert.False(map.HasCooldown);
@@ -177,15 +155,14 @@ public class ProgressionTests
 	[Fact]
 	public void AchievementsAreCompletedByRacesAndClaimedOnce()
 	{
-		string path = Path.Combine(Path.GetTempPath(), "progresstests-" + Guid.NewGuid().ToString("N"));
-		Start(path);
+		StartMenu();
 		AchievementManager manager = DataManager.Instance.achievementManager;
 		int completedEvents = 0;
 		Action<AchievementID> count = id => completedEvents++;
 		AchievementManager.AchievementCompleted += count;
 		try
 		{
-			Press(FinishAndShowResults(Chapter.gameModes[0].maps[0], 1), "ContinueAction");
+			Open(FinishAndShowResults(Chapter.gameModes[0].maps[0], 1), "ContinueAction");
 		}
 		finally
 		{
@@ -199,7 +176,7 @@ public class ProgressionTests
 
 		MenuControl.instance.ShowPane(PaneType.Main, false);
 		EngineHost.StepSeconds(1f);
-		Press(UnityEngine.Object.FindObjectOfType<MainPane>(), "ShowAchievsAction");
+		Open(Pane(PaneType.Main), "ShowAchievsAction");
 		AchievementsPane pane = UnityEngine.Object.FindObjectOfType<AchievementsPane>();
 		Assert.Equal(PaneType.Achievements, MenuControl.instance.GetCurrentPaneType());
 		Assert.True(pane.claimGroup.activeSelf);
@@ -209,13 +186,13 @@ public class ProgressionTests
 		Assert.Equal("menuLightOrange", row.statusIcon.sprite.name);
 		Reward unclaimed = manager.GetTotalUnclaimedReward();
 		int gold = PlayerData.Gold;
-		Press(pane, "ClaimAllRewards");
-		Press(pane, "ClaimAllRewards");
+		Open(pane, "ClaimAllRewards");
+		Open(pane, "ClaimAllRewards");
 		Assert.Equal(gold + unclaimed.Gold, PlayerData.Gold);
 		Assert.False(pane.claimGroup.activeSelf);
 		Assert.Equal("menuLightGreen", row.statusIcon.sprite.name);
 
-		Start(path);
+		StartMenu(dataPath);
 		manager = DataManager.Instance.achievementManager;
 		Assert.False(manager.HasAnyUnclaimed());
 		Assert.Equal(2, Array.FindAll(manager.achievements, a => a.completed && a.rewardClaimed).Length);
@@ -224,13 +201,10 @@ public class ProgressionTests
 	[Fact]
 	public void ModeUnlocksByLevelAndPreviousCompletion()
 	{
-		MenuControl menu = Start();
+		StartMenu();
 		GameModeData mode = Chapter.gameModes[1];
-		mode.isUnlocked = false;
-		mode.levelToUnlock = PlayerData.Level + 1;
-		mode.previousCompletionToUnlock = 50;
-		Assert.False(mode.CanUnlock(PlayerData.Level));
-		Assert.False(mode.CanUnlock(PlayerData.Level + 1));
+		Assert.False(mode.isUnlocked);
+		Assert.False(mode.CanUnlock(mode.levelToUnlock));
 
 		foreach (MapData map in Chapter.gameModes[0].maps)
 		{
@@ -238,10 +212,15 @@ public class ProgressionTests
 		}
 		Chapter.Refresh();
 		Assert.Equal(100, Chapter.gameModes[0].percentComplete);
-		Assert.True(mode.CanUnlock(PlayerData.Level + 1));
+		Assert.True(mode.CanUnlock(mode.levelToUnlock));
+		Assert.False(mode.CanUnlock(mode.levelToUnlock - 1));
 
-		mode.levelToUnlock = 0;
-		Press(Array.Find(menu.panes, p => p.type == PaneType.Main), "ShowSingleAction");
+		while (PlayerData.Level < mode.levelToUnlock)
+		{
+			PlayerData.AddExp(PlayerData.NextLevelXP());
+		}
+		ClosePopups();
+		Open(Pane(PaneType.Main), "ShowSingleAction");
 		Assert.True(mode.isUnlocked);
 		Assert.False(mode.isNew);
 		Assert.False(mode.CanUnlock(PlayerData.Level));
@@ -252,7 +231,7 @@ public class ProgressionTests
 	[Fact]
 	public void ChapterUnlocksByLevelAndPreviousChapterCompletion()
 	{
-		Start();
+		StartMenu();
 		ChapterDataManager chapters = DataManager.Instance.chapterDataManager;
 		ChapterData next = new GameObject("Chapter2").AddComponent<ChapterData>();
 		next.gameModes = new GameModeData[0];
@@ -285,7 +264,7 @@ public class ProgressionTests
 	[Fact]
 	public void GoalTrophiesFollowTheRaceType()
 	{
-		Start();
+		StartMenu();
 		MapData[] maps = Chapter.gameModes.SelectMany(m => m.maps).ToArray();
 		Func<RaceType, MapData> find = type => Array.Find(maps, m => m.raceType == type);
 
@@ -313,8 +292,7 @@ public class ProgressionTests
 	[Fact]
 	public void MapStateSurvivesARestart()
 	{
-		string path = Path.Combine(Path.GetTempPath(), "progresstests-" + Guid.NewGuid().ToString("N"));
-		Start(path);
+		StartMenu();
 		MapData map = Chapter.gameModes[0].maps[1];
 		map.cooldownInMinutes = 10;
 		map.Unlock();
@@ -322,7 +300,7 @@ public class ProgressionTests
 		map.StartCooldown();
 		Assert.Matches(@"^1\.\d+\.011$", Saved(map.parent).Split('|')[3]);
 
-		Start(path);
+		StartMenu(dataPath);
 		map = Chapter.gameModes[0].maps[1];
 		Assert.True(map.isUnlocked);
 		Assert.True(map.HasCooldown);
@@ -334,14 +312,14 @@ public class ProgressionTests
 	[Fact]
 	public void RewardPreviewShowsEachMapsGoalRewards()
 	{
-		MenuControl menu = Start();
+		MenuControl menu = StartMenu();
 		GameModeData mode = Chapter.gameModes[0];
 		mode.maps[0].CompleteGoal(mode.maps[0].goal.steps[1].value);
 		Assert.False(mode.maps[1].isUnlocked);
 		OpenMaps(menu, 0);
 		// The first map's trophy unlocks the second as the maps are shown.
 		Assert.True(mode.maps[1].isUnlocked);
-		Press(menu.mapPane, "RewardsAction");
+		Open(menu.mapPane, "RewardsAction");
 		Assert.Equal(PaneType.Rewards, menu.GetCurrentPaneType());
 
 		MapRewardGroupDisplay[] groups = menu.rewardsPane.GetComponentsInChildren<MapRewardGroupDisplay>();
@@ -355,26 +333,26 @@ public class ProgressionTests
 		MapRewardDisplay[] first = groups[0].GetComponentsInChildren<MapRewardDisplay>();
 		Assert.Equal(new[] { "menuLightRed", "menuLightGreen", "menuLightGreen" }, first.Select(r => r.statusIcon.sprite.name));
 
-		Press(menu.rewardsPane, "CloseAction");
+		Open(menu.rewardsPane, "CloseAction");
 		Assert.Equal(PaneType.ChooseMap, menu.GetCurrentPaneType());
 	}
 
 	[Fact]
 	public void ReadyMapGoesToTheRaceAndAnEmptyTankToTheCar()
 	{
-		MenuControl menu = Start();
+		MenuControl menu = StartMenu();
 		RaceScene.Register();
 		MapData map = Chapter.gameModes[0].maps[0];
 		CarData car = DataManager.Instance.carDataManager.LastChosen;
 		car.AddHitpoints(-car.RemainingPlayerHitpoints);
-		Press(OpenMaps(menu, 0), "ClickedAction");
+		Open(OpenMaps(menu, 0), "ClickedAction");
 		Assert.Equal(PaneType.CarDetails, menu.GetCurrentPaneType());
 		Assert.False(GameController.instance);
 
 		car.SetPlayerHPToMax();
 		menu.GoBack();
 		EngineHost.StepSeconds(1f);
-		Press(menu.mapPane.scrollList.tf.GetChild(0).GetComponent<MapDisplay>(), "ClickedAction");
+		Open(menu.mapPane.scrollList.tf.GetChild(0).GetComponent<MapDisplay>(), "ClickedAction");
 		Assert.Same(map, MenuControl.chosenMap);
 		Assert.Same(map, RaceData.current.map);
 		Assert.True(GameController.instance);

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -14,20 +13,16 @@ public class RaceTests
 	/// <summary>
 	/// Loads the content, picks the first map of the type and loads the race scene.
 	/// </summary>
-	static void Boot(bool withMenu = false)
-	{
-		EngineHost.Reset(Path.Combine(Path.GetTempPath(), "race-" + Guid.NewGuid()));
-		if (withMenu)
-		{
-			MenuScene.Register();
-		}
-		RaceScene.Register();
-		BootScene.Boot();
-	}
-
 	static GameController SetUp(RaceType type, bool withMenu = false)
 	{
-		Boot(withMenu);
+		if (withMenu)
+		{
+			TestGame.Boot(null, MenuScene.Register, RaceScene.Register);
+		}
+		else
+		{
+			TestGame.Boot(null, RaceScene.Register);
+		}
 		MenuControl.chosenMap = FindMap(type);
 		Application.LoadLevelAsync(RaceScene.SceneName);
 		EngineHost.Step(2);
@@ -67,7 +62,7 @@ public class RaceTests
 	[Fact]
 	public void RaceFromPickedMapAndCarStartsAfterCountdownWithEveryControllerOn()
 	{
-		Boot(true);
+		TestGame.Boot(null, MenuScene.Register, RaceScene.Register);
 		CarData carData = DataManager.Instance.carDataManager.LastChosen;
 		MapData map = FindMap(RaceType.Classic);
 		int fuel = carData.currentHitPointsForPlayer;

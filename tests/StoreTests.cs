@@ -1,45 +1,15 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using MIVEFEN.Rater.Controller;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class StoreTests
 {
-	static string dataPath;
-
 	static Swrve.SwrveSDK Sdk
 	{
 		get { return SwrveComponent.Instance.SDK; }
-	}
-
-	/// <summary>
-	/// The real boot, into the menu unless told otherwise; the offer popup a menu start may show is
-	/// closed unless kept.
-	/// </summary>
-	static MenuControl StartGame(string path = null, bool keepPopups = false, bool menu = true)
-	{
-		dataPath = path ?? Path.Combine(Path.GetTempPath(), "storetests-" + Guid.NewGuid().ToString("N"));
-		EngineHost.Reset(dataPath);
-		if (menu)
-		{
-			MenuScene.Register();
-		}
-		Assert.True(BootScene.Boot());
-		EngineHost.StepSeconds(1f);
-		foreach (Popup popup in keepPopups ? new Popup[0] : UnityEngine.Object.FindObjectsOfType<Popup>())
-		{
-			popup.Close();
-		}
-		EngineHost.Step();
-		return MenuControl.instance;
-	}
-
-	static Pane Pane(MenuControl menu, PaneType type)
-	{
-		return Array.Find(menu.panes, p => p.type == type);
 	}
 
 	/// <summary>
@@ -47,33 +17,26 @@ public class StoreTests
 	/// </summary>
 	static void Pause(MonoBehaviour target, bool paused)
 	{
-		target.GetType().GetMethod("OnApplicationPause", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { paused });
-	}
-
-	static void PressOn(Component root, string method)
-	{
-		MenuScene.Press(MenuScene.Button(root, method));
-		EngineHost.Step();
+		target.gameObject.SendMessage("OnApplicationPause", paused, SendMessageOptions.RequireReceiver);
 	}
 
 	[Fact]
 	public void ShopPurchaseRefusedGrantsNothingApprovedGrantsTheItemsCurrency()
 	{
-		MenuControl menu = StartGame();
-		PressOn(Pane(menu, PaneType.Main), "ShowShopAction");
-		EngineHost.StepSeconds(1f);
-		ShopPane shop = (ShopPane)Pane(menu, PaneType.Shop);
+		StartMenu();
+		Open(Pane(PaneType.Main), "ShowShopAction");
+		ShopPane shop = (ShopPane)Pane(PaneType.Shop);
 		ShopDisplay pile = Array.Find(shop.displays, d => d.id == "gold_small");
 		Assert.Equal("Buy $0.99", pile.priceDisplay.text);
 		int gold = PlayerData.Gold;
 
-		PressOn(pile, "ClickedAction");
+		Press(pile, "ClickedAction");
 		Assert.Equal(gold, PlayerData.Gold);
 		Assert.False(shop.purchasedWindow.IsActive());
 		Assert.Empty(Sdk.IapPurchases);
 
 		Unibiller.ApproveNextPurchase();
-		PressOn(pile, "ClickedAction");
+		Press(pile, "ClickedAction");
 		Assert.Equal(gold + 5000, PlayerData.Gold);
 		Assert.True(shop.purchasedWindow.IsActive());
 		Assert.Equal("Pile of Gold", shop.purchasedWindow.nameDisplay.text);
@@ -84,7 +47,7 @@ public class StoreTests
 
 		// The video item goes to the ads, which have no fill.
 		int vip = PlayerData.Vip;
-		PressOn(Array.Find(shop.displays, d => d.IsVideo), "ClickedAction");
+		Press(Array.Find(shop.displays, d => d.IsVideo), "ClickedAction");
 		Assert.Equal(vip, PlayerData.Vip);
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<Popup>());
 	}
@@ -92,12 +55,12 @@ public class StoreTests
 	[Fact]
 	public void InsufficientFundsBuysTheBestItemAndEachTryIsReportedWithItsBucket()
 	{
-		StartGame();
+		StartMenu();
 		int vip = PlayerData.Vip;
 		for (int tries = 1; tries <= 3; tries++)
 		{
 			PopupManager.CreateInsufficientFundsPopup(new Price(0, vip + 500), "tier.expert.unlock_vip.not_enough");
-			PressOn(UnityEngine.Object.FindObjectOfType<InsufficientFundsPopup>(), "ConfirmAction");
+			Press(UnityEngine.Object.FindObjectOfType<InsufficientFundsPopup>(), "ConfirmAction");
 		}
 		var failed = Sdk.NamedEvents.Where(e => e.name == "tier.expert.unlock_vip.not_enough.purchase_failed").ToList();
 		Assert.Equal(new[] { "1-2", "1-2", "3-5" }, failed.Select(e => e.payload["PurchaseFailedAmount"]));
@@ -106,7 +69,7 @@ public class StoreTests
 
 		Unibiller.ApproveNextPurchase();
 		PopupManager.CreateInsufficientFundsPopup(new Price(0, vip + 500), "tier.expert.unlock_vip.not_enough");
-		PressOn(UnityEngine.Object.FindObjectOfType<InsufficientFundsPopup>(), "ConfirmAction");
+		Press(UnityEngine.Object.FindObjectOfType<InsufficientFundsPopup>(), "ConfirmAction");
 		Assert.Equal(vip + 20, PlayerData.Vip);
 		var success = Sdk.NamedEvents.Last(e => e.name.EndsWith(".purchase_success"));
 		Assert.Equal("tier.expert.unlock_vip.not_enough.purchase_success", success.name);
@@ -117,7 +80,7 @@ public class StoreTests
 	[Fact]
 	public void PromoPackOfferedBoughtWithApprovalAndAnExpiredOneCleared()
 	{
-		MenuControl menu = StartGame(keepPopups: true);
+		StartMenu(keepOffer: true);
 		PromoPackManager promo = DataManager.Instance.promoPackManager;
 		Assert.Equal("starter", promo.CurrentPack.id);
 		// Going to the background asks for a reminder three hours before the 48 hour offer ends.
@@ -131,7 +94,7 @@ public class StoreTests
 		int vip = PlayerData.Vip;
 
 		Unibiller.ApproveNextPurchase();
-		PressOn(UnityEngine.Object.FindObjectOfType<Popup>(), "ConfirmAction");
+		Press(UnityEngine.Object.FindObjectOfType<Popup>(), "ConfirmAction");
 		Assert.Equal(gold + 10000, PlayerData.Gold);
 		Assert.Equal(vip + 50, PlayerData.Vip);
 		Assert.True(car.IsOwned);
@@ -145,7 +108,7 @@ public class StoreTests
 		promo.Load();
 		Assert.Equal("buggy_pack", promo.CurrentPack.id);
 		Assert.Equal(0, promo.SecondsToEnd);
-		MainPane main = (MainPane)Pane(menu, PaneType.Main);
+		MainPane main = (MainPane)Pane(PaneType.Main);
 		main.promoDisplay.Refresh();
 		Assert.False(main.promoDisplay.gameObject.activeSelf);
 		Pause(promo, false);
@@ -157,18 +120,18 @@ public class StoreTests
 	{
 		AppRaterController.Triggers.Clear();
 		AppRaterController.Triggers["show_apprater_1"] = new RaterTrigger { sessions = 1, games = SessionInfo.GameCounter + 1 };
-		StartGame();
+		StartMenu();
 		StandardRater.TryShowing(0);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<RaterPopup>());
 
 		SessionInfo.AddGameCount();
 		StandardRater.TryShowing(0);
 		RaterPopup popup = UnityEngine.Object.FindObjectOfType<RaterPopup>();
-		PressOn(popup, "HighAction");
+		Press(popup, "HighAction");
 		Assert.False(popup);
 		Assert.Equal(new[] { "high" }, StandardRater.Instance.Answers);
 
-		StartGame(dataPath);
+		StartMenu(dataPath);
 		StandardRater.TryShowing(0);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<RaterPopup>());
 	}
@@ -176,7 +139,7 @@ public class StoreTests
 	[Fact]
 	public void DeepLinkGivesCurrencyAndACarUpgrade()
 	{
-		StartGame();
+		StartMenu();
 		Assert.IsType<SwrvePushNotifListener>(Sdk.PushNotificationListener);
 		int gold = PlayerData.Gold;
 		int vip = PlayerData.Vip;
@@ -194,7 +157,7 @@ public class StoreTests
 	[Fact]
 	public void DeepLinkActionsEachDoTheirPart()
 	{
-		StartGame();
+		StartMenu();
 		Swrve.Messaging.ISwrveCustomButtonListener listener = Sdk.GlobalCustomButtonListener;
 		CarData buggy = DataManager.Instance.carDataManager.Find("c3");
 		string buggyName = SwrveReporter.GetCarEventName(buggy);
@@ -226,12 +189,12 @@ public class StoreTests
 	[Fact]
 	public void RestoreFindsNothingAndFreesTheStore()
 	{
-		MenuControl menu = StartGame();
+		StartMenu();
 		int gold = PlayerData.Gold;
 		int answers = 0;
 		Action<bool> seen = ok => answers++;
 		Unibiller.onTransactionsRestored += seen;
-		PressOn(Pane(menu, PaneType.Main), "Restore");
+		Press(Pane(PaneType.Main), "Restore");
 		Unibiller.onTransactionsRestored -= seen;
 		Assert.Equal(1, answers);
 		Assert.False(StoreManager.IsLocked);
@@ -241,7 +204,7 @@ public class StoreTests
 	[Fact]
 	public void DeepLinkCarPurchaseGrantsTheCarItsBonusAndRemovesAdsAsTheIapSheetSays()
 	{
-		StartGame();
+		StartMenu();
 		CarData buggy = DataManager.Instance.carDataManager.Find("c3");
 		int gold = PlayerData.Gold;
 		Unibiller.ApproveNextPurchase();
@@ -257,7 +220,7 @@ public class StoreTests
 	[Fact]
 	public void PromoEligibilityFollowsTheRequirementsAndOffersTheStarterPackFirst()
 	{
-		StartGame(menu: false);
+		Boot(null);
 		PromoPackManager promo = DataManager.Instance.promoPackManager;
 		Assert.Equal(1, SessionInfo.Session);
 		PromoPackReq req = promo.GetCurrentReq();
@@ -288,7 +251,7 @@ public class StoreTests
 	[Fact]
 	public void IapKindsFollowTheSheets()
 	{
-		StartGame(menu: false);
+		Boot(null);
 		Func<string, bool>[] kinds = { StoreManager.IsCurrencyIAP, StoreManager.IsCarPurchaseIAP, StoreManager.IsCarUpgradeIAP,
 			StoreManager.IsModeUnlockIAP, StoreManager.IsPackIAP };
 		string[] ids = { "vip_big", "car_muscle", "upgrade_buggy", "unlock_master", "pack_starter" };

@@ -3,9 +3,8 @@ namespace UnityEngine
 {
 	public class AudioClip : Object
 	{
-		internal float clipLength;
-
-		public float length { get { return clipLength; } }
+		/// <summary>Blank: no sound in it.</summary>
+		public float length { get { return 0f; } }
 	}
 
 	public class AudioBehaviour : Behaviour

@@ -19,7 +19,7 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, GameObject> templates = new Dictionary<string, GameObject>();
 		internal static int buildingAsset;
 
-		/// <summary>Folder of shipped files that Resources.Load reads.</summary>
+		/// <summary>Folder of the local sheets that the editor path reads (TSVManager).</summary>
 		public static string ResourcesFolder { get; set; }
 
 		public static Vector3 MousePosition { get; set; }
@@ -180,16 +180,9 @@ namespace UnityEngine
 
 		static void Send(GameObject go, string message, object arg)
 		{
-			if (!go.activeInHierarchy)
+			if (go.activeInHierarchy)
 			{
-				return;
-			}
-			foreach (Component c in go.components.ToArray())
-			{
-				if (c is MonoBehaviour mb && !mb.destroyed)
-				{
-					Messages.Call(mb, message, arg, true);
-				}
+				go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 

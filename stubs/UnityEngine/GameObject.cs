@@ -127,28 +127,8 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>()
 		{
-			return GetComponentInChildren<T>(false);
-		}
-
-		public T GetComponentInChildren<T>(bool includeInactive)
-		{
-			if (includeInactive || activeInHierarchy)
-			{
-				T own = GetComponent<T>();
-				if (own != null)
-				{
-					return own;
-				}
-			}
-			foreach (Transform child in tf.children)
-			{
-				T found = child.gameObject.GetComponentInChildren<T>(includeInactive);
-				if (found != null)
-				{
-					return found;
-				}
-			}
-			return default(T);
+			T[] all = GetComponentsInChildren<T>(false);
+			return all.Length > 0 ? all[0] : default(T);
 		}
 
 		public T[] GetComponentsInChildren<T>()

@@ -54,7 +54,7 @@ namespace UnityEngine
 
 		public static bool Approximately(float a, float b)
 		{
-			return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), 1.17549435E-38f * 8f);
+			return Math.Abs(b - a) <= 1E-06f * Math.Max(Math.Abs(a), Math.Abs(b));
 		}
 	}
 

@@ -78,11 +78,6 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName)
 		{
-			return StartCoroutine(methodName, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
 			MethodInfo m = Messages.Find(GetType(), methodName);
 			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
 			{
@@ -94,8 +89,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
 				return null;
 			}
-			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-			return Coroutine.Run(this, routine, methodName);
+			return Coroutine.Run(this, (IEnumerator)m.Invoke(this, null), methodName);
 		}
 
 		public void StopCoroutine(string methodName)

@@ -1,6 +1,5 @@
 // Stands in for the Unity engine: the plain physics (rigidbody integration, box raycasts, wheel ground checks).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -301,13 +300,10 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
-
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 
 		internal static void Reset()
 		{
-			ignored.Clear();
 			gravity = new Vector3(0, -9.81f, 0);
 		}
 
@@ -352,17 +348,9 @@ namespace UnityEngine
 			IgnoreCollision(collider1, collider2, true);
 		}
 
+		/// <summary>Nothing to do: no collision is detected here, the host or a test delivers each one.</summary>
 		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
 		{
-			if (ignore)
-			{
-				ignored.Add((collider1, collider2));
-			}
-			else
-			{
-				ignored.Remove((collider1, collider2));
-				ignored.Remove((collider2, collider1));
-			}
 		}
 
 		internal static void Step(float dt)

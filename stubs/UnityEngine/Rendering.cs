@@ -33,15 +33,12 @@ namespace UnityEngine
 
 		public Material(Material source)
 		{
-			if (source != null)
-			{
-				shader = source.shader;
-				color = source.color;
-				mainTextureOffset = source.mainTextureOffset;
-				mainTextureScale = source.mainTextureScale;
-				properties = new Dictionary<string, object>(source.properties);
-				name = source.name;
-			}
+			shader = source.shader;
+			color = source.color;
+			mainTextureOffset = source.mainTextureOffset;
+			mainTextureScale = source.mainTextureScale;
+			properties = new Dictionary<string, object>(source.properties);
+			name = source.name;
 		}
 
 		internal Material()
@@ -194,13 +191,15 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		[System.NonSerialized] bool playing;
-		internal int emitted;
 
 		public bool isPlaying { get { return playing; } }
 
 		public void Play() { playing = true; }
 		public void Stop() { playing = false; }
-		public void Emit(int count) { emitted += count; }
+
+		public void Emit(int count)
+		{
+		}
 	}
 
 	public class RuntimeAnimatorController : Object

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: Resources (host-registered prefabs, files under EngineHost.ResourcesFolder, blank placeholders).
+// Stands in for the Unity engine: Resources (host-registered prefabs, blank placeholders for art).
 using System;
 using System.IO;
 
@@ -17,8 +17,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A registered prefab (its inactive template, built once), else a shipped file, else a blank
-		/// placeholder of the asked type when that is art (sprite, texture, clip, material); null otherwise.
+		/// A registered prefab (its inactive template, built once), else a blank placeholder of the asked
+		/// type when that is art (sprite, texture, clip, material); null otherwise.
 		/// </summary>
 		public static Object Load(string path, Type systemTypeInstance)
 		{
@@ -43,12 +43,7 @@ namespace UnityEngine
 				}
 				return template.components.Find(c => systemTypeInstance.IsInstanceOfType(c));
 			}
-			string file = FindFile(path);
-			if (file != null && (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(TextAsset)))
-			{
-				return new TextAsset { name = Path.GetFileNameWithoutExtension(file) };
-			}
-			Type blank = systemTypeInstance == typeof(Object) ? (file != null ? typeof(TextAsset) : typeof(Sprite)) : systemTypeInstance;
+			Type blank = systemTypeInstance == typeof(Object) ? typeof(Sprite) : systemTypeInstance;
 			if (blank == typeof(Sprite) || blank == typeof(Texture) || blank == typeof(AudioClip) || blank == typeof(Material))
 			{
 				Object o = (Object)Activator.CreateInstance(blank, true);
@@ -58,32 +53,8 @@ namespace UnityEngine
 			return null;
 		}
 
-		static string FindFile(string path)
-		{
-			string folder = EngineHost.ResourcesFolder;
-			if (string.IsNullOrEmpty(folder))
-			{
-				return null;
-			}
-			string full = Path.Combine(folder, path);
-			string dir = Path.GetDirectoryName(full);
-			if (!Directory.Exists(dir))
-			{
-				return null;
-			}
-			foreach (string f in Directory.GetFiles(dir, Path.GetFileName(full) + ".*"))
-			{
-				return f;
-			}
-			return null;
-		}
-
 		public static void UnloadAsset(Object assetToUnload)
 		{
 		}
-	}
-
-	public class TextAsset : Object
-	{
 	}
 }

@@ -107,26 +107,8 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return children[index]; }
 
-		public int GetSiblingIndex()
-		{
-			if (parentTransform != null)
-			{
-				return parentTransform.children.IndexOf(this);
-			}
-			int i = 0;
-			foreach (GameObject go in EngineHost.objects)
-			{
-				if (go.transform == this)
-				{
-					return i;
-				}
-				if (go.transform.parentTransform == null && go.isAsset == gameObject.isAsset)
-				{
-					i++;
-				}
-			}
-			return -1;
-		}
+		/// <summary>The index among the parent's children (the game asks only of children).</summary>
+		public int GetSiblingIndex() { return parentTransform.children.IndexOf(this); }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{

@@ -11,7 +11,6 @@ namespace UnityEngine
 		static readonly HttpClient client = new HttpClient();
 		static readonly System.Collections.Generic.List<Task> inFlight = new System.Collections.Generic.List<Task>();
 		readonly Task<byte[]> fetch;
-		string failure;
 
 		public WWW(string url)
 		{
@@ -37,7 +36,6 @@ namespace UnityEngine
 			}
 		}
 
-
 		static async Task<byte[]> Fetch(string url)
 		{
 			Uri uri = new Uri(url);
@@ -62,29 +60,12 @@ namespace UnityEngine
 		/// <summary>Null while loading or when it worked; the failure message otherwise.</summary>
 		public string error
 		{
-			get
-			{
-				if (!fetch.IsCompleted || fetch.Status == TaskStatus.RanToCompletion)
-				{
-					return null;
-				}
-				if (failure == null)
-				{
-					Exception e = fetch.Exception?.GetBaseException();
-					failure = e != null ? e.Message : "Cancelled";
-				}
-				return failure;
-			}
-		}
-
-		byte[] bytes
-		{
-			get { return fetch.Status == TaskStatus.RanToCompletion ? fetch.Result : new byte[0]; }
+			get { return !fetch.IsCompleted || fetch.Status == TaskStatus.RanToCompletion ? null : fetch.Exception?.GetBaseException().Message ?? "Cancelled"; }
 		}
 
 		public string text
 		{
-			get { return System.Text.Encoding.UTF8.GetString(bytes); }
+			get { return fetch.Status == TaskStatus.RanToCompletion ? System.Text.Encoding.UTF8.GetString(fetch.Result) : ""; }
 		}
 
 		public void Dispose()
