@@ -118,7 +118,7 @@ public static class BootScene
 
 	/// <summary>
 	/// What a new process would start without: subscribers of static events, the counted session,
-	/// the initialized data and the escape listener.
+	/// the initialized data, the last race and the escape listener.
 	/// </summary>
 	static void ResetStatics()
 	{
@@ -138,6 +138,7 @@ public static class BootScene
 		}
 		typeof(DataManager).GetField("initialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 		typeof(SessionInfo).GetField("sessionIncremented", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+		RaceData.current = null;
 		EscapeButtonListener.created = false;
 		EscapeButtonHandler.Clear();
 		MenuControl.inputEnabled = true;

@@ -314,18 +314,34 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void DestructionHitDestroysACar()
+	public void DestructionHitDestroysACarAndTheLastOneLeftWinsOnce()
 	{
 		GameController game = SetUp(RaceType.Destruction);
 		Go(game);
+		int games = SessionInfo.GameCounter;
+		// A side hit at speed 30 costs 2.
+		void Ram(Car car, Car by)
+		{
+			car.hitPoints = 2;
+			Vector3 side = car.transform.TransformPoint(new Vector3(1f, 0.5f, 0f));
+			EngineHost.Collide(car.gameObject, Hit(car, by.GetComponent<Drivetrain>().myCollider, side, -car.transform.right, new Vector3(30f, 0f, 0f)));
+		}
 		Car ai = game.cars[1];
-		ai.hitPoints = 2;
-		Vector3 side = ai.transform.TransformPoint(new Vector3(1f, 0.5f, 0f));
-		EngineHost.Collide(ai.gameObject, Hit(ai, game.cars[0].GetComponent<Drivetrain>().myCollider, side, -ai.transform.right, new Vector3(30f, 0f, 0f)));
+		Ram(ai, game.cars[0]);
 
 		Assert.Equal(0, ai.hitPoints);
 		Assert.True(ai.GetComponent<Drivetrain>().forcedStop);
 		Assert.Equal(1, TrackController.instance.GetStandings().Last());
+
+		// The last other car out ends the race; the player destroyed after that changes neither the
+		// results nor the games counted.
+		Ram(game.cars[2], game.cars[0]);
+		Assert.True(RaceData.IsCurrentFinished());
+		Ram(game.cars[0], game.cars[2]);
+		Assert.Equal(0, game.cars[0].hitPoints);
+		Assert.Equal(0, RaceData.current.GetPlayerResultIndex());
+		Assert.False(RaceData.current.racerResults[0].destroyed);
+		Assert.Equal(games + 1, SessionInfo.GameCounter);
 	}
 
 	[Fact]

@@ -115,8 +115,15 @@ public class StoreTests
 		Assert.False(promo.IsPromoOngoing);
 	}
 
-	[Fact]
-	public void RaterShownOnItsTriggerAndNotAgainAfterAnAnswer()
+	/// <summary>
+	/// The lowest button answers "no" and asks again next session; the middle one thanks the player
+	/// and, like the highest, is kept.
+	/// </summary>
+	[Theory]
+	[InlineData("LowAction", "no", false, true)]
+	[InlineData("midAction", "low", true, false)]
+	[InlineData("HighAction", "high", false, false)]
+	public void RaterShownOnItsTriggerAndAgainOnlyAfterALowAnswer(string button, string answer, bool thanks, bool asksAgain)
 	{
 		AppRaterController.Triggers.Clear();
 		AppRaterController.Triggers["show_apprater_1"] = new RaterTrigger { sessions = 1, games = SessionInfo.GameCounter + 1 };
@@ -127,13 +134,14 @@ public class StoreTests
 		SessionInfo.AddGameCount();
 		StandardRater.TryShowing(0);
 		RaterPopup popup = UnityEngine.Object.FindObjectOfType<RaterPopup>();
-		Press(popup, "HighAction");
+		Press(popup, button);
 		Assert.False(popup);
-		Assert.Equal(new[] { "high" }, StandardRater.Instance.Answers);
+		Assert.Equal(new[] { answer }, StandardRater.Instance.Answers);
+		Assert.Equal(thanks, UnityEngine.Object.FindObjectsOfType<Popup>().Any(p => p.bodyDisplay.text == "Thanks!"));
 
 		StartMenu(dataPath);
 		StandardRater.TryShowing(0);
-		Assert.Null(UnityEngine.Object.FindObjectOfType<RaterPopup>());
+		Assert.Equal(asksAgain, UnityEngine.Object.FindObjectOfType<RaterPopup>() != null);
 	}
 
 	[Fact]
