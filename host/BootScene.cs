@@ -22,9 +22,14 @@ public static class BootScene
 	static readonly int[] MapCounts = { 3, 3, 2, 2 };
 
 	/// <summary>
-	/// Cars the DataManager prefab holds; the sheets add the others.
+	/// Cars the DataManager prefab holds: every car of the sample content.
 	/// </summary>
-	static readonly string[] PrefabCarIds = { "c1", "c2" };
+	static readonly string[] PrefabCarIds = { "c1", "c2", "c3" };
+
+	/// <summary>
+	/// The prefab car that unlocks at level 1; the others are unlocked from the start.
+	/// </summary>
+	const int LevelLockedCar = 2;
 
 	public static Loader loader;
 	public static PrivacyPolicy privacyPolicy;
@@ -110,6 +115,7 @@ public static class BootScene
 	static void Register()
 	{
 		Swrve.SwrveSDK.ResourcesFile = ResourcesFile;
+		EngineHost.ResourcesFolder = ContentFolder;
 		ResetStatics();
 		EngineHost.RegisterPrefab("Prefabs/DataManager", BuildDataManager);
 		EngineHost.RegisterPrefab("SwrvePrefab", () => new GameObject("SwrvePrefab").AddComponent<SwrveComponent>().gameObject);
@@ -186,11 +192,7 @@ public static class BootScene
 		{
 			CarData car = Child(PrefabCarIds[i], data.carDataManager.gameObject).AddComponent<CarData>();
 			car.id = PrefabCarIds[i];
-			car.order = i + 1;
-			car.model = (CarModel)i;
-			car.displayName = car.model.ToString();
-			car.prefabPath = "Cars/" + car.displayName;
-			car.saveKey = "car" + (i + 1);
+			car.levelToUnlock = i == LevelLockedCar ? 1 : 0;
 			car.dtData.type = DrivetrainType.RWD;
 			car.nitroData.timePerTank.levelValues[0] = 500;
 			cars.Add(car);
@@ -250,6 +252,9 @@ public static class BootScene
 		data.promoPackManager = Child("PromoPackManager", root).AddComponent<PromoPackManager>();
 		data.promoPackManager.reqs = new[] { new PromoPackReq(), new PromoPackReq() };
 		data.promoPackManager.packs = new[] { new PromoPackData(), new PromoPackData() };
+
+		// The asset's base content, filled in the editor from the local sheets (read through TSVManager).
+		root.GetComponent<DataLoader>().LoadEverything();
 		return root;
 	}
 

@@ -54,6 +54,7 @@ public static class MenuScene
 		MenuControl control = Make<MenuControl>("MenuControl", root.transform);
 		PlayerInfoBar infoBar = control.playerInfoBar;
 		AddButton(infoBar.shopButton, infoBar, "ShopAction");
+		Make<XPDisplayBar>("XPDisplay", infoBar.transform);
 		Hidden(control.galleryWindow.gameObject);
 		control.levelUpWindow.anim.frames = new[] { Sprite("LevelUp0"), Sprite("LevelUp1") };
 		AddButton(control.levelUpWindow.gameObject, control.levelUpWindow, "Hide");
@@ -125,6 +126,7 @@ public static class MenuScene
 		details.buttons.upgradesButton.SetAction(details, "UpgradesAction");
 		AddButton(details.fuelWindow.refillButton, details, "SkipAction");
 		AddButton(details.fuelWindow.upgradeButton, details, "UpgradesAction");
+		AddButton(Child("CloseButton", details.fuelWindow.transform), details.fuelWindow, "Hide");
 		AddButton(Child("FuelButton", details.transform), details, "FuelAction");
 		AddButton(Child("PreviousButton", details.transform), details, "PreviousAction");
 		AddButton(Child("NextButton", details.transform), details, "NextAction");

@@ -63,6 +63,7 @@ public class CarData : MonoBehaviour
 		isOwned = true;
 		isUnlocked = true;
 		Save(true);
+		DataManager.Instance.promoPackManager.CarBought(id);
 	}
 
 	public void Unlock()

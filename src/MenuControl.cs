@@ -227,8 +227,8 @@ public class MenuControl : MonoBehaviour, IEscapeBackable
 	}
 
 	/// <summary>
-	/// With automatic set, a new pack may start first; the offer shows while a pack runs and is not
-	/// suppressed.
+	/// With automatic set, a new pack may start first; the offer shows while a pack runs with time
+	/// left and is not suppressed.
 	/// </summary>
 	public void ShowPromo(bool automatic)
 	{
@@ -238,7 +238,7 @@ public class MenuControl : MonoBehaviour, IEscapeBackable
 			promo.AddAskAttempt();
 			promo.StartNewPack();
 		}
-		if (promo.IsPromoOngoing && !promo.IsSuppressed)
+		if (promo.IsPromoOngoing && promo.SecondsToEnd > 0 && !promo.IsSuppressed)
 		{
 			PromoPackData pack = promo.CurrentPack;
 			PopupManager.CreatePopup(PopupType.Confirm, () => StoreManager.PurchaseItem(pack.iapId), null, "Special Offer",

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class BootTests : IDisposable
 {
@@ -58,6 +59,18 @@ public class BootTests : IDisposable
 		Assert.True(BootScene.Boot());
 	}
 
+	/// <summary>
+	/// Escape, times panes back, each given a second to move.
+	/// </summary>
+	static void Back(int panes)
+	{
+		for (int i = 0; i < panes; i++)
+		{
+			Escape();
+			EngineHost.StepSeconds(1f);
+		}
+	}
+
 	[Fact]
 	public void BootDownloadsStoresAndLoadsTheSampleContent()
 	{
@@ -86,8 +99,6 @@ public class BootTests : IDisposable
 		Assert.Equal(8, muscle.dtData.maxSpeed.levelCosts[2].Vip);
 		Assert.Equal(120, muscle.dtData.maxSpeed.levelUpgradeTimes[1]);
 		Assert.Equal(6, muscle.dtData.accelTime.levelUpgradeSkipCosts[2].Vip);
-		// c3 is not in the prefab: the sheet adds it, in car_order.
-		Assert.Equal(new[] { "c1", "c2", "c3" }, Data.carDataManager.datas.Select(c => c.id));
 		Assert.True(Data.carDataManager.Find("c3").lastUpgradeIsInfiniteEnergy);
 
 		GameModeData beginner = Data.chapterDataManager.Default.gameModes[0];
@@ -133,7 +144,7 @@ public class BootTests : IDisposable
 	[InlineData("emptykey", "Encryption key cannot be null or empty")]
 	[InlineData("badversion", "Invalid version [1.x.0]")]
 	[InlineData("missingfile", "File download error: [prices.tsv] ")]
-	public void DownloadErrorsKeepTheBaseContent(string kind, string error)
+	public void DownloadErrorsKeepTheBaseContentAndAWorkingMenu(string kind, string error)
 	{
 		string url = Serve("content", (name, text) => kind == "missingfile" && name == "prices.tsv" ? null : text);
 		if (kind == "undefined")
@@ -145,12 +156,34 @@ public class BootTests : IDisposable
 			BootScene.WriteSwrveResources(url, kind == "badversion" ? "1.x.0" : "1.1.0", kind == "emptykey" ? "" : "key");
 		}
 
+		MenuScene.Register();
+		RaceScene.Register();
 		Assert.True(BootScene.Boot());
 
 		Assert.StartsWith(error, Error);
 		Assert.Equal(BootScene.BaseVersion, Data.MainVersion);
 		Assert.False(Directory.Exists(Path.Combine(device, "Content", "1.1.0")));
-		Assert.Null(Data.carDataManager.Find("c3"));
+
+		// The prefab's base content: the offer, the garage, a car bought after topping up, the shop and a map.
+		Assert.Equal("starter", Data.promoPackManager.CurrentPack.id);
+		ClosePopups();
+		Open(Pane(PaneType.Main), "ShowGarageAction");
+		GaragePane garage = (GaragePane)Pane(PaneType.Garage);
+		Assert.Equal(3, garage.carDisplays.Length);
+		Open(garage.carDisplays[1], "PressedAction");
+		Press(MenuControl.instance.carDetailsPane, "BuyAction");
+		Unibiller.ApproveNextPurchase();
+		Press(UnityEngine.Object.FindObjectOfType<InsufficientFundsPopup>(), "ConfirmAction");
+		Assert.Equal(5000, PlayerData.Gold);
+		Back(2);
+		Open(Pane(PaneType.Main), "ShowShopAction");
+		Assert.Equal("Buy $0.99", Array.Find(((ShopPane)Pane(PaneType.Shop)).displays, d => d.id == "gold_small").priceDisplay.text);
+		Back(1);
+		Open(Pane(PaneType.Main), "ShowSingleAction");
+		Open(UnityEngine.Object.FindObjectOfType<GameModeDisplay>(), "ClickedAction");
+		Open(MenuControl.instance.mapPane.scrollList.tf.GetChild(0).GetComponent<MapDisplay>(), "ClickedAction");
+		Assert.Equal(3, RaceData.current.map.goal.steps.Length);
+		Assert.True(GameController.instance);
 	}
 
 	[Fact]
@@ -162,10 +195,16 @@ public class BootTests : IDisposable
 		Assert.Equal("Main version [1.1.0] is better than [1.0.9]", Error);
 		Assert.Equal("1.1.0", Data.MainVersion.ToString());
 
-		Restart(Serve("newer", (name, text) => name == "shop.tsv" ? text.Replace("5000\t0\t0\t0", "6000\t0\t0\t0") : text), "1.2.3");
+		// The newer version adds a car the prefab doesn't hold, with car_order 0.
+		Restart(Serve("newer", (name, text) =>
+			name == "shop.tsv" ? text.Replace("5000\t0\t0\t0", "6000\t0\t0\t0")
+			: name == "cars_upgrades.tsv" ? text + text.Split('\n').First(l => l.StartsWith("c3\t3\t")).Replace("c3\t3\tBuggy", "c4\t0\tRacer") + "\n"
+			: text), "1.2.3");
 		Assert.True(string.IsNullOrEmpty(Error));
 		Assert.Equal("1.2.3", Data.MainVersion.ToString());
 		Assert.Equal(6000, Data.shopDataManager.GetData("gold_small").softReward);
+		Assert.Equal(new[] { "c4", "c1", "c2", "c3" }, Data.carDataManager.datas.Select(c => c.id));
+		Assert.Equal("Racer", Data.carDataManager.Find("c4").displayName);
 		Assert.False(Directory.Exists(Path.Combine(device, "Content", "1.1.0")));
 		Assert.Equal("", PlayerPrefs.GetString("Key1.1.0"));
 

@@ -44,7 +44,7 @@ public class PlayerTests
 	{
 		StartMenu();
 		CarData car = Car("c2");
-		car.Unlock();
+		Assert.Equal("c2", DataManager.Instance.promoPackManager.CurrentPack.carId);
 		Assert.False(car.IsOwned);
 		CarDetailsPane pane = OpenCar(car);
 		Assert.True(pane.buttons.buyButton.gameObject.activeSelf);
@@ -62,6 +62,8 @@ public class PlayerTests
 		Assert.Equal(0, PlayerData.Vip);
 		Assert.False(pane.buttons.buyButton.gameObject.activeSelf);
 		Assert.Same(car, DataManager.Instance.carDataManager.LastChosen);
+		// The running starter pack offered this car: buying it ends the offer.
+		Assert.False(DataManager.Instance.promoPackManager.IsPromoOngoing);
 	}
 
 	[Fact]
@@ -127,9 +129,12 @@ public class PlayerTests
 		DataManager.Instance.carDataManager.SendMessage("OnApplicationQuit");
 		Assert.Contains(Notifications.Scheduled, n => n.title == "Your fuel is full");
 
-		// The fuel window's refill is paid in VIP and fills the tank at once.
+		// The fuel window closes with its button; its refill is paid in VIP and fills the tank at once.
 		Open(display, "PressedAction");
 		CarDetailsPane pane = MenuControl.instance.carDetailsPane;
+		Press(pane, "FuelAction");
+		Press(pane.fuelWindow, "Hide");
+		Assert.False(pane.fuelWindow.IsActive());
 		Press(pane, "FuelAction");
 		Assert.True(pane.fuelWindow.IsActive());
 		PlayerData.AddReward(new Reward(0, car.GetRefillSkipPrice().Vip, 0));
@@ -142,19 +147,31 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void XpRaisesTheLevelAndOpensTheLevelUpWindow()
+	public void XpRaisesTheLevelOpensTheLevelUpWindowAndUnlocksTheCarLockedByIt()
 	{
 		MenuControl menu = StartMenu();
+		CarData buggy = Car("c3");
+		CarDetailsPane pane = OpenCar(buggy);
+		Assert.True(pane.buttons.unlockButton.gameObject.activeSelf);
+		Assert.False(pane.buttons.buyButton.gameObject.activeSelf);
+		Assert.Equal("2", pane.carLock.levelDisplay.text);
 		Assert.Equal(0, PlayerData.Level);
 		PlayerData.AddExp(PlayerData.NextLevelXP() + 50);
 		EngineHost.Step();
 		Assert.Equal(1, PlayerData.Level);
 		Assert.Equal(50, PlayerData.Xp);
-		Assert.Equal(2000, PlayerData.NextLevelXP());
+		Assert.Equal("50 / 2 000", menu.playerInfoBar.GetComponentInChildren<XPDisplayBar>().display.text);
 		Assert.True(menu.levelUpWindow.IsActive());
 		Assert.Equal("2", menu.levelUpWindow.levelDisplay.text);
 		EngineHost.StepSeconds(2f);
 		Assert.Equal("2", menu.playerInfoBar.levelDisplay.display.text);
+
+		// Closing the window shows the car unlocked at this level as new.
+		Press(menu.levelUpWindow, "Hide");
+		Assert.Equal(2, CarDataManager.NewCarUnlocked);
+		Assert.True(pane.buttons.buyButton.gameObject.activeSelf);
+		Assert.True(pane.newCarLabel.IsActive());
+		Assert.False(pane.carLock.gameObject.activeSelf);
 
 		StartMenu(dataPath);
 		Assert.Equal(1, PlayerData.Level);

@@ -115,6 +115,17 @@ public class StoreTests
 		Assert.False(promo.IsPromoOngoing);
 	}
 
+	[Fact]
+	public void AnOfferWhoseTimeRanOutWhileTheGameWasClosedIsNotShownAtTheNextStart()
+	{
+		StartMenu();
+		// The car pack, the last pack there is, ended a minute ago.
+		PlayerPrefs.SetString("PromoPacks", "buggy_pack|buggy_pack|" + DateTime.Now.AddMinutes(-1).Ticks + "|1");
+		PlayerPrefs.Save();
+		StartMenu(dataPath, keepOffer: true);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<Popup>());
+	}
+
 	/// <summary>
 	/// The lowest button answers "no" and asks again next session; the middle one thanks the player
 	/// and, like the highest, is kept.

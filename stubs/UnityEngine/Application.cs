@@ -8,7 +8,8 @@ namespace UnityEngine
 	{
 		static string dataPath;
 
-		public static bool isEditor { get { return false; } }
+		/// <summary>True only while a prefab asset is built: assets are made in the editor.</summary>
+		public static bool isEditor { get { return EngineHost.buildingAsset > 0; } }
 		public static bool isPlaying { get { return true; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
