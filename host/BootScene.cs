@@ -227,6 +227,8 @@ public static class BootScene
 				map.costToPlay = new Price();
 				map.bonusSet = new MapBonusDataSet { goldBonus = new MapBonusData(), expBonus = new MapBonusData(), nitroBonus = new MapBonusData(), repairBonus = new MapBonusData() };
 				map.mapAIData = new MapAIData();
+				// The first map shows the tutorial.
+				map.showTutorial = i == 0 && j == 0;
 				mode.maps[j] = map;
 			}
 			chapter.gameModes[i] = mode;

@@ -19,6 +19,11 @@ public static class RaceScene
 	public const int PointCount = 12;
 
 	/// <summary>
+	/// Seconds the pre-race camera clip runs.
+	/// </summary>
+	public const float CinematicTime = 3f;
+
+	/// <summary>
 	/// The wall beside the grid, for tests that deliver a wall hit.
 	/// </summary>
 	public static Collider wall;
@@ -87,6 +92,7 @@ public static class RaceScene
 		start.cinematicCamera = cinematic.AddComponent<Camera>();
 		cinematic.AddComponent<Animator>();
 		cinematic.AddComponent<CinematicCamera>().startLocs = start;
+		cinematic.AddComponent<PreRaceClip>();
 
 		FollowCamera followCamera = Child("CameraRig", root, Vector3.zero).AddComponent<FollowCamera>();
 		followCamera.innerAnchor = Child("Inner", followCamera.gameObject, Vector3.zero).transform;
@@ -312,5 +318,24 @@ public static class RaceScene
 		}
 		go.transform.localPosition = localPosition;
 		return go;
+	}
+
+	/// <summary>
+	/// The pre-race camera clip: it runs while the Animator's speed is above 0 and, at its end,
+	/// sends its animation event.
+	/// </summary>
+	class PreRaceClip : MonoBehaviour
+	{
+		float time;
+
+		void Update()
+		{
+			time += Time.deltaTime * GetComponent<Animator>().speed;
+			if (time >= CinematicTime)
+			{
+				enabled = false;
+				SendMessage("PreRaceCinematicFinished");
+			}
+		}
 	}
 }

@@ -30,12 +30,26 @@ public class RaceTests
 	}
 
 	/// <summary>
-	/// Ends the pre-race cinematic as its animation event does, then waits out the countdown.
+	/// Waits out the pre-race cinematic, taps through the tutorial if the map shows it, then waits
+	/// out the countdown.
 	/// </summary>
 	static void Go(GameController game)
 	{
-		UnityEngine.Object.FindObjectOfType<CinematicCamera>().SendMessage("PreRaceCinematicFinished");
+		EngineHost.StepSeconds(RaceScene.CinematicTime);
+		if (game.tutorial.activeSelf)
+		{
+			TapTutorial(game);
+		}
 		EngineHost.StepSeconds(game.countdownTime + 0.1f);
+	}
+
+	/// <summary>
+	/// Taps the tutorial's pages; the last one starts the countdown.
+	/// </summary>
+	static void TapTutorial(GameController game)
+	{
+		EngineHost.PointerDown(game.tutorial.GetComponentInChildren<NextTutorialPage>().gameObject);
+		EngineHost.PointerDown(game.tutorial.GetComponentInChildren<EndTutorial>().gameObject);
 	}
 
 	/// <summary>
@@ -60,7 +74,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void RaceFromPickedMapAndCarStartsAfterCountdownWithEveryControllerOn()
+	public void RaceFromPickedMapAndCarStartsAfterCinematicTutorialAndCountdown()
 	{
 		TestGame.Boot(null, MenuScene.Register, RaceScene.Register);
 		CarData carData = DataManager.Instance.carDataManager.LastChosen;
@@ -76,29 +90,21 @@ public class RaceTests
 		Assert.IsType<AICarController>(game.cars[1].GetComponent<CarController>());
 		Assert.All(game.cars, c => Assert.False(c.GetComponent<CarController>().enabled));
 
-		UnityEngine.Object.FindObjectOfType<CinematicCamera>().SendMessage("PreRaceCinematicFinished");
+		// The first map shows its tutorial once the cinematic has run.
+		EngineHost.StepSeconds(RaceScene.CinematicTime - 0.2f);
+		Assert.False(game.tutorial.activeSelf);
+		EngineHost.StepSeconds(0.3f);
+		Assert.True(game.tutorial.activeSelf);
+		EngineHost.StepSeconds(game.countdownTime);
+		Assert.False(game.cars[0].GetComponent<CarController>().enabled);
+
+		TapTutorial(game);
+		Assert.Null(game.tutorial.GetComponentInChildren<EndTutorial>());
 		EngineHost.StepSeconds(game.countdownTime - 0.2f);
 		Assert.False(game.cars[0].GetComponent<CarController>().enabled);
 		EngineHost.StepSeconds(0.3f);
 		Assert.All(game.cars, c => Assert.True(c.GetComponent<CarController>().enabled));
 		Assert.Equal(game.cars.Length, RaceData.current.RacerCount);
-	}
-
-	[Fact]
-	public void TutorialMapStartsTheCountdownAfterItsLastPage()
-	{
-		GameController game = SetUp(RaceType.Classic);
-		MenuControl.chosenMap.showTutorial = true;
-		Go(game);
-		Assert.True(game.tutorial.activeSelf);
-		Assert.False(game.cars[0].GetComponent<CarController>().enabled);
-
-		EngineHost.PointerDown(game.tutorial.GetComponentInChildren<NextTutorialPage>().gameObject);
-		EndTutorial end = game.tutorial.GetComponentInChildren<EndTutorial>();
-		EngineHost.PointerDown(end.gameObject);
-		Assert.False(end.gameObject.activeSelf);
-		EngineHost.StepSeconds(game.countdownTime + 0.1f);
-		Assert.All(game.cars, c => Assert.True(c.GetComponent<CarController>().enabled));
 	}
 
 	[Fact]
