@@ -118,8 +118,13 @@ public static class RaceScene
 		((BrakeButton)buttons.brakeButton).brakeRenderer = Child("BrakeSprite", brake, Vector3.zero).AddComponent<SpriteRenderer>();
 		((BrakeButton)buttons.brakeButton).cam = mainCamera.camera;
 		buttons.driftButton = Child("Drift", buttons.gameObject, Vector3.zero).AddComponent<BoolButton>();
-		buttons.nitroButton1 = Child("Nitro1", buttons.gameObject, Vector3.zero).AddComponent<BoolButton>();
-		buttons.nitroButton2 = Child("Nitro2", buttons.gameObject, Vector3.zero).AddComponent<BoolButton>();
+		foreach (string name in new[] { "Nitro1", "Nitro2" })
+		{
+			NitroButton nitro = Child(name, buttons.gameObject, Vector3.zero).AddComponent<NitroButton>();
+			nitro.mat = Resources.Load<Material>(name);
+			nitro.control = buttons;
+			nitro.methodToCall = "ToggleNitroAction";
+		}
 
 		TrackController track = Child("TrackController", root, Vector3.zero).AddComponent<TrackController>();
 		track.lapDisplay = Child("Laps", hud, Vector3.zero).AddComponent<LapDisplay>();

@@ -67,8 +67,7 @@ public class ControlButtons : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Nothing shown here calls this toggle, so Nitro stays false unless it is called from
-	/// elsewhere.
+	/// Private, so it is reached by name: the HUD's nitro buttons send it when touched.
 	/// </summary>
 	private void ToggleNitroAction() {
 		nitro = !nitro;

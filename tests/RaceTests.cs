@@ -142,8 +142,7 @@ public class RaceTests
 		EngineHost.StepSeconds(8f);
 		float speed = dt.velo;
 
-		// No line calls this private toggle: a message stands in for the nitro button's press.
-		game.controlButtons.SendMessage("ToggleNitroAction");
+		EngineHost.PointerDown(game.controlButtons.GetComponentInChildren<NitroButton>().gameObject);
 		EngineHost.StepSeconds(2f);
 		Assert.True(nitro.on);
 		Assert.True(dt.velo > speed + 1f);
