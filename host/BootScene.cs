@@ -227,8 +227,9 @@ public static class BootScene
 				map.costToPlay = new Price();
 				map.bonusSet = new MapBonusDataSet { goldBonus = new MapBonusData(), expBonus = new MapBonusData(), nitroBonus = new MapBonusData(), repairBonus = new MapBonusData() };
 				map.mapAIData = new MapAIData();
-				// The first map shows the tutorial.
+				// The first map shows the tutorial; the Destruction map has a moving-object set.
 				map.showTutorial = i == 0 && j == 0;
+				map.movingObjectSetPrefabName = i == 1 && j == 1 ? "Set1" : null;
 				mode.maps[j] = map;
 			}
 			chapter.gameModes[i] = mode;

@@ -36,7 +36,7 @@ public static class RaceScene
 
 	static void Build()
 	{
-		// Prefabs named by the content: every car, and the picked map's checkpoint set.
+		// Prefabs named by the content: every car, and the picked map's checkpoint and moving-object sets.
 		foreach (CarData car in DataManager.Instance.carDataManager.datas)
 		{
 			EngineHost.RegisterPrefab(car.prefabPath, BuildCar);
@@ -45,6 +45,10 @@ public static class RaceScene
 		if (!string.IsNullOrEmpty(map.checkpointsPrefabName))
 		{
 			EngineHost.RegisterPrefab("TrackLayouts/Checkpoints/" + map.checkpointsPrefabName, BuildCheckpoints);
+		}
+		if (map.HasMovingObjects())
+		{
+			EngineHost.RegisterPrefab("TrackLayouts/MovingObjects/" + map.movingObjectSetPrefabName, BuildMovingObjects);
 		}
 
 		GameObject root = new GameObject("RaceScene");
@@ -275,6 +279,21 @@ public static class RaceScene
 		{
 			set.checkpoints[i] = RoutePoint("Checkpoint" + i, go, i * 3 * 360f / PointCount).AddComponent<Checkpoint>();
 		}
+		return go;
+	}
+
+	/// <summary>
+	/// A moving-object set prefab: a block on the route that slides back and forth across it.
+	/// </summary>
+	static GameObject BuildMovingObjects()
+	{
+		GameObject go = new GameObject("MovingObjects");
+		MovingObjects set = go.AddComponent<MovingObjects>();
+		set.objects = RoutePoint("Block", go, 90f);
+		set.objects.tag = "MovingObjects";
+		set.objects.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+		set.objects.AddComponent<TrackMovingObjectCollider>().crashSound = set.objects.AddComponent<AudioSource>();
+		set.offset = new Vector3(0f, 0f, 8f);
 		return go;
 	}
 

@@ -184,6 +184,22 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void MovingObjectHitCostsDamageOncePerCooldown()
+	{
+		GameController game = SetUp(RaceType.Destruction);
+		Go(game);
+		Car player = game.cars[0];
+		TrackMovingObjectCollider block = UnityEngine.Object.FindObjectOfType<TrackMovingObjectCollider>();
+		Collision hit = Hit(player, block.GetComponent<Collider>(), block.transform.position, Vector3.left, new Vector3(20f, 0f, 0f));
+		EngineHost.Collide(player.gameObject, hit);
+		Assert.Equal(player.maxHitPoints - 1, player.hitPoints);
+		Assert.True(block.crashSound.isPlaying);
+
+		EngineHost.Collide(player.gameObject, hit);
+		Assert.Equal(player.maxHitPoints - 1, player.hitPoints);
+	}
+
+	[Fact]
 	public void CarHitDamagesAnAICarOnlyAfterContact()
 	{
 		GameController game = SetUp(RaceType.Classic);
