@@ -19,6 +19,11 @@ public static class RaceScene
 	public const int PointCount = 12;
 
 	/// <summary>
+	/// Seconds the pre-race camera clip runs.
+	/// </summary>
+	public const float CinematicTime = 3f;
+
+	/// <summary>
 	/// The wall beside the grid, for tests that deliver a wall hit.
 	/// </summary>
 	public static Collider wall;
@@ -31,7 +36,7 @@ public static class RaceScene
 
 	static void Build()
 	{
-		// Prefabs named by the content: every car, and the picked map's checkpoint set.
+		// Prefabs named by the content: every car, and the picked map's checkpoint and moving-object sets.
 		foreach (CarData car in DataManager.Instance.carDataManager.datas)
 		{
 			EngineHost.RegisterPrefab(car.prefabPath, BuildCar);
@@ -40,6 +45,10 @@ public static class RaceScene
 		if (!string.IsNullOrEmpty(map.checkpointsPrefabName))
 		{
 			EngineHost.RegisterPrefab("TrackLayouts/Checkpoints/" + map.checkpointsPrefabName, BuildCheckpoints);
+		}
+		if (map.HasMovingObjects())
+		{
+			EngineHost.RegisterPrefab("TrackLayouts/MovingObjects/" + map.movingObjectSetPrefabName, BuildMovingObjects);
 		}
 
 		GameObject root = new GameObject("RaceScene");
@@ -87,6 +96,7 @@ public static class RaceScene
 		start.cinematicCamera = cinematic.AddComponent<Camera>();
 		cinematic.AddComponent<Animator>();
 		cinematic.AddComponent<CinematicCamera>().startLocs = start;
+		cinematic.AddComponent<PreRaceClip>();
 
 		FollowCamera followCamera = Child("CameraRig", root, Vector3.zero).AddComponent<FollowCamera>();
 		followCamera.innerAnchor = Child("Inner", followCamera.gameObject, Vector3.zero).transform;
@@ -112,8 +122,13 @@ public static class RaceScene
 		((BrakeButton)buttons.brakeButton).brakeRenderer = Child("BrakeSprite", brake, Vector3.zero).AddComponent<SpriteRenderer>();
 		((BrakeButton)buttons.brakeButton).cam = mainCamera.camera;
 		buttons.driftButton = Child("Drift", buttons.gameObject, Vector3.zero).AddComponent<BoolButton>();
-		buttons.nitroButton1 = Child("Nitro1", buttons.gameObject, Vector3.zero).AddComponent<BoolButton>();
-		buttons.nitroButton2 = Child("Nitro2", buttons.gameObject, Vector3.zero).AddComponent<BoolButton>();
+		foreach (string name in new[] { "Nitro1", "Nitro2" })
+		{
+			NitroButton nitro = Child(name, buttons.gameObject, Vector3.zero).AddComponent<NitroButton>();
+			nitro.mat = Resources.Load<Material>(name);
+			nitro.control = buttons;
+			nitro.methodToCall = "ToggleNitroAction";
+		}
 
 		TrackController track = Child("TrackController", root, Vector3.zero).AddComponent<TrackController>();
 		track.lapDisplay = Child("Laps", hud, Vector3.zero).AddComponent<LapDisplay>();
@@ -268,6 +283,21 @@ public static class RaceScene
 	}
 
 	/// <summary>
+	/// A moving-object set prefab: a block on the route that slides back and forth across it.
+	/// </summary>
+	static GameObject BuildMovingObjects()
+	{
+		GameObject go = new GameObject("MovingObjects");
+		MovingObjects set = go.AddComponent<MovingObjects>();
+		set.objects = RoutePoint("Block", go, 90f);
+		set.objects.tag = "MovingObjects";
+		set.objects.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+		set.objects.AddComponent<TrackMovingObjectCollider>().crashSound = set.objects.AddComponent<AudioSource>();
+		set.offset = new Vector3(0f, 0f, 8f);
+		return go;
+	}
+
+	/// <summary>
 	/// A point on the route circle at this angle, facing along the route.
 	/// </summary>
 	public static GameObject RoutePoint(string name, GameObject parent, float angle)
@@ -312,5 +342,24 @@ public static class RaceScene
 		}
 		go.transform.localPosition = localPosition;
 		return go;
+	}
+
+	/// <summary>
+	/// The pre-race camera clip: it runs while the Animator's speed is above 0 and, at its end,
+	/// sends its animation event.
+	/// </summary>
+	class PreRaceClip : MonoBehaviour
+	{
+		float time;
+
+		void Update()
+		{
+			time += Time.deltaTime * GetComponent<Animator>().speed;
+			if (time >= CinematicTime)
+			{
+				enabled = false;
+				SendMessage("PreRaceCinematicFinished");
+			}
+		}
 	}
 }

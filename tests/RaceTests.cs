@@ -30,12 +30,26 @@ public class RaceTests
 	}
 
 	/// <summary>
-	/// Ends the pre-race cinematic as its animation event does, then waits out the countdown.
+	/// Waits out the pre-race cinematic, taps through the tutorial if the map shows it, then waits
+	/// out the countdown.
 	/// </summary>
 	static void Go(GameController game)
 	{
-		UnityEngine.Object.FindObjectOfType<CinematicCamera>().SendMessage("PreRaceCinematicFinished");
+		EngineHost.StepSeconds(RaceScene.CinematicTime);
+		if (game.tutorial.activeSelf)
+		{
+			TapTutorial(game);
+		}
 		EngineHost.StepSeconds(game.countdownTime + 0.1f);
+	}
+
+	/// <summary>
+	/// Taps the tutorial's pages; the last one starts the countdown.
+	/// </summary>
+	static void TapTutorial(GameController game)
+	{
+		EngineHost.PointerDown(game.tutorial.GetComponentInChildren<NextTutorialPage>().gameObject);
+		EngineHost.PointerDown(game.tutorial.GetComponentInChildren<EndTutorial>().gameObject);
 	}
 
 	/// <summary>
@@ -60,7 +74,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void RaceFromPickedMapAndCarStartsAfterCountdownWithEveryControllerOn()
+	public void RaceFromPickedMapAndCarStartsAfterCinematicTutorialAndCountdown()
 	{
 		TestGame.Boot(null, MenuScene.Register, RaceScene.Register);
 		CarData carData = DataManager.Instance.carDataManager.LastChosen;
@@ -76,29 +90,21 @@ public class RaceTests
 		Assert.IsType<AICarController>(game.cars[1].GetComponent<CarController>());
 		Assert.All(game.cars, c => Assert.False(c.GetComponent<CarController>().enabled));
 
-		UnityEngine.Object.FindObjectOfType<CinematicCamera>().SendMessage("PreRaceCinematicFinished");
+		// The first map shows its tutorial once the cinematic has run.
+		EngineHost.StepSeconds(RaceScene.CinematicTime - 0.2f);
+		Assert.False(game.tutorial.activeSelf);
+		EngineHost.StepSeconds(0.3f);
+		Assert.True(game.tutorial.activeSelf);
+		EngineHost.StepSeconds(game.countdownTime);
+		Assert.False(game.cars[0].GetComponent<CarController>().enabled);
+
+		TapTutorial(game);
+		Assert.Null(game.tutorial.GetComponentInChildren<EndTutorial>());
 		EngineHost.StepSeconds(game.countdownTime - 0.2f);
 		Assert.False(game.cars[0].GetComponent<CarController>().enabled);
 		EngineHost.StepSeconds(0.3f);
 		Assert.All(game.cars, c => Assert.True(c.GetComponent<CarController>().enabled));
 		Assert.Equal(game.cars.Length, RaceData.current.RacerCount);
-	}
-
-	[Fact]
-	public void TutorialMapStartsTheCountdownAfterItsLastPage()
-	{
-		GameController game = SetUp(RaceType.Classic);
-		MenuControl.chosenMap.showTutorial = true;
-		Go(game);
-		Assert.True(game.tutorial.activeSelf);
-		Assert.False(game.cars[0].GetComponent<CarController>().enabled);
-
-		EngineHost.PointerDown(game.tutorial.GetComponentInChildren<NextTutorialPage>().gameObject);
-		EndTutorial end = game.tutorial.GetComponentInChildren<EndTutorial>();
-		EngineHost.PointerDown(end.gameObject);
-		Assert.False(end.gameObject.activeSelf);
-		EngineHost.StepSeconds(game.countdownTime + 0.1f);
-		Assert.All(game.cars, c => Assert.True(c.GetComponent<CarController>().enabled));
 	}
 
 	[Fact]
@@ -136,8 +142,7 @@ public class RaceTests
 		EngineHost.StepSeconds(8f);
 		float speed = dt.velo;
 
-		// No line calls this private toggle: a message stands in for the nitro button's press.
-		game.controlButtons.SendMessage("ToggleNitroAction");
+		EngineHost.PointerDown(game.controlButtons.GetComponentInChildren<NitroButton>().gameObject);
 		EngineHost.StepSeconds(2f);
 		Assert.True(nitro.on);
 		Assert.True(dt.velo > speed + 1f);
@@ -176,6 +181,22 @@ public class RaceTests
 		Assert.Equal(player.maxHitPoints - 2, player.hitPoints);
 		Assert.InRange(player.rigidbody.velocity.magnitude, 9f, 11f);
 		Assert.True(RaceData.current.playerReceivedAnyDamage);
+	}
+
+	[Fact]
+	public void MovingObjectHitCostsDamageOncePerCooldown()
+	{
+		GameController game = SetUp(RaceType.Destruction);
+		Go(game);
+		Car player = game.cars[0];
+		TrackMovingObjectCollider block = UnityEngine.Object.FindObjectOfType<TrackMovingObjectCollider>();
+		Collision hit = Hit(player, block.GetComponent<Collider>(), block.transform.position, Vector3.left, new Vector3(20f, 0f, 0f));
+		EngineHost.Collide(player.gameObject, hit);
+		Assert.Equal(player.maxHitPoints - 1, player.hitPoints);
+		Assert.True(block.crashSound.isPlaying);
+
+		EngineHost.Collide(player.gameObject, hit);
+		Assert.Equal(player.maxHitPoints - 1, player.hitPoints);
 	}
 
 	[Fact]
