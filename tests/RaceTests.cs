@@ -11,9 +11,9 @@ public class RaceTests
 	}
 
 	/// <summary>
-	/// Loads the content, picks the first map of the type and loads the race scene.
+	/// Loads the content, picks the first map of the type (and the car, if given) and loads the race scene.
 	/// </summary>
-	static GameController SetUp(RaceType type, bool withMenu = false)
+	static GameController SetUp(RaceType type, bool withMenu = false, string carId = null)
 	{
 		if (withMenu)
 		{
@@ -24,6 +24,10 @@ public class RaceTests
 			TestGame.Boot(null, RaceScene.Register);
 		}
 		MenuControl.chosenMap = FindMap(type);
+		if (carId != null)
+		{
+			DataManager.Instance.carDataManager.LastChosen = DataManager.Instance.carDataManager.Find(carId);
+		}
 		Application.LoadLevelAsync(RaceScene.SceneName);
 		EngineHost.Step(2);
 		return GameController.instance;
@@ -133,7 +137,8 @@ public class RaceTests
 	[Fact]
 	public void NitroRaisesTheSpeedAndEmptiesItsTanks()
 	{
-		GameController game = SetUp(RaceType.Classic);
+		// The Buggy, whose nitro time per tank only the prefab holds.
+		GameController game = SetUp(RaceType.Classic, carId: "c3");
 		Options.SoundVolume = 0.5f;
 		Go(game);
 		Drivetrain dt = game.cars[0].GetComponent<Drivetrain>();
