@@ -49,10 +49,11 @@ public class BootTests : IDisposable
 	}
 
 	/// <summary>
-	/// Boots again on the same device, as the next app start.
+	/// Quits, then boots again on the same device, as the next app start.
 	/// </summary>
 	void Restart(string url, string version)
 	{
+		EngineHost.Quit();
 		EngineHost.Reset(device);
 		BootScene.WriteSwrveResources(url, version, "next-key");
 		Assert.True(BootScene.Boot());

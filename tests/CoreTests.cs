@@ -132,6 +132,7 @@ public class CoreTests
 		Assert.Equal(1, SessionInfo.AddSession());
 
 		// A new app run on the same device reads the saved count.
+		EngineHost.Quit();
 		TestGame.Boot(TestGame.dataPath);
 		Assert.Equal(2, SessionInfo.Session);
 	}

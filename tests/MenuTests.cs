@@ -28,6 +28,14 @@ public class MenuTests
 		Assert.Equal(PaneType.Main, menu.GetCurrentPaneType());
 		Assert.False(Pane(PaneType.Shop).gameObject.activeSelf);
 		Assert.Equal(new IEscapeBackable[] { menu }, EscapeButtonHandler.backStack);
+
+		// On the main pane it quits: the declined offer, still running, asks for its reminder and is
+		// kept, so the next start offers the next pack rather than the starter pack again.
+		Notifications.Scheduled.Clear();
+		Escape();
+		Assert.Contains(Notifications.Scheduled, n => n.title == "Special offer is about to end!");
+		StartMenu(dataPath, keepOffer: true);
+		Assert.Equal("buggy_pack", DataManager.Instance.promoPackManager.CurrentPack.id);
 	}
 
 	[Fact]
@@ -84,6 +92,7 @@ public class MenuTests
 		EngineHost.StepSeconds(1f);
 		Options.MusicVolume = 1f;
 		Options.SpeedUnits = SpeedDisplayUnits.KPH;
+		EngineHost.Quit();
 		StartMenu(dataPath);
 		Assert.Equal(SpeedDisplayUnits.MPH, Options.SpeedUnits);
 		Assert.Equal(expected, Options.MusicVolume, 4);

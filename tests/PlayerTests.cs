@@ -124,8 +124,9 @@ public class PlayerTests
 		Assert.InRange(car.energyTimer.GetFullRefillTime(), 1, car.GetFuelRefillTime());
 
 		Notifications.Scheduled.Clear();
-		DataManager.Instance.carDataManager.SendMessage("OnApplicationQuit");
+		EngineHost.Pause(true);
 		Assert.Contains(Notifications.Scheduled, n => n.title == "Your fuel is full");
+		EngineHost.Pause(false);
 
 		// The fuel window's refill is paid in VIP and fills the tank at once.
 		Open(display, "PressedAction");
@@ -156,6 +157,7 @@ public class PlayerTests
 		EngineHost.StepSeconds(2f);
 		Assert.Equal("2", menu.playerInfoBar.levelDisplay.display.text);
 
+		EngineHost.Quit();
 		StartMenu(dataPath);
 		Assert.Equal(1, PlayerData.Level);
 		Assert.Equal(0.025f, PlayerData.LevelProgress);
@@ -203,6 +205,7 @@ public class PlayerTests
 		int fuel = car.RemainingPlayerHitpoints;
 		car.StartRepair();
 
+		EngineHost.Quit();
 		StartMenu(dataPath);
 		car = Car("c2");
 		Assert.True(car.IsOwned);
@@ -247,7 +250,7 @@ public class PlayerTests
 		Assert.Equal(Helper.SecondsToTimeString(car.LongestUpgradeDelay), display.lockOverlay.timeDisplay.text);
 
 		Notifications.Scheduled.Clear();
-		DataManager.Instance.carDataManager.SendMessage("OnApplicationQuit");
+		EngineHost.Pause(true);
 		Assert.Contains(Notifications.Scheduled, n => n.title == "All your car upgrades have been finished!");
 	}
 
@@ -269,6 +272,7 @@ public class PlayerTests
 		car.AddHitpoints(-2);
 		Assert.True(car.HasFullHitpoints());
 
+		EngineHost.Quit();
 		StartMenu(dataPath);
 		Car("c1").AddHitpoints(-2);
 		Assert.True(Car("c1").HasFullHitpoints());
@@ -289,6 +293,7 @@ public class PlayerTests
 		Press(pane, "PreviousAction");
 		Assert.Equal(Car("c3").displayName, pane.nameDisplay.text);
 
+		EngineHost.Quit();
 		StartMenu(dataPath);
 		Assert.Same(Car("c3"), DataManager.Instance.carDataManager.LastChosen);
 	}

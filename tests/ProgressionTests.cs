@@ -192,6 +192,7 @@ public class ProgressionTests
 		Assert.False(pane.claimGroup.activeSelf);
 		Assert.Equal("menuLightGreen", row.statusIcon.sprite.name);
 
+		EngineHost.Quit();
 		StartMenu(dataPath);
 		manager = DataManager.Instance.achievementManager;
 		Assert.False(manager.HasAnyUnclaimed());
@@ -300,6 +301,7 @@ public class ProgressionTests
 		map.StartCooldown();
 		Assert.Matches(@"^1\.\d+\.011$", Saved(map.parent).Split('|')[3]);
 
+		EngineHost.Quit();
 		StartMenu(dataPath);
 		map = Chapter.gameModes[0].maps[1];
 		Assert.True(map.isUnlocked);

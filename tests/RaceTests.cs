@@ -157,7 +157,16 @@ public class RaceTests
 		GameController game = SetUp(RaceType.Classic);
 		Go(game);
 		EngineHost.StepSeconds(8f);
-		Assert.True(TrackController.instance.GetRacerProgress(1) > 0.2f);
+		float progress = TrackController.instance.GetRacerProgress(1);
+		Assert.True(progress > 0.2f);
+
+		// Out of focus the race stands still, and it goes on when the app is back.
+		EngineHost.Pause(true);
+		EngineHost.StepSeconds(1f);
+		Assert.Equal(progress, TrackController.instance.GetRacerProgress(1));
+		EngineHost.Pause(false);
+		EngineHost.StepSeconds(1f);
+		Assert.True(TrackController.instance.GetRacerProgress(1) > progress);
 	}
 
 	[Fact]
@@ -359,6 +368,8 @@ public class RaceTests
 		Assert.True(results.gameObject.activeInHierarchy);
 		Reward reward = map.GetGoalReward(1);
 		Assert.Equal(reward.Gold.ToString(), results.rewardDisplay.goldDisplay.text);
+		// A first game won meets the rater's default thresholds.
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<RaterPopup>());
 	}
 
 	[Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using MIVEFEN.Rater.Controller;
 using UnityEngine;
 using Xunit;
 using static TestGame;
@@ -10,14 +9,6 @@ public class StoreTests
 	static Swrve.SwrveSDK Sdk
 	{
 		get { return SwrveComponent.Instance.SDK; }
-	}
-
-	/// <summary>
-	/// The app going to or coming back from the background, as the engine tells it.
-	/// </summary>
-	static void Pause(MonoBehaviour target, bool paused)
-	{
-		target.gameObject.SendMessage("OnApplicationPause", paused, SendMessageOptions.RequireReceiver);
 	}
 
 	[Fact]
@@ -85,9 +76,10 @@ public class StoreTests
 		Assert.Equal("starter", promo.CurrentPack.id);
 		// Going to the background asks for a reminder three hours before the 48 hour offer ends.
 		Notifications.Scheduled.Clear();
-		Pause(promo, true);
+		EngineHost.Pause(true);
 		var reminder = Assert.Single(Notifications.Scheduled);
 		Assert.InRange((reminder.time - DateTime.Now).TotalHours, 44.9, 45.0);
+		EngineHost.Pause(false);
 		CarData car = DataManager.Instance.carDataManager.Find("c2");
 		Assert.False(car.IsOwned);
 		int gold = PlayerData.Gold;
@@ -104,6 +96,8 @@ public class StoreTests
 		Assert.Equal(car.hitPoints.CurrentValue - 1, car.RemainingPlayerHitpoints);
 		Assert.Equal("|||1", PlayerPrefs.GetString("PromoPacks"));
 
+		// An offer whose time runs out while the app is in the background.
+		EngineHost.Pause(true);
 		PlayerPrefs.SetString("PromoPacks", "buggy_pack|buggy_pack|" + DateTime.Now.AddMinutes(-1).Ticks + "|1");
 		promo.Load();
 		Assert.Equal("buggy_pack", promo.CurrentPack.id);
@@ -111,7 +105,7 @@ public class StoreTests
 		MainPane main = (MainPane)Pane(PaneType.Main);
 		main.promoDisplay.Refresh();
 		Assert.False(main.promoDisplay.gameObject.activeSelf);
-		Pause(promo, false);
+		EngineHost.Pause(false);
 		Assert.False(promo.IsPromoOngoing);
 	}
 
@@ -125,13 +119,14 @@ public class StoreTests
 	[InlineData("HighAction", "high", false, false)]
 	public void RaterShownOnItsTriggerAndAgainOnlyAfterALowAnswer(string button, string answer, bool thanks, bool asksAgain)
 	{
-		AppRaterController.Triggers.Clear();
-		AppRaterController.Triggers["show_apprater_1"] = new RaterTrigger { sessions = 1, games = SessionInfo.GameCounter + 1 };
 		StartMenu();
+		// The first trigger's default is a game won: none after a loss.
+		SessionInfo.RemoveGameBalance();
 		StandardRater.TryShowing(0);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<RaterPopup>());
 
 		SessionInfo.AddGameCount();
+		SessionInfo.AddGameBalance();
 		StandardRater.TryShowing(0);
 		RaterPopup popup = UnityEngine.Object.FindObjectOfType<RaterPopup>();
 		Press(popup, button);
@@ -139,6 +134,7 @@ public class StoreTests
 		Assert.Equal(new[] { answer }, StandardRater.Instance.Answers);
 		Assert.Equal(thanks, UnityEngine.Object.FindObjectsOfType<Popup>().Any(p => p.bodyDisplay.text == "Thanks!"));
 
+		EngineHost.Quit();
 		StartMenu(dataPath);
 		StandardRater.TryShowing(0);
 		Assert.Equal(asksAgain, UnityEngine.Object.FindObjectOfType<RaterPopup>() != null);

@@ -13,9 +13,15 @@ namespace MIVEFEN.Rater.Controller
 		internal const string AnsweredKey = "RaterAnswered";
 
 		/// <summary>
-		/// The thresholds of each trigger, set by the host or a test; a trigger not listed never shows.
+		/// The thresholds of each trigger: the library's defaults for the game's three, which a test may
+		/// change; a trigger not listed never shows.
 		/// </summary>
-		public static readonly Dictionary<string, RaterTrigger> Triggers = new Dictionary<string, RaterTrigger>();
+		public static readonly Dictionary<string, RaterTrigger> Triggers = new Dictionary<string, RaterTrigger>
+		{
+			{ "show_apprater_1", new RaterTrigger { sessions = 1, games = 1, wonInARow = 1 } },
+			{ "show_apprater_2", new RaterTrigger { sessions = 3, games = 5, wonInARow = 1 } },
+			{ "show_apprater_3", new RaterTrigger { sessions = 5, games = 10, wonInARow = 1 } }
+		};
 
 		internal static Func<int> session, gameCounter, gameBalance, wonInARow;
 

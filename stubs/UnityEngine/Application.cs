@@ -38,9 +38,10 @@ namespace UnityEngine
 			dataPath = path;
 		}
 
-		/// <summary>The player keeps running.</summary>
+		/// <summary>Quits as EngineHost.Quit does.</summary>
 		public static void Quit()
 		{
+			EngineHost.Quit();
 		}
 
 		/// <summary>

@@ -178,6 +178,25 @@ namespace UnityEngine
 			Send(a, message, message.StartsWith("OnTrigger") ? (object)c.collider : c);
 		}
 
+		/// <summary>
+		/// The app going to the background (true) or coming back (false): OnApplicationFocus and
+		/// OnApplicationPause to every active behaviour.
+		/// </summary>
+		public static void Pause(bool paused)
+		{
+			Broadcast("OnApplicationFocus", !paused);
+			Broadcast("OnApplicationPause", paused);
+		}
+
+		/// <summary>
+		/// Quitting: OnApplicationQuit to every active behaviour, then PlayerPrefs written to their file.
+		/// </summary>
+		public static void Quit()
+		{
+			Broadcast("OnApplicationQuit");
+			PlayerPrefs.Save();
+		}
+
 		static void Send(GameObject go, string message, object arg)
 		{
 			if (go.activeInHierarchy)
@@ -199,7 +218,7 @@ namespace UnityEngine
 			}
 		}
 
-		static void Broadcast(string message)
+		static void Broadcast(string message, object arg = null)
 		{
 			foreach (GameObject go in objects.ToArray())
 			{
@@ -211,7 +230,7 @@ namespace UnityEngine
 				{
 					if (c is MonoBehaviour mb && mb.started && mb.enabledFlag && !mb.destroyed && go.activeInHierarchy)
 					{
-						Messages.Call(mb, message, null, false);
+						Messages.Call(mb, message, arg, true);
 					}
 				}
 			}
