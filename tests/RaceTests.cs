@@ -80,14 +80,19 @@ public class RaceTests
 	[Fact]
 	public void RaceFromPickedMapAndCarStartsAfterCinematicTutorialAndCountdown()
 	{
-		TestGame.Boot(null, MenuScene.Register, RaceScene.Register);
+		TestGame.StartMenu();
+		RaceScene.Register();
 		CarData carData = DataManager.Instance.carDataManager.LastChosen;
 		MapData map = FindMap(RaceType.Classic);
 		int fuel = carData.currentHitPointsForPlayer;
-		MenuControl.instance.MapPicked(map);
-		EngineHost.Step(2);
+		// Single player → the first mode → its first map.
+		TestGame.Open(TestGame.Pane(PaneType.Main), "ShowSingleAction");
+		TestGame.Open(UnityEngine.Object.FindObjectOfType<GameModeDisplay>(), "ClickedAction");
+		TestGame.Press(MenuControl.instance.mapPane.scrollList.tf.GetChild(0).GetComponent<MapDisplay>(), "ClickedAction");
+		EngineHost.Step();
 
 		GameController game = GameController.instance;
+		Assert.Same(map, MenuControl.chosenMap);
 		Assert.Equal(map.mapAIData.aiCars.Length + 1, game.cars.Length);
 		Assert.Equal(fuel - map.energyCost, carData.currentHitPointsForPlayer);
 		Assert.IsType<MobileCarController>(game.cars[0].GetComponent<CarController>());
