@@ -60,18 +60,6 @@ public class BootTests : IDisposable
 		Assert.True(BootScene.Boot());
 	}
 
-	/// <summary>
-	/// Escape, times panes back, each given a second to move.
-	/// </summary>
-	static void Back(int panes)
-	{
-		for (int i = 0; i < panes; i++)
-		{
-			Escape();
-			EngineHost.StepSeconds(1f);
-		}
-	}
-
 	[Fact]
 	public void BootDownloadsStoresAndLoadsTheSampleContent()
 	{
@@ -179,7 +167,7 @@ public class BootTests : IDisposable
 		Back(2);
 		Open(Pane(PaneType.Main), "ShowShopAction");
 		Assert.Equal("Buy $0.99", Array.Find(((ShopPane)Pane(PaneType.Shop)).displays, d => d.id == "gold_small").priceDisplay.text);
-		Back(1);
+		Back();
 		Open(Pane(PaneType.Main), "ShowSingleAction");
 		Open(UnityEngine.Object.FindObjectOfType<GameModeDisplay>(), "ClickedAction");
 		Open(MenuControl.instance.mapPane.scrollList.tf.GetChild(0).GetComponent<MapDisplay>(), "ClickedAction");

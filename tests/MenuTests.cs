@@ -23,8 +23,7 @@ public class MenuTests
 		Assert.True(Pane(PaneType.Shop).gameObject.activeSelf);
 		Assert.False(Pane(PaneType.Main).gameObject.activeSelf);
 
-		Escape();
-		EngineHost.StepSeconds(1f);
+		Back();
 		Assert.Equal(PaneType.Main, menu.GetCurrentPaneType());
 		Assert.False(Pane(PaneType.Shop).gameObject.activeSelf);
 		Assert.Equal(new IEscapeBackable[] { menu }, EscapeButtonHandler.backStack);
@@ -88,8 +87,7 @@ public class MenuTests
 		Assert.Equal(baseVolume * expected, music.source.volume, 4);
 
 		// Saved on leaving the pane; the next start, in a fresh process, reads them back.
-		Escape();
-		EngineHost.StepSeconds(1f);
+		Back();
 		Options.MusicVolume = 1f;
 		Options.SpeedUnits = SpeedDisplayUnits.KPH;
 		EngineHost.Quit();
@@ -106,13 +104,11 @@ public class MenuTests
 		MenuScene.Press(MenuScene.Button(Pane(PaneType.Options), "GalleryAction"));
 		Assert.True(menu.galleryWindow.IsActive());
 
-		Escape();
-		EngineHost.StepSeconds(1f);
+		Back();
 		Assert.False(menu.galleryWindow.IsActive());
 		Assert.Equal(PaneType.Options, menu.GetCurrentPaneType());
 
-		Escape();
-		EngineHost.StepSeconds(1f);
+		Back();
 		Assert.Equal(PaneType.Main, menu.GetCurrentPaneType());
 	}
 
@@ -128,8 +124,7 @@ public class MenuTests
 		Assert.True(MenuControl.inputEnabled);
 		Assert.Equal(PaneType.Shop, menu.GetCurrentPaneType());
 
-		Escape();
-		EngineHost.StepSeconds(1f);
+		Back();
 		Assert.Equal(PaneType.Main, menu.GetCurrentPaneType());
 	}
 

@@ -113,8 +113,8 @@ public class StoreTests
 	public void AnOfferWhoseTimeRanOutWhileTheGameWasClosedIsNotShownAtTheNextStart()
 	{
 		StartMenu();
-		// The car pack, the last pack there is, ended a minute ago.
 		EngineHost.Quit();
+		// The car pack, the last pack there is, ended a minute ago.
 		PlayerPrefs.SetString("PromoPacks", "buggy_pack|buggy_pack|" + DateTime.Now.AddMinutes(-1).Ticks + "|1");
 		PlayerPrefs.Save();
 		StartMenu(dataPath, keepOffer: true);

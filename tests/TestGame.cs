@@ -88,4 +88,16 @@ public static class TestGame
 		EngineHost.Step();
 		EngineHost.SetKey(KeyCode.Escape, false);
 	}
+
+	/// <summary>
+	/// Escape, times panes back, each given a second to move.
+	/// </summary>
+	public static void Back(int panes = 1)
+	{
+		for (int i = 0; i < panes; i++)
+		{
+			Escape();
+			EngineHost.StepSeconds(1f);
+		}
+	}
 }
