@@ -123,8 +123,8 @@ public static class BootScene
 	}
 
 	/// <summary>
-	/// What a new process would start without: subscribers of static events, the counted session,
-	/// the initialized data, the last race and the escape listener.
+	/// What a new process would start without: subscribers of static events, the session's
+	/// counters, the initialized data, the last race and the escape listener.
 	/// </summary>
 	static void ResetStatics()
 	{
@@ -143,7 +143,10 @@ public static class BootScene
 			}
 		}
 		typeof(DataManager).GetField("initialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-		typeof(SessionInfo).GetField("sessionIncremented", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+		foreach (FieldInfo field in typeof(SessionInfo).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+		{
+			field.SetValue(null, Activator.CreateInstance(field.FieldType));
+		}
 		RaceData.current = null;
 		EscapeButtonListener.created = false;
 		EscapeButtonHandler.Clear();

@@ -45,6 +45,15 @@ public class MenuControl : MonoBehaviour, IEscapeBackable
 			pane.gameObject.SetActive(false);
 		}
 
+		// On the first start the loader registers the menu once it hides, and an offer waits for
+		// that so it is not stacked below the menu for the escape button. Otherwise the menu
+		// registers before the first pane, so a popup that pane opens sits above it.
+		bool loaderVisible = Loader.IsVisible;
+		if (!loaderVisible)
+		{
+			EscapeButtonHandler.Register(this);
+		}
+
 		if (RaceData.IsCurrentFinished())
 		{
 			ShowPane(PaneType.Results, false);
@@ -54,15 +63,12 @@ public class MenuControl : MonoBehaviour, IEscapeBackable
 			ShowPane(PaneType.Main, false);
 		}
 
-		// On the first start the loader registers the menu once it hides, and an offer waits for
-		// that so it is not stacked below the menu for the escape button.
-		if (Loader.IsVisible)
+		if (loaderVisible)
 		{
 			Loader.LoaderHidden += LoaderHidden;
 		}
 		else
 		{
-			EscapeButtonHandler.Register(this);
 			OfferPromo();
 		}
 	}
@@ -237,6 +243,7 @@ public class MenuControl : MonoBehaviour, IEscapeBackable
 		{
 			promo.AddAskAttempt();
 			promo.StartNewPack();
+			((MainPane)GetPane(PaneType.Main)).promoDisplay.Refresh();
 		}
 		if (promo.IsPromoOngoing && promo.SecondsToEnd > 0 && !promo.IsSuppressed)
 		{

@@ -385,7 +385,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void FinishedRaceShowsItsRewardInTheResults()
+	public void FinishedRaceShowsItsRewardInTheResultsWhereEscapeClosesTheRaterFirst()
 	{
 		GameController game = SetUp(RaceType.Classic, true);
 		Go(game);
@@ -401,6 +401,15 @@ public class RaceTests
 		Assert.Equal(reward.Gold.ToString(), results.rewardDisplay.goldDisplay.text);
 		// A first game won meets the rater's default thresholds.
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<RaterPopup>());
+
+		int gold = PlayerData.Gold;
+		TestGame.Escape();
+		Assert.Null(UnityEngine.Object.FindObjectOfType<RaterPopup>());
+		Assert.True(results.gameObject.activeInHierarchy);
+		Assert.Equal(gold, PlayerData.Gold);
+		TestGame.Back();
+		Assert.False(results.gameObject.activeInHierarchy);
+		Assert.Equal(gold + reward.Gold, PlayerData.Gold);
 	}
 
 	[Fact]

@@ -110,6 +110,17 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void ADeclinedNewOfferStaysOnTheMainPaneWithItsCountdown()
+	{
+		StartMenu(keepOffer: true);
+		MainPane main = (MainPane)Pane(PaneType.Main);
+		Press(UnityEngine.Object.FindObjectOfType<Popup>(), "CloseAction");
+		Assert.True(main.promoDisplay.gameObject.activeInHierarchy);
+		Assert.Equal("10000", main.promoDisplay.goldDisplay.text);
+		Assert.StartsWith("47h 59m", main.promoDisplay.timeDisplay.text);
+	}
+
+	[Fact]
 	public void AnOfferWhoseTimeRanOutWhileTheGameWasClosedIsNotShownAtTheNextStart()
 	{
 		StartMenu();
@@ -146,8 +157,13 @@ public class StoreTests
 		Assert.Equal(new[] { answer }, StandardRater.Instance.Answers);
 		Assert.Equal(thanks, UnityEngine.Object.FindObjectsOfType<Popup>().Any(p => p.bodyDisplay.text == "Thanks!"));
 
+		// The next run counts its games from none.
 		EngineHost.Quit();
 		StartMenu(dataPath);
+		StandardRater.TryShowing(0);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<RaterPopup>());
+		SessionInfo.AddGameCount();
+		SessionInfo.AddGameBalance();
 		StandardRater.TryShowing(0);
 		Assert.Equal(asksAgain, UnityEngine.Object.FindObjectOfType<RaterPopup>() != null);
 	}
