@@ -31,10 +31,7 @@ public class ChapterData : MonoBehaviour
 
 	public void Refresh()
 	{
-		for(int i = 0; i < gameModes.Length; i++)
-		{
-			gameModes[i].CalcPercent();
-		}
+		CalcPercent();
 	}
 
 	public void CalcPercent()

@@ -24,7 +24,7 @@ public class ChapterDataManager : MonoBehaviour
 	{
 		foreach(ChapterData chapter in chapters)
 		{
-			chapter.CalcPercent();
+			chapter.Refresh();
 		}
 
 		for(int i = 1; i < chapters.Length; i++)
