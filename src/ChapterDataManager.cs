@@ -16,6 +16,7 @@ public class ChapterDataManager : MonoBehaviour
 		defaultChapterIndex = Mathf.Clamp(PlayerPrefs.GetInt(prefsKey, 0), -1, 0);
 		foreach(ChapterData chapter in chapters)
 		{
+			chaptersByID.Add(chapter.id, chapter);
 			chapter.Init();
 		}
 	}
