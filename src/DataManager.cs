@@ -37,7 +37,7 @@ public class DataManager : MonoBehaviour
 	{
 		get
 		{
-			return !initialized;
+			return instance;
 		}
 	}
 
