@@ -76,6 +76,7 @@ public class DataManager : MonoBehaviour
 		if (initialized)
 		{
 			Destroy(instance.gameObject);
+			instance = null;
 			initialized = false;
 		}
 		Create();
