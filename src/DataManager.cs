@@ -112,7 +112,7 @@ public class DataManager : MonoBehaviour
 		DataLoader loader = instance.GetComponent<DataLoader>();
 		if (loader && version.IsGreaterThan(baseVersion))
 		{
-			loader.SetContentVersion(MainVersion);
+			loader.SetContentVersion(version);
 			loader.LoadEverything();
 		}
 	}
