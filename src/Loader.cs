@@ -192,6 +192,8 @@ public class Loader : MonoBehaviour, IEscapeBackable
 					// ad.
 					interstitialTimedOut = timeToWaitForInterstitial <= 0 && !IsInterstitialCached();
 					InterstitialReceiveFailed();
+					// An ad cached in time is still shown as the entry ad.
+					skipEntryInterstitial = interstitialTimedOut;
 				}
 			}
 			bar.SetProgress(asyncOp.progress * 0.4f + 0.5f);
@@ -283,8 +285,8 @@ public class Loader : MonoBehaviour, IEscapeBackable
 	}
 
 	/// <summary>
-	/// Ends both the wait and any entry ad for this load; also used when an ad becomes cached in
-	/// time.
+	/// Ends both the wait and any entry ad for this load; also ends the wait when an ad becomes
+	/// cached in time, and Load then lets that ad show.
 	/// </summary>
 	void InterstitialReceiveFailed()
 	{
