@@ -303,7 +303,7 @@ public class StoreTests
 		Assert.Equal(string.Empty, SwrveBuckets.GetIAPTimesBucketValue(0));
 		Assert.Equal("1-2", SwrveBuckets.GetIAPTimesBucketValue(2));
 		Assert.Equal("6-10", SwrveBuckets.GetIAPTimesBucketValue(7));
-		Assert.Equal("10-Inf", SwrveBuckets.GetIAPTimesBucketValue(500));
+		Assert.Equal("11-Inf", SwrveBuckets.GetIAPTimesBucketValue(500));
 		Assert.Equal("6-10", SwrveBuckets.GetInstantVideoBucketValue(10));
 		Assert.Equal("11-Inf", SwrveBuckets.GetInstantVideoBucketValue(11));
 		Assert.Equal("MinusInf--15", SwrveBuckets.GetTimeDiffBucketValue(-40));
