@@ -764,13 +764,9 @@ public class Drivetrain : MonoBehaviour {
     }
 
     void OnCollisionExit(Collision collInfo) {
-        for (int i = 0; i < collInfo.contacts.Length; i++) {
-            var collContact = collInfo.contacts[i];
-
-            if (collContact.otherCollider.CompareTag("Walls") || collContact.thisCollider.CompareTag("Walls")) {
-                StoppedCollidingWithWall();
-                break;
-            }
+        // An exit carries no contacts, so the wall is told by the collider left.
+        if (collInfo.collider.CompareTag("Walls")) {
+            StoppedCollidingWithWall();
         }
     }
 

@@ -58,14 +58,13 @@ public class SparkController : MonoBehaviour {
 	}
 
 	void OnCollisionExit(Collision collInfo) {
-		if(collInfo.contacts.Length > 0) {
-			PhysicMaterial contactMaterial = collInfo.contacts[0].otherCollider.sharedMaterial;
-			if(contactMaterial == wallMaterial || contactMaterial == carMaterial) {
-				// Any matching exit stops both sides and clears both flags.
-				StopSparkles();
-				rightSparklesOn = false;
-				leftSparklesOn = false;
-			}
+		// An exit carries no contacts, so the material is read from the collider left.
+		PhysicMaterial contactMaterial = collInfo.collider.sharedMaterial;
+		if(contactMaterial == wallMaterial || contactMaterial == carMaterial) {
+			// Any matching exit stops both sides and clears both flags.
+			StopSparkles();
+			rightSparklesOn = false;
+			leftSparklesOn = false;
 		}
 	}
 

@@ -74,7 +74,7 @@ public class RaceTests
 	static Collision Hit(Car car, Collider other, Vector3 point, Vector3 normal, Vector3 relativeVelocity)
 	{
 		ContactPoint contact = new ContactPoint { point = point, normal = normal, thisCollider = car.GetComponent<Drivetrain>().myCollider, otherCollider = other };
-		return new Collision { contacts = new ContactPoint[] { contact }, relativeVelocity = relativeVelocity };
+		return new Collision { contacts = new ContactPoint[] { contact }, relativeVelocity = relativeVelocity, collider = other };
 	}
 
 	[Fact]
@@ -195,11 +195,19 @@ public class RaceTests
 		player.transform.position = new Vector3(4f, 0f, -5f);
 		player.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
 		player.rigidbody.velocity = new Vector3(20f, 0f, 0f);
-		EngineHost.Collide(player.gameObject, Hit(player, RaceScene.wall, new Vector3(5.5f, 0.5f, -5f), Vector3.left, new Vector3(20f, 0f, 0f)));
+		Collision hit = Hit(player, RaceScene.wall, new Vector3(5.5f, 0.5f, -5f), Vector3.left, new Vector3(20f, 0f, 0f));
+		EngineHost.Collide(player.gameObject, hit);
 
 		Assert.Equal(player.maxHitPoints - 2, player.hitPoints);
 		Assert.InRange(player.rigidbody.velocity.magnitude, 9f, 11f);
 		Assert.True(RaceData.current.playerReceivedAnyDamage);
+
+		// Off the wall, a second from a stop at full throttle gives the full acceleration again.
+		player.transform.rotation = Quaternion.Euler(0f, 270f, 0f);
+		player.rigidbody.velocity = Vector3.zero;
+		EngineHost.Collide(player.gameObject, hit, "OnCollisionExit");
+		EngineHost.StepSeconds(1f);
+		Assert.InRange(dt.velo, 0.9f * dt.maxAccelPower, 1.1f * dt.maxAccelPower);
 	}
 
 	[Fact]

@@ -172,9 +172,16 @@ namespace UnityEngine
 			Send(go, "OnMouseUpAsButton", null);
 		}
 
-		/// <summary>Sends a collision message with the collision, or a trigger message with c.collider.</summary>
+		/// <summary>
+		/// Sends a collision message with the collision, or a trigger message with c.collider. As in
+		/// the engine, OnCollisionExit carries no contacts.
+		/// </summary>
 		public static void Collide(GameObject a, Collision c, string message = "OnCollisionEnter")
 		{
+			if (message == "OnCollisionExit")
+			{
+				c = new Collision { relativeVelocity = c.relativeVelocity, rigidbody = c.rigidbody, collider = c.collider };
+			}
 			Send(a, message, message.StartsWith("OnTrigger") ? (object)c.collider : c);
 		}
 
