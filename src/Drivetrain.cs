@@ -186,6 +186,7 @@ public class Drivetrain : MonoBehaviour {
             input.Remove();
             AddPlayerController();
             forcedSpeedLimit = speedLimit;
+            RecalcSpeedLimits();
         } else if(!shouldBePlayer) {
             input.Remove();
             AddAIController();
