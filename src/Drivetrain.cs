@@ -710,18 +710,13 @@ public class Drivetrain : MonoBehaviour {
 
             } else if (!handledCars && collContact.otherCollider.CompareTag("Cars") && collContact.thisCollider.CompareTag("Cars")) {
                 
-                // While collisions are off, each car pair hit is made non-colliding and the other
-                // car's collider is remembered for restore.
+                // While collisions are off, each car collider pair hit is made non-colliding and
+                // remembered, both colliders in turn, for restore.
                 if (ignoringColliders) {
                     // Ignore cars, run manager
                     Physics.IgnoreCollision(collContact.thisCollider, collContact.otherCollider);
-                    if (collContact.thisCollider == myCollider) {
-                        if (!ignoredColliders.Contains(collContact.otherCollider))
-                            ignoredColliders.Add(collContact.otherCollider);
-                    } else {
-                        if (!ignoredColliders.Contains(collContact.thisCollider))
-                            ignoredColliders.Add(collContact.thisCollider);
-                    }
+                    ignoredColliders.Add(collContact.thisCollider);
+                    ignoredColliders.Add(collContact.otherCollider);
                 } else { // regular collisions
 
                     // Car crash sfx!
@@ -804,8 +799,8 @@ public class Drivetrain : MonoBehaviour {
 		ignoringColliders = enable;
 		// Turning collisions back on restores every pair ignored meanwhile and forgets them.
 		if (!ignoringColliders) {
-			for (int i = 0; i < ignoredColliders.Count; i++) {
-				Physics.IgnoreCollision(myCollider, ignoredColliders[i], false);
+			for (int i = 0; i < ignoredColliders.Count; i += 2) {
+				Physics.IgnoreCollision(ignoredColliders[i], ignoredColliders[i + 1], false);
 			}
 			ignoredColliders.Clear();
 		}
