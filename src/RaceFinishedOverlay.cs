@@ -11,6 +11,7 @@ public class RaceFinishedOverlay : MonoBehaviour {
 	/// The default shows the race-completed picture with the spinner.
 	/// </summary>
 	public void Show(bool withRaceCompleted = true) {
+		overlay.SetActive(true);
 		loading.Toggle(true);
 		if(withRaceCompleted) {
 			raceCompletedPic.SetActive(true);
