@@ -49,7 +49,7 @@ public static class SpeedCalcHelper
     private static float GetFactor(float[] factorTable, float inputVal)
     {
         // iterate over values
-        int foundIndex = factorTable.Length - 2;
+        int foundIndex = factorTable.Length;
         // Finds the first pair whose input is strictly greater than inputVal.
         for (int x = 0; x < factorTable.Length / 2; x++)
         {
@@ -68,9 +68,9 @@ public static class SpeedCalcHelper
         }
 
         // super-max
-        if(foundIndex == factorTable.Length - 2)
+        if(foundIndex == factorTable.Length)
         {
-            // Inputs at or above the last entry, or no match, get the last factor.
+            // Inputs at or above the last entry (no match) get the last factor.
             return factorTable[factorTable.Length - 1];
         }
 
