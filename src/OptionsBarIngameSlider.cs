@@ -12,8 +12,8 @@ public class OptionsBarIngameSlider : MultiTouchable {
     }
 
     public override void OnTouchDrag(Vector2 touchPos) {
-        // Uses the mouse position rather than touchPos; only the world x is used.
-        Vector3 pos = mainCam.ScreenToWorldPoint(Input.mousePosition);
+        // Uses the dragging touch's position; only the world x is used.
+        Vector3 pos = mainCam.ScreenToWorldPoint(new Vector3(touchPos.x, touchPos.y, 0f));
         control.SliderMoved(pos.x);
     }
 
