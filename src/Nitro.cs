@@ -63,7 +63,8 @@ public class Nitro : MonoBehaviour {
             if (enable) {
                 particles[i].Play();
             } else {
-                // On stop, particles give a last burst of 10.
+                // On stop, particles stop and give a last burst of 10.
+                particles[i].Stop();
                 particles[i].Emit(10);
             }
         }
