@@ -186,6 +186,7 @@ public class Drivetrain : MonoBehaviour {
             input.Remove();
             AddPlayerController();
             forcedSpeedLimit = speedLimit;
+            RecalcSpeedLimits();
         } else if(!shouldBePlayer) {
             input.Remove();
             AddAIController();
@@ -709,18 +710,13 @@ public class Drivetrain : MonoBehaviour {
 
             } else if (!handledCars && collContact.otherCollider.CompareTag("Cars") && collContact.thisCollider.CompareTag("Cars")) {
                 
-                // While collisions are off, each car pair hit is made non-colliding and the other
-                // car's collider is remembered for restore.
+                // While collisions are off, each car collider pair hit is made non-colliding and
+                // remembered, both colliders in turn, for restore.
                 if (ignoringColliders) {
                     // Ignore cars, run manager
                     Physics.IgnoreCollision(collContact.thisCollider, collContact.otherCollider);
-                    if (collContact.thisCollider == myCollider) {
-                        if (!ignoredColliders.Contains(collContact.otherCollider))
-                            ignoredColliders.Add(collContact.otherCollider);
-                    } else {
-                        if (!ignoredColliders.Contains(collContact.thisCollider))
-                            ignoredColliders.Add(collContact.thisCollider);
-                    }
+                    ignoredColliders.Add(collContact.thisCollider);
+                    ignoredColliders.Add(collContact.otherCollider);
                 } else { // regular collisions
 
                     // Car crash sfx!
@@ -764,13 +760,9 @@ public class Drivetrain : MonoBehaviour {
     }
 
     void OnCollisionExit(Collision collInfo) {
-        for (int i = 0; i < collInfo.contacts.Length; i++) {
-            var collContact = collInfo.contacts[i];
-
-            if (collContact.otherCollider.CompareTag("Walls") || collContact.thisCollider.CompareTag("Walls")) {
-                StoppedCollidingWithWall();
-                break;
-            }
+        // An exit carries no contacts, so the wall is told by the collider left.
+        if (collInfo.collider.CompareTag("Walls")) {
+            StoppedCollidingWithWall();
         }
     }
 
@@ -807,8 +799,8 @@ public class Drivetrain : MonoBehaviour {
 		ignoringColliders = enable;
 		// Turning collisions back on restores every pair ignored meanwhile and forgets them.
 		if (!ignoringColliders) {
-			for (int i = 0; i < ignoredColliders.Count; i++) {
-				Physics.IgnoreCollision(myCollider, ignoredColliders[i], false);
+			for (int i = 0; i < ignoredColliders.Count; i += 2) {
+				Physics.IgnoreCollision(ignoredColliders[i], ignoredColliders[i + 1], false);
 			}
 			ignoredColliders.Clear();
 		}
