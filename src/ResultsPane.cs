@@ -156,10 +156,15 @@ public class ResultsPane : Pane
   }
 
   /// <summary>
-  /// Marks rewards claimed so CanHide lets the pane go, then waits for the ad if one plays.
+  /// Marks rewards claimed so CanHide lets the pane go, then waits for the ad if one plays. Runs
+  /// once; a later Back, while the ad plays, does nothing.
   /// </summary>
   protected override void Back()
   {
+    if (rewardsClaimed)
+    {
+      return;
+    }
     rewardsClaimed = true;
 
     // Subscribed before the ad starts so a close event fired straight away is still caught.
