@@ -254,19 +254,19 @@ public class MenuNaviHelper : MonoBehaviour {
 
 	static List<string> FindPath (List<string> currentPath, string originId, string destinationId) {
 		// Edges that lead back into a node already on the path are dropped, which keeps the search
-		// free of cycles. Wildcard-destination edges always match a visited id, so they are
-		// dropped at every step.
+		// free of cycles. A wildcard-destination edge leads straight to the destination, so it is
+		// dropped only when the destination is already on the path.
 		var connectionsFromOrigin = connections.FindAll(c => c.IsOrigin(originId));
 		foreach (string path in currentPath) {
 			string id = path;
-			connectionsFromOrigin.RemoveAll(c => c.IsDestination(id));
+			connectionsFromOrigin.RemoveAll(c => (c.destinationId ?? destinationId) == id);
 		}
 		foreach (NaviConnection c in connectionsFromOrigin) {
 			List<string> currentPathClone = new List<string>(currentPath);
-			currentPathClone.Add(c.destinationId);
+			currentPathClone.Add(c.destinationId ?? destinationId);
 			// When destination equals origin, this returns the route only through some other node,
 			// because the origin is already on the path and edges back to it are removed.
-			if (destinationId == c.destinationId) {
+			if (c.IsDestination(destinationId)) {
 				return currentPathClone;
 			}
 			List<string> foundPath = FindPath(currentPathClone, c.destinationId, destinationId);
