@@ -79,8 +79,9 @@ public class VerticalScrollList : VerticalRoller {
     }
 
     public float GetLength() {
-        // Example: 4 elements, elementLength 2, offset 0.5 gives 4 * 2.5 + 0.5 = 10.5.
-        return elementCount * (elementLength + offset) + offset;
+        // Counts rows, a part-filled last row as one. Example: 4 elements, 1 slot, elementLength 2,
+        // offset 0.5 gives 4 * 2.5 + 0.5 = 10.5; with 2 slots, 2 rows give 5.5.
+        return (elementCount + slots.Length - 1) / slots.Length * (elementLength + offset) + offset;
     }
 
     public void Clear() {
