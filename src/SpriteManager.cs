@@ -109,7 +109,7 @@ public class SpriteManager : MonoBehaviour {
 	{
 		Sprite resultSprite = null;
 		if(!string.IsNullOrEmpty(spritePath)) {
-			UnityEngine.Object tmpObj = Resources.Load(spritePath);
+			UnityEngine.Object tmpObj = Resources.Load(spritePath, typeof(Sprite));
 			if(tmpObj != null) {
 				resultSprite = Instantiate(tmpObj) as Sprite;
 				Resources.UnloadAsset(tmpObj);
