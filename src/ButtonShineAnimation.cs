@@ -19,7 +19,7 @@ public class ButtonShineAnimation : MonoBehaviour
 			return;
 		matBefore = display.sharedMaterial;
 		mat = new Material(ProjectMaterials.spriteShine);
-		// A fresh Material per shine, restored to the original sharedMaterial when done.
+		// A fresh Material per shine, destroyed once the original sharedMaterial is restored.
 		display.material = mat;
 
 		mat.SetFloat("_Progress", 1.4f); // start off
@@ -54,5 +54,6 @@ public class ButtonShineAnimation : MonoBehaviour
 	{
 		enabled = false;
 		display.material = matBefore;
+		Destroy(mat);
 	}
 }
