@@ -40,7 +40,7 @@ public class CarDetailsLock : MonoBehaviour
 
 		if (upgradeSecondsToGo > 0)
 		{
-			if (repairSecondsToGo > 0)
+			if (text.Length > 0)
 			{
 				text += " , Upgrading: " + Helper.SecondsToTimeString(upgradeSecondsToGo);
 			}
