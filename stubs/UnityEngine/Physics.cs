@@ -274,10 +274,10 @@ namespace UnityEngine
 			}
 			Transform tf = transform;
 			tf.position = tf.position + velocity * dt;
-			float w2 = angularVelocity.magnitude;
-			if (w2 > 0f)
+			float angularSpeed = angularVelocity.magnitude;
+			if (angularSpeed > 0f)
 			{
-				tf.rotation = Quaternion.AngleAxis(w2 * dt * 180f / Mathf.PI, angularVelocity / w2) * tf.rotation;
+				tf.rotation = Quaternion.AngleAxis(angularSpeed * dt * 180f / Mathf.PI, angularVelocity / angularSpeed) * tf.rotation;
 			}
 			// Lift the body so no wheel sits lower than its rest point (half the suspension travel).
 			Vector3 lift = Vector3.zero;
