@@ -143,9 +143,7 @@ public class CarSounds : MonoBehaviour
 			velocityFactor = 1 - Mathf.Abs( Vector3.Dot( collInfo.contacts[0].normal, collInfo.relativeVelocity.normalized ) );
 		}
 
-		float newVolume = Mathf.Clamp01(speed * velocityFactor);
-		
-		return newVolume;
+		return Mathf.Clamp01(speed * velocityFactor);
 	}
 	
 	void Paused()
