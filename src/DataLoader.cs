@@ -536,8 +536,7 @@ public class DataLoader : MonoBehaviour
 		else
 		{
 			var rawText = SwrveManager.Instance.LoadFileContents(version.ToString(),fileName);
-			var data = MIVEFEN.GoogleDriveAccess.TSVData.GetDataFromTSVText(rawText, 3);
-			return data;
+			return MIVEFEN.GoogleDriveAccess.TSVData.GetDataFromTSVText(rawText, 3);
 		}
 	}
 
