@@ -187,13 +187,13 @@ public class CarDataManager : MonoBehaviour {
 	}
 
 	public CarParams GetRandomCarParams() {
-		int working=UnityEngine.Random.Range(0,datas.Length);
-		return datas[working].GetRandomParams();
+		int index=UnityEngine.Random.Range(0,datas.Length);
+		return datas[index].GetRandomParams();
 	}
 
 	public CarParams GetRandomCarParams(int upgradeCount) {
-		int working=UnityEngine.Random.Range(0,datas.Length);
-		return datas[working].GetRandomParams(upgradeCount);
+		int index=UnityEngine.Random.Range(0,datas.Length);
+		return datas[index].GetRandomParams(upgradeCount);
 	}
 
 	public CarParams GetRandomCarParams(CarModel model) {
