@@ -61,9 +61,9 @@ public class Countdown : MonoBehaviour
 		yield return new WaitForSeconds(1f);
 		
 		// With the default 4 this shows 3, 2, 1 and GO!, one per second, after a one-second blank.
-		int brake = seconds - 1;
+		int firstNumber = seconds - 1;
 
-		for(int i = brake; i >= 0; i--) {
+		for(int i = firstNumber; i >= 0; i--) {
 
 			tf.localScale = initialScale;
 
