@@ -492,7 +492,7 @@ public class DataLoader : MonoBehaviour
 			var row = rows[i];
 			var id = row["iap_id"];
 
-			var item = Array.Find(items,item2 => item2.id == id);
+			var item = Array.Find(items,definition => definition.id == id);
 			if(item != null)
 			{
 				item.referencePrice = row["iap_price"].ToFloat();
