@@ -572,10 +572,10 @@ public class DataLoader : MonoBehaviour
 	/// </summary>
 	private Price GetSkipPrice(string propertyName, MIVEFEN.GoogleDriveAccess.TSVData.Row row)
 	{
-		var keyName =  "skip_"+propertyName+"_upgrade_cost_soft";
+		var keySoft =  "skip_"+propertyName+"_upgrade_cost_soft";
 		var keyHard = "skip_"+propertyName+"_upgrade_cost";
 		return new Price(
-			row.ContainsKey(keyName) ? row[keyName].ToInt():0,
+			row.ContainsKey(keySoft) ? row[keySoft].ToInt():0,
 			row.ContainsKey(keyHard) ? row[keyHard].ToInt():0
 		);
 	}
