@@ -492,7 +492,7 @@ public class DataLoader : MonoBehaviour
 			var row = rows[i];
 			var id = row["iap_id"];
 
-			var item = Array.Find(items,item2 => item2.id == id);
+			var item = Array.Find(items,definition => definition.id == id);
 			if(item != null)
 			{
 				item.referencePrice = row["iap_price"].ToFloat();
@@ -536,8 +536,7 @@ public class DataLoader : MonoBehaviour
 		else
 		{
 			var rawText = SwrveManager.Instance.LoadFileContents(version.ToString(),fileName);
-			var data = MIVEFEN.GoogleDriveAccess.TSVData.GetDataFromTSVText(rawText, 3);
-			return data;
+			return MIVEFEN.GoogleDriveAccess.TSVData.GetDataFromTSVText(rawText, 3);
 		}
 	}
 
@@ -573,10 +572,10 @@ public class DataLoader : MonoBehaviour
 	/// </summary>
 	private Price GetSkipPrice(string propertyName, MIVEFEN.GoogleDriveAccess.TSVData.Row row)
 	{
-		var keyName =  "skip_"+propertyName+"_upgrade_cost_soft";
+		var keySoft =  "skip_"+propertyName+"_upgrade_cost_soft";
 		var keyHard = "skip_"+propertyName+"_upgrade_cost";
 		return new Price(
-			row.ContainsKey(keyName) ? row[keyName].ToInt():0,
+			row.ContainsKey(keySoft) ? row[keySoft].ToInt():0,
 			row.ContainsKey(keyHard) ? row[keyHard].ToInt():0
 		);
 	}
