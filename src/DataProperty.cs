@@ -123,11 +123,11 @@ public class DataProperty : IAppendable
 	{
 		// The denominator is at least 1, so a property with a single level gives 0 rather than
 		// dividing by zero. With 5 levels, level 2 gives 0.5.
-		get { return (float)currLevel / (float)Mathf.Max(levelValues.Length - 1, 1);}
+		get { return (float)currLevel / Mathf.Max(levelValues.Length - 1, 1);}
 	}
 	public float NextProgress
 	{
-		get { return Mathf.Clamp01((float)(currLevel + 1) / (float)Mathf.Max(levelValues.Length - 1, 1));}
+		get { return Mathf.Clamp01((float)(currLevel + 1) / Mathf.Max(levelValues.Length - 1, 1));}
 	}
 
 	#endregion
