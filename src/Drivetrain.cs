@@ -515,8 +515,7 @@ public class Drivetrain : MonoBehaviour {
     float GetNextReverseAccel() {
         // Reverse power falls linearly to zero at the reverse speed limit.
         float lowSpeedModifier = 1f - Mathf.Abs(velocity.z) / reverseSpeedLimit;
-        float acceleration = reversePower * lowSpeedModifier;
-        return acceleration;
+        return reversePower * lowSpeedModifier;
     }
 
     float GetLowAcceleration() {
