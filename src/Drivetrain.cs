@@ -378,13 +378,13 @@ public class Drivetrain : MonoBehaviour {
             }
         }
 
-        // mod1 fades steering in from standstill up to speed 10.
-        var mod1 = Mathf.Clamp(veloAbs, 0f, 10f) / 10f;
-        // mod2 is a bump peaking around speed 5: -v(v-10) is clamped to 0..20, so it runs from 1
+        // speedFadeModifier fades steering in from standstill up to speed 10.
+        var speedFadeModifier = Mathf.Clamp(veloAbs, 0f, 10f) / 10f;
+        // lowSpeedModifier is a bump peaking around speed 5: -v(v-10) is clamped to 0..20, so it runs from 1
         // up to 3 and is 1 at 0 and 10 and above.
-        var mod2 = Mathf.Clamp(-veloAbs * (veloAbs - 10f), 0f, 20f) / 20f * 2f + 1f;
+        var lowSpeedModifier = Mathf.Clamp(-veloAbs * (veloAbs - 10f), 0f, 20f) / 20f * 2f + 1f;
         // Reverse steering is doubled.
-        var mod3 = velocity.z >= 0f ? 1f : 2f;
+        var reverseModifier = velocity.z >= 0f ? 1f : 2f;
 
         // No steering in the air.
         if (!sensors.isNearGround) {
@@ -392,7 +392,7 @@ public class Drivetrain : MonoBehaviour {
         } else if (isDrifting) {
             steeringAngle *= (driftMaxSteerFactor - 1f) * driftFactor + 1f;
             float veloAngle = Mathf.Abs(Vector3Helper.AngleSigned(sensors.groundCross, rb.velocity, sensors.groundNormal));
-            steeringAngle /= 2f * mod2;
+            steeringAngle /= 2f * lowSpeedModifier;
             if (veloAngle < 45f) {
                 // Extra turn while the velocity is still within 45 degrees of the ground forward.
                 steeringAngle *= 4f - veloAngle / (speedLimit / 3f);
@@ -402,7 +402,7 @@ public class Drivetrain : MonoBehaviour {
         if (brakeStrength > 0.01)
             steeringAngle *= 1.2f;
 
-        steeringAngleToApply = steeringAngle * mod1 * mod2 * mod3;
+        steeringAngleToApply = steeringAngle * speedFadeModifier * lowSpeedModifier * reverseModifier;
     }
 
     void ApplySteering() {
