@@ -8,15 +8,15 @@ public class PointsGizmos : MonoBehaviour
 	void OnDrawGizmos() 
 	{
 		// GetComponentsInChildren includes this transform at index 0, so that slot stays null.
-		Transform[] pancho = transform.GetComponentsInChildren<Transform>();
-		path = new Transform[pancho.Length];
+		Transform[] children = transform.GetComponentsInChildren<Transform>();
+		path = new Transform[children.Length];
 		
 		
-		for(int i = 0; i < pancho.Length; i++)
+		for(int i = 0; i < children.Length; i++)
 		{
-			if(pancho[i] != transform)
+			if(children[i] != transform)
 			{
-				path[i] = pancho[i];
+				path[i] = children[i];
 			}
 		}
 
