@@ -33,11 +33,11 @@ public class MenuCar : MonoBehaviour
     /// <summary>
     /// The texture is bound to the shader's "_SecTex" slot.
     /// </summary>
-    public void SetDecal(Texture color)
+    public void SetDecal(Texture texture)
     {
         foreach (Material material in materialsWithColor)
         {
-            material.SetTexture("_SecTex", color);
+            material.SetTexture("_SecTex", texture);
         }
     }
 
