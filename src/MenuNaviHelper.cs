@@ -248,8 +248,7 @@ public class MenuNaviHelper : MonoBehaviour {
 		}
 
 		List<string> path = new List<string>{ originId };
-		List<string> foundPath = FindPath(path, originId, destinationId);
-		return foundPath;
+		return FindPath(path, originId, destinationId);
 	}
 
 	static List<string> FindPath (List<string> currentPath, string originId, string destinationId) {
@@ -257,8 +256,7 @@ public class MenuNaviHelper : MonoBehaviour {
 		// free of cycles. A wildcard-destination edge leads straight to the destination, so it is
 		// dropped only when the destination is already on the path.
 		var connectionsFromOrigin = connections.FindAll(c => c.IsOrigin(originId));
-		foreach (string path in currentPath) {
-			string id = path;
+		foreach (string id in currentPath) {
 			connectionsFromOrigin.RemoveAll(c => (c.destinationId ?? destinationId) == id);
 		}
 		foreach (NaviConnection c in connectionsFromOrigin) {
