@@ -109,10 +109,10 @@ public class SpriteManager : MonoBehaviour {
 	{
 		Sprite resultSprite = null;
 		if(!string.IsNullOrEmpty(spritePath)) {
-			UnityEngine.Object tmpObj = Resources.Load(spritePath, typeof(Sprite));
-			if(tmpObj != null) {
-				resultSprite = Instantiate(tmpObj) as Sprite;
-				Resources.UnloadAsset(tmpObj);
+			UnityEngine.Object loadedObject = Resources.Load(spritePath, typeof(Sprite));
+			if(loadedObject != null) {
+				resultSprite = Instantiate(loadedObject) as Sprite;
+				Resources.UnloadAsset(loadedObject);
 			}
 		}
 
