@@ -21,11 +21,11 @@ public class SwrveButtonEventListener : ISwrveCustomButtonListener
 		string[] paramsPacked = action.Split(new char[] { '&' });
 
 		for(int i = 0; i < paramsPacked.Length; i++) {
-			string[] tmp = paramsPacked[i].Split(new char[] { '=' });
+			string[] pair = paramsPacked[i].Split(new char[] { '=' });
 			Param custom = new Param();
-			custom.name = tmp[0];
-			if(tmp.Length > 1) {
-				custom.val = tmp[1];
+			custom.name = pair[0];
+			if(pair.Length > 1) {
+				custom.val = pair[1];
 			}
 
 			actionParameters.Add(custom);
