@@ -554,9 +554,9 @@ public static class SwrveReporter
 		GameModeData mode = map.parent;
 		// The map number is its 1-based position in its mode's map array. It becomes "map0" if the
 		// map is not in the array.
-		int modeOrder = Array.IndexOf(mode.maps, map);
+		int mapOrder = Array.IndexOf(mode.maps, map);
 		string raceType = map.raceType.ToString().ToLowerInvariant();
-		return "race." + GetModeName(mode) + ".map" + (modeOrder + 1) + "_" + raceType + ".";
+		return "race." + GetModeName(mode) + ".map" + (mapOrder + 1) + "_" + raceType + ".";
 	}
 	
 	public static string GetCarEventName(CarData carData)
