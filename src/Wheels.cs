@@ -65,10 +65,10 @@ public class Wheels : MonoBehaviour {
 	public void UpdateRotations(float lateralAngle, float distanceTravelled) {
 		// Distance divided by circumference, times 360, gives degrees. Example: radius 0.5 and
 		// distance 0.1 give about 11.5°.
-		float forwardSpeedPercent = 180f * distanceTravelled / (Mathf.PI * avgRadius);
+		float forwardAngle = 180f * distanceTravelled / (Mathf.PI * avgRadius);
 
 		for(int i = 0; i < 4; i++) {
-			allWheels[i].UpdateRotations(lateralAngle, forwardSpeedPercent);
+			allWheels[i].UpdateRotations(lateralAngle, forwardAngle);
 		}
 	}
 
