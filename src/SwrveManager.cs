@@ -227,8 +227,7 @@ public class SwrveManager : MonoBehaviour {
 	}
 
 	private string GetContentFilePath(string version, string name) {
-		string path = Path.Combine(GetContentDirPath(version), name);
-		return path;
+		return Path.Combine(GetContentDirPath(version), name);
 	}
 
 	public List<Version> GetAllAvailableVersions(bool withBase = true) {
