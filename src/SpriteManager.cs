@@ -124,8 +124,7 @@ public class SpriteManager : MonoBehaviour {
 	}
 
     public Sprite GetCarSprite(CarModel carModel) {
-        Sprite sprite = defaultSprite;
-        return sprite;
+        return defaultSprite;
     }
 
     private Sprite GetDefaultSpriteClone() {
