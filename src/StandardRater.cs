@@ -16,8 +16,7 @@ public class StandardRater : StandardRaterBase<StandardRater>
 	 * */
 	public static void TryShowing(int zone)
 	{
-		bool result = false;
-		result = StandardRater.Instance.Show(StandardRater.Instance.triggers[zone]);
+		StandardRater.Instance.Show(StandardRater.Instance.triggers[zone]);
 	}
 
 	public override void Init()
