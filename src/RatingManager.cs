@@ -28,11 +28,7 @@ public static class RatingManager
 
     private static bool Show()
     {
-        bool result = false;
-
         // shopType is always "AND" here.
-        result = RatingAndroid.Show(shopType, string.Empty);
-
-        return result;
+        return RatingAndroid.Show(shopType, string.Empty);
     }
 }
